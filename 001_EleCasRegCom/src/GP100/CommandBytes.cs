@@ -1,0 +1,80 @@
+namespace EleCasRegCom.GP100
+{
+    /// <summary>
+    /// Each request is one complete frame in the regular layout CommandFrame parses: 0x02, a length
+    /// byte N, N body bytes, then two trailing bytes. The trailing pair is the sum of the length
+    /// and body bytes, high byte first. For example, TIME_READ: 0x01 + 0x01 = 0x02, sent as 0x00,
+    /// 0x02. A new entry must keep N equal to its body length and must recompute the pair.
+    /// </summary>
+    public class CommandBytes
+    {
+        public CommandBytes(){ }
+
+        public static byte[] TIME_READ = new byte[] { 0x02, 0x01, 0x01, 0x00, 0x02 };
+        public static byte[] READ_IBFM = new byte[] { 0x02, 0x02, 0x02, 0x00, 0x00, 0x04 };
+        public static byte[] READ_PIB = new byte[] { 0x02, 0x02, 0x02, 0x01, 0x00, 0x05 };
+        public static byte[] RESET_P = new byte[] { 0x02, 0x02, 0x05, 0x01, 0x00, 0x08 };
+        public static byte[] RESET_C = new byte[] { 0x02, 0x02, 0x05, 0x02, 0x00, 0x09 };
+        public static byte[] RESET_GPRS = new byte[] { 0x02, 0x02, 0x06, 0x01, 0x00, 0x09 };
+        public static byte[] RESET_GPRS_U_COMMAND = new byte[] { 0x02, 0x02, 0x06, 0x02, 0x00, 0x0A };
+        public static byte[] RESET_GPRS_PU_COMMAND = new byte[] { 0x02, 0x02, 0x06, 0x04, 0x00, 0x0C };
+        /// <summary>
+        /// Byte-for-byte equal to RESET_GPRS_U_COMMAND, and DELETE_USER_GPRS equals
+        /// RESET_GPRS_PU_COMMAND, so each pair sends the same frame.
+        /// </summary>
+        public static byte[] DELETE_GPRS = new byte[] { 0x02, 0x02, 0x06, 0x02, 0x00, 0x0A };
+        public static byte[] DELETE_USER_GPRS = new byte[] { 0x02, 0x02, 0x06, 0x04, 0x00, 0x0C };
+        public static byte[] FISCAL_MEMORY_STATUS = new byte[] { 0x02, 0x01, 0x09, 0x00, 0x0A };
+        public static byte[] DELETE_ALL_PLU = new byte[] { 0x02, 0x01, 0x0E, 0x00, 0x0F };
+        public static byte[] READ_HEADER = new byte[] { 0x02, 0x01, 0x14, 0x00, 0x15 };
+        public static byte[] RESET_PLU_SALE = new byte[] { 0x02, 0x01, 0x15, 0x00, 0x16 };
+        /// <summary>
+        /// The only body of three bytes (N = 3). Its sum 0x03 + 0x16 + 0x00 + 0xFF = 0x118 exceeds
+        /// 0xFF, so the high byte is 0x01.
+        /// </summary>
+        public static byte[] READ_ADVERTISEMENT = new byte[] { 0x02, 0x03, 0x16, 0x00, 0xFF, 0x01, 0x18 };
+        public static byte[] JOURNAL_INFO_READ = new byte[] { 0x02, 0x01, 0x19, 0x00, 0x1A };
+        public static byte[] JOURNAL_DELETE = new byte[] { 0x02, 0x01, 0x18, 0x00, 0x19 };
+        public static byte[] TECHNICAL_EXECUTE = new byte[] { 0x02, 0x02, 0x1E, 0x01, 0x00, 0x21 };
+        public static byte[] TECHNICAL_PRINT = new byte[] { 0x02, 0x02, 0x1E, 0x00, 0x00, 0x20 };
+        public static byte[] READ_DEPARTMENTS = new byte[] { 0x02, 0x01, 0x24, 0x00, 0x25 };
+        public static byte[] READ_CASHIERS = new byte[] { 0x02, 0x02, 0x25, 0x00, 0x00, 0x27 };
+        public static byte[] BEEP = new byte[] { 0x02, 0x02, 0x28, 0x01, 0x00, 0x2B };
+        public static byte[] READ_DEVICE_SETTINGS = new byte[] { 0x02, 0x01, 0x2C, 0x00, 0x2D };
+        public static byte[] PRINT_DEVICE_SETTINGS = new byte[] { 0x02, 0x02, 0x2D, 0x00, 0x00, 0x2F };
+        public static byte[] PRINT_GPRS_SETTINGS = new byte[] { 0x02, 0x02, 0x2D, 0x01, 0x00, 0x30 };
+        public static byte[] PRINT_GPRS_STATE = new byte[] { 0x02, 0x02, 0x2D, 0x02, 0x00, 0x31 };
+        public static byte[] PRINT_GPRS_SETTINGS_USER = new byte[] { 0x02, 0x02, 0x2D, 0x03, 0x00, 0x32 };
+        public static byte[] PRINT_GPRS_STATE_USER = new byte[] { 0x02, 0x02, 0x2D, 0x04, 0x00, 0x33 };
+        public static byte[] DEVICE_STATUS = new byte[] { 0x02, 0x01, 0x2F, 0x00, 0x30 };
+        public static byte[] RECEIPT_STATUS_CURRENT = new byte[] { 0x02, 0x02, 0x38, 0x01, 0x00, 0x3B };
+        public static byte[] RECEIPT_STATUS_DAILY = new byte[] { 0x02, 0x02, 0x38, 0x00, 0x00, 0x3A };
+        public static byte[] SUBSUM = new byte[] { 0x02, 0x01, 0x3A, 0x00, 0x3B };
+        public static byte[] READ_MEASURE_UNITS = new byte[] { 0x02, 0x01, 0x3D, 0x00, 0x3E };
+        public static byte[] READ_MODEM_STATUS = new byte[] { 0x02, 0x01, 0x3E, 0x00, 0x3F };
+        public static byte[] PAPER_FEED = new byte[] { 0x02, 0x01, 0x40, 0x00, 0x41 };
+        public static byte[] CUT_PAPER = new byte[] { 0x02, 0x01, 0x42, 0x00, 0x43 };
+        public static byte[] REPORT_Z = new byte[] { 0x02, 0x02, 0x58, 0x00, 0x00, 0x5A };
+        public static byte[] REPORT_X = new byte[] { 0x02, 0x02, 0x58, 0x01, 0x00, 0x5B };
+        public static byte[] CASH_PRINT = new byte[] { 0x02, 0x01, 0x37, 0x00, 0x38 };
+        /// <summary>
+        /// Another sum above 0xFF: 0x02 + 0x37 + 0xFF = 0x138, sent as 0x01, 0x38.
+        /// </summary>
+        public static byte[] READ_CASH_INOUT = new byte[] { 0x02, 0x02, 0x37, 0xFF, 0x01, 0x38 };
+        public static byte[] TEST_CONNECTION = new byte[] { 0x02, 0x01, 0x65, 0x00, 0x66 };
+        public static byte[] PRINT_ALL_PLU = new byte[] { 0x02, 0x02, 0x6A, 0x01, 0x00, 0x6D };
+        public static byte[] PRINT_SOLD_PLU = new byte[] { 0x02, 0x02, 0x6A, 0x02, 0x00, 0x6E };
+
+        /// <summary>
+        /// These five share 0x7F as their first body byte and differ only in the second. They
+        /// follow the same layout and sum rule, for example 0x02 + 0x7F + 0x4C = 0xCD for
+        /// SERVICE_JUMPER.
+        /// </summary>
+        public static byte[] RESPONSE_OK = new byte[] { 0x02, 0x02, 0x7F, 0x00, 0x00, 0x81 };
+        public static byte[] FISCAL_DAY = new byte[] { 0x02, 0x02, 0x7F, 0x20, 0x00, 0xA1 };
+        public static byte[] BARCODE_NOT_VALID = new byte[] { 0x02, 0x02, 0x7F, 0x11, 0x00, 0x92 };
+        public static byte[] ADVERTISEMENT_NOT_DEFINED = new byte[] { 0x02, 0x02, 0x7F, 0x18, 0x00, 0x99 };
+        public static byte[] SERVICE_JUMPER = new byte[] { 0x02, 0x02, 0x7F, 0x4C, 0x00, 0xCD };
+
+    }
+}
