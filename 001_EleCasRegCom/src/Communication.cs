@@ -96,7 +96,7 @@ namespace EleCasRegCom
 
                     toSend = bytes;
                     type = comType;
-                    if (type == CommandType.HeaderRead || type == CommandType.Items_Read_Selected || type == CommandType.Items_Write_Selected || type == CommandType.Items_Delete_Selected ||
+                    if (type == CommandType.Items_Read || type == CommandType.Items_Read_Selected || type == CommandType.Items_Write_Selected || type == CommandType.Items_Delete_Selected ||
                         type == CommandType.Operators_Read || type == CommandType.Department_Read || type == CommandType.Cliche_Read || type == CommandType.ItemsReport ||
                          type == CommandType.DetailItemsReport || type == CommandType.GroupsReport || type == CommandType.StandReport || type == CommandType.OperatorRegister)
                         ReadListNewSP();
@@ -140,7 +140,7 @@ namespace EleCasRegCom
 
                     toSend = bytes;
                     type = comType;
-                    if (type == CommandType.HeaderRead || type == CommandType.Items_Read_Selected || type == CommandType.Items_Write_Selected || type == CommandType.Items_Delete_Selected ||
+                    if (type == CommandType.Items_Read || type == CommandType.Items_Read_Selected || type == CommandType.Items_Write_Selected || type == CommandType.Items_Delete_Selected ||
                         type == CommandType.Operators_Read || type == CommandType.Department_Read ||  type == CommandType.Cliche_Read || type == CommandType.ItemsReport ||
                          type == CommandType.DetailItemsReport || type == CommandType.GroupsReport || type == CommandType.StandReport || type == CommandType.OperatorRegister)
                         tWorker = new Thread(new ThreadStart(ReadListNewSP));
@@ -2000,7 +2000,7 @@ namespace EleCasRegCom
                 {
                     toSend = bytes;
                     type = comType;
-                    if (type == CommandType.HeaderRead || type == CommandType.Operators_Read || type == CommandType.Cliche_Read || type == CommandType.ItemsReport || type == CommandType.DetailItemsReport || type == CommandType.GroupsReport || type == CommandType.StandReport || type == CommandType.OperatorRegister)
+                    if (type == CommandType.Items_Read || type == CommandType.Operators_Read || type == CommandType.Cliche_Read || type == CommandType.ItemsReport || type == CommandType.DetailItemsReport || type == CommandType.GroupsReport || type == CommandType.StandReport || type == CommandType.OperatorRegister)
                         tWorker = new Thread(new ThreadStart(ReadListSP));
                     else if (type == CommandType.Items_Read_Selected || type == CommandType.Items_Write_Selected || type == CommandType.Cliche_Write || type == CommandType.Items_Delete_Selected || type == CommandType.Operators_Write)
                         tWorker = new Thread(new ThreadStart(ReadCustomListSP));
@@ -2014,7 +2014,7 @@ namespace EleCasRegCom
                 {
                     toSend = bytes;
                     type = comType;
-                    if (type == CommandType.HeaderRead || type == CommandType.Operators_Read || type == CommandType.Cliche_Read || type == CommandType.ItemsReport || type == CommandType.DetailItemsReport || type == CommandType.GroupsReport || type == CommandType.StandReport || type == CommandType.OperatorRegister)
+                    if (type == CommandType.Items_Read || type == CommandType.Operators_Read || type == CommandType.Cliche_Read || type == CommandType.ItemsReport || type == CommandType.DetailItemsReport || type == CommandType.GroupsReport || type == CommandType.StandReport || type == CommandType.OperatorRegister)
                         tWorker = new Thread(new ThreadStart(ReadListSP));
                     else if (type == CommandType.Items_Read_Selected || type == CommandType.Items_Write_Selected || type == CommandType.Cliche_Write || type == CommandType.Items_Delete_Selected || type == CommandType.Operators_Write)
                         tWorker = new Thread(new ThreadStart(ReadCustomListSP));

@@ -146,4 +146,16 @@ namespace EleCasRegCom
         ECRMode, 
         PrinterMode
     }
+
+    public static class Enums
+    {
+        /// <summary>
+        /// ASCII control codes used in the line protocol's acknowledgement.
+        /// </summary>
+        public enum ASCII_CHARACTERS : byte
+        {
+            ACK = 0x06,
+            DC3 = 0x13
+        }
+    }
 }
