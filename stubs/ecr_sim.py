@@ -1,0 +1,65 @@
+#!/usr/bin/env python3
+"""Stand-in for the cash register on the other end of the serial cable.
+
+The register is a device we don't have. This program opens a pseudo-terminal, links it at a path that
+Mono's SerialPort.GetPortNames() lists (default /dev/ttyS90) and answers on it as the register does:
+the line protocol (models DP500, DP50D, MP55LD, MP55, DP50; line_register.py) or GP100
+(gp100_register.py). Its tables live in memory, seeded with a few records.
+
+    python3 stubs/ecr_sim.py [--link /dev/ttyS90] [--model DP500|DP50D|MP55LD|MP55|DP50|GP100]
+                             [--status-word 0x1B0]
+"""
+import argparse
+import os
+import select
+import sys
+import termios
+import tty
+
+
+def main():
+    parser = argparse.ArgumentParser(description=__doc__.splitlines()[0])
+    parser.add_argument('--link', default='/dev/ttyS90')
+    parser.add_argument('--model', default='DP500')
+    parser.add_argument('--status-word', default='0x1B0', help='GP100 device status word (>= 0x1B0: printer mode)')
+    args = parser.parse_args()
+
+    if args.model.upper() == 'GP100':
+        from gp100_register import GP100Register
+        register = GP100Register(int(args.status_word, 0))
+    else:
+        from line_register import LineRegister
+        register = LineRegister(args.model.upper())
+
+    master, slave = os.openpty()
+    tty.setraw(slave)
+    attrs = termios.tcgetattr(slave)
+    attrs[2] &= ~(termios.CRTSCTS | termios.IXON | termios.IXOFF)
+    termios.tcsetattr(slave, termios.TCSANOW, attrs)
+    if os.path.lexists(args.link):
+        os.unlink(args.link)
+    os.symlink(os.ttyname(slave), args.link)
+    print('ready ' + args.link, flush=True)
+    try:
+        while True:
+            ready, _, _ = select.select([master], [], [], 0.03)
+            if ready:
+                try:
+                    data = os.read(master, 4096)
+                except OSError:
+                    continue
+                reply = register.feed(data)
+            else:
+                reply = register.idle()
+            if reply:
+                os.write(master, reply)
+    except KeyboardInterrupt:
+        pass
+    finally:
+        if os.path.islink(args.link):
+            os.unlink(args.link)
+
+
+if __name__ == '__main__':
+    sys.path.insert(0, os.path.dirname(os.path.abspath(__file__)))
+    main()
