@@ -133,7 +133,10 @@ namespace EleCasRegCom
         DP500,
         MP55LD,
         DP50D,
-        GP100
+        GP100,
+        MP55,
+        DP50,
+        MEF7EJ_24
     }
 
     public delegate void ResponseCommandExecutedHandler(object sender, CommExeEventArgs e);

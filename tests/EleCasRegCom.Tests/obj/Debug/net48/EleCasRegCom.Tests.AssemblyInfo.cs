@@ -13,7 +13,7 @@ using System.Reflection;
 [assembly: System.Reflection.AssemblyCompanyAttribute("EleCasRegCom.Tests")]
 [assembly: System.Reflection.AssemblyConfigurationAttribute("Debug")]
 [assembly: System.Reflection.AssemblyFileVersionAttribute("1.0.0.0")]
-[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+c1c136b6a139f8bb3d36505f7f2b3361e1d66770")]
+[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+55c591fb2c0885f0392fbc1752f47c2bd74f5528")]
 [assembly: System.Reflection.AssemblyProductAttribute("EleCasRegCom.Tests")]
 [assembly: System.Reflection.AssemblyTitleAttribute("EleCasRegCom.Tests")]
 [assembly: System.Reflection.AssemblyVersionAttribute("1.0.0.0")]

@@ -1,0 +1,35 @@
+using System;
+using System.Reflection;
+
+namespace ECR.Tests
+{
+    /// <summary>
+    /// Reaches a screen's designer fields and handlers by name, as its own buttons do.
+    /// </summary>
+    public static class Ui
+    {
+        private const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+        public static T Get<T>(object target, string field)
+        {
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(field, All | BindingFlags.DeclaredOnly);
+                if (f != null)
+                    return (T)f.GetValue(target);
+            }
+            throw new MissingFieldException(target.GetType().Name, field);
+        }
+
+        public static object Call(object target, string method, params object[] args)
+        {
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                MethodInfo m = t.GetMethod(method, All | BindingFlags.DeclaredOnly);
+                if (m != null)
+                    return m.Invoke(target, args);
+            }
+            throw new MissingMethodException(target.GetType().Name, method);
+        }
+    }
+}
