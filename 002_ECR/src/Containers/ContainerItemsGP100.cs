@@ -9,6 +9,7 @@ using System.Globalization;
 using System.Threading;
 
 using EleCasRegCom;
+using GP100 = EleCasRegCom.GP100;
 
 namespace ECR.Containers
 {
@@ -56,7 +57,7 @@ namespace ECR.Containers
 
             label1.Text += ECR.Properties.Resources.sArtikli;
             // The internal code column is hidden by default and shown only in the CAS100EX mode.
-            if (Module.Instance.GPMode == GPMode.CAS100EX)//Restoran
+            if (Module.Instance.GPMode == GPMode.PrinterMode)//Restoran
                 dataGridView1.Columns[0].Visible = true;
 
             PrepareDataSources();
@@ -249,7 +250,7 @@ namespace ECR.Containers
                     if (frm.SelectedFormat == "GP100")
                     {
 
-                        if (DataExportImport.ImportFromXMLGP100(ref dataGridView1, ref label1, ECR.Properties.Resources.sArtikli, FileType.XML, openFileDialog1.FileName, numberFormat))
+                        if (DataExportImport.ImportFromXMLGP100(ref dataGridView1, ref label1, ECR.Properties.Resources.sArtikli, FileType.Items, openFileDialog1.FileName, numberFormat))
                         {
                             if (Module.Instance.ImportErrors.Count > 0)
                             {
@@ -266,9 +267,9 @@ namespace ECR.Containers
                     {
                         // The Gold choice switches the global encoding before import. The switch
                         // is not undone, so later reads convert names in the same way.
-                        Module.Instance.EncodingType = CodeType.GOLD;
+                        Module.Instance.EncodingType = CodeType.SerbianLatin;
 
-                        if (DataExportImport.ImportFromCSVGP100_OldGaleb(ref dataGridView1, ref label1, ECR.Properties.Resources.sArtikli, FileType.XML, openFileDialog1.FileName, numberFormat))
+                        if (DataExportImport.ImportFromCSVGP100_OldBrarilor(ref dataGridView1, ref label1, ECR.Properties.Resources.sArtikli, FileType.Items, openFileDialog1.FileName, numberFormat))
                         {
                             if (Module.Instance.ImportErrors.Count > 0)
                             {
@@ -283,7 +284,7 @@ namespace ECR.Containers
                     }
                     else if (frm.SelectedFormat == "GenSC")
                     {
-                        if (DataExportImport.ImportFromXMLGP100GenSC(ref dataGridView1, ref label1, ECR.Properties.Resources.sArtikli, FileType.XML, openFileDialog1.FileName, numberFormat))
+                        if (DataExportImport.ImportFromXMLGP100GenSC(ref dataGridView1, ref label1, ECR.Properties.Resources.sArtikli, FileType.Items, openFileDialog1.FileName, numberFormat))
                         {
                             if (Module.Instance.ImportErrors.Count > 0)
                             {
@@ -298,7 +299,7 @@ namespace ECR.Containers
                     }
                     if (frm.SelectedFormat == "HCPLC")
                     {
-                        if (DataExportImport.ImportFromXMLGP100HCPLC(ref dataGridView1, ref label1, ECR.Properties.Resources.sArtikli, FileType.XML, openFileDialog1.FileName, numberFormat))
+                        if (DataExportImport.ImportFromXMLGP100HCPLC(ref dataGridView1, ref label1, ECR.Properties.Resources.sArtikli, FileType.Items, openFileDialog1.FileName, numberFormat))
                         {
                             if (Module.Instance.ImportErrors.Count > 0)
                             {
@@ -343,7 +344,7 @@ namespace ECR.Containers
         /// </summary>
         private void dataGridView1_CellValidating(object sender, DataGridViewCellValidatingEventArgs e)
         {
-            if (Module.Instance.GPMode == GPMode.CAS100EX)
+            if (Module.Instance.GPMode == GPMode.PrinterMode)
             {
                 // The grid always ends with the empty new row, whose index is Rows.Count - 1. This
                 // test skips that row, so moving into it does not trigger validation and block the
@@ -681,7 +682,7 @@ namespace ECR.Containers
         /// </summary>
         private void dataGridView1_CellValidated(object sender, DataGridViewCellEventArgs e)
         {
-            if (Module.Instance.GPMode == GPMode.CAS100EX)
+            if (Module.Instance.GPMode == GPMode.PrinterMode)
             {
                 try
                 {
@@ -712,7 +713,7 @@ namespace ECR.Containers
         /// </summary>
         private void dataGridView1_RowsAdded(object sender, DataGridViewRowsAddedEventArgs e)
         {
-            if (Module.Instance.GPMode == GPMode.CAS100EX)
+            if (Module.Instance.GPMode == GPMode.PrinterMode)
             {
                 if (dataGridView1.Rows[e.RowIndex].Cells[2].Value != null && dataGridView1.Rows[e.RowIndex].Cells[2].Value.ToString() == "99999999999")
                     dataGridView1.Rows[e.RowIndex].ReadOnly = true;
@@ -748,7 +749,7 @@ namespace ECR.Containers
                         // The grid is cleared and the counter reset only after the command was
                         // accepted. If the send returns Error, the old rows stay visible. Rows
                         // arrive later through the response handlers on the communication thread.
-                        if (Module.Instance.CommunicationObject.SendReadNewSP(new byte[] { 2, 5, 19, 0, 0, 0, 0, 0, 24 }, CommandType.ReadAll) != Status.Error)
+                        if (Module.Instance.CommunicationObject.SendReadNewSP(new byte[] { 2, 5, 19, 0, 0, 0, 0, 0, 24 }, CommandType.Items_Read) != Status.ECRBusy)
                         {
                             articleCounter = 0;
                             dataGridView1.Rows.Clear();
@@ -804,7 +805,7 @@ namespace ECR.Containers
                             label1.Text = ECR.Properties.Resources.sArtikli + " -> " + ECR.Properties.Resources.sCitanje;
                             // Matching is done when the response arrives: rows whose barcode
                             // matches are updated in place and no rows are added.
-                            if (Module.Instance.CommunicationObject.SendReadNewSP(new byte[] { 10 }, CommandType.ReadCustomList) != Status.Error)
+                            if (Module.Instance.CommunicationObject.SendReadNewSP(new byte[] { 10 }, CommandType.Items_Read_Selected) != Status.ECRBusy)
                             {
                                 button9.Visible = true;
                             }
@@ -847,7 +848,7 @@ namespace ECR.Containers
                             // 99999999999, or when it has no barcode but has an internal code.
                             // "-1" in either cell counts as empty. A row with neither value is
                             // skipped without a message.
-                            if (Module.Instance.GPMode == GPMode.CAS100EX)//restoran
+                            if (Module.Instance.GPMode == GPMode.PrinterMode)//restoran
                             {
                                 string interCode = dataGridView1.Rows[i].Cells[0].Value == null || dataGridView1.Rows[i].Cells[0].Value.ToString() == "-1" ? "" : dataGridView1.Rows[i].Cells[0].Value.ToString();
 
@@ -968,7 +969,7 @@ namespace ECR.Containers
                         {
                             // The label and the cancel button are updated only when the command
                             // was accepted. Progress is then counted in the response handlers.
-                            if (Module.Instance.CommunicationObject.SendReadNewSP(new byte[] { 10 }, CommandType.WriteCustomeList) != Status.Error)
+                            if (Module.Instance.CommunicationObject.SendReadNewSP(new byte[] { 10 }, CommandType.Items_Write_Selected) != Status.ECRBusy)
                             {
                                 Module.Instance.LastLabelText = ECR.Properties.Resources.sArtikli;
                                 label1.Text = ECR.Properties.Resources.sArtikli + " -> " + ECR.Properties.Resources.sUpis;
@@ -1015,7 +1016,7 @@ namespace ECR.Containers
                         {
                             // Same send rule as in WriteAll: a barcode other than 99999999999, or,
                             // when the barcode is empty, an internal code.
-                            if (Module.Instance.GPMode == GPMode.CAS100EX)//restoran
+                            if (Module.Instance.GPMode == GPMode.PrinterMode)//restoran
                             {
                                 string interCode = dataGridView1.SelectedRows[i].Cells[0].Value == null || dataGridView1.SelectedRows[i].Cells[0].Value.ToString() == "-1" ? "" : dataGridView1.SelectedRows[i].Cells[0].Value.ToString();
 
@@ -1124,7 +1125,7 @@ namespace ECR.Containers
 
                         if (Module.Instance.CustomList.Count > 0)
                         {
-                            if (Module.Instance.CommunicationObject.SendReadNewSP(new byte[] { 10 }, CommandType.WriteCustomeList) != Status.Error)
+                            if (Module.Instance.CommunicationObject.SendReadNewSP(new byte[] { 10 }, CommandType.Items_Write_Selected) != Status.ECRBusy)
                             {
                                 Module.Instance.LastLabelText = ECR.Properties.Resources.sArtikli;
                                 label1.Text = ECR.Properties.Resources.sArtikli + " -> " + ECR.Properties.Resources.sUpis;
@@ -1162,7 +1163,7 @@ namespace ECR.Containers
         {
             if (Module.Instance.SerialPort.IsOpen)
             {
-                if (Module.Instance.ECRModel == ECRModel.X_200 || Module.Instance.ECRModel == ECRModel.PT_5200 || Module.Instance.ECRModel == ECRModel.PT_5260 || Module.Instance.ECRModel == ECRModel.GP50 || Module.Instance.ECRModel == ECRModel.ECR330)
+                if (Module.Instance.ECRModel == ECRModel.DP500 || Module.Instance.ECRModel == ECRModel.DP50D || Module.Instance.ECRModel == ECRModel.MP55LD || Module.Instance.ECRModel == ECRModel.MP55 || Module.Instance.ECRModel == ECRModel.DP50)
                 {
                     this.Cursor = Cursors.WaitCursor;
                     try
@@ -1195,7 +1196,7 @@ namespace ECR.Containers
                         if (Module.Instance.CustomList.Count > 0)
                         {
                             System.Threading.Thread.Sleep(500);
-                            if (Module.Instance.CommunicationObject.SendReadSP(new byte[] { 10 }, CommandType.SelectedDelete) != Status.Error)
+                            if (Module.Instance.CommunicationObject.SendReadSP(new byte[] { 10 }, CommandType.Items_Delete_Selected) != Status.ECRBusy)
                             {
                                 Module.Instance.LastLabelText = ECR.Properties.Resources.sArtikli;
                                 label1.Text = ECR.Properties.Resources.sArtikli + " -> " + ECR.Properties.Resources.sBrisanje;
@@ -1239,7 +1240,7 @@ namespace ECR.Containers
 
                         label1.Text = ECR.Properties.Resources.sArtikli + " -> " + ECR.Properties.Resources.sBrisanje;
 
-                        if (Module.Instance.CommunicationObject.SendReadNewSP(GP100.CommandBytes.DELETE_ALL_PLU, CommandType.DeleteAll) != Status.Error)
+                        if (Module.Instance.CommunicationObject.SendReadNewSP(GP100.CommandBytes.DELETE_ALL_PLU, CommandType.Items_Delete) != Status.ECRBusy)
                         {
                             articleCounter = 0;
                             dataGridView1.Rows.Clear();
@@ -1296,7 +1297,7 @@ namespace ECR.Containers
                         {
 
                             label1.Text = ECR.Properties.Resources.sArtikli + " -> " + ECR.Properties.Resources.sBrisanje;
-                            if (Module.Instance.CommunicationObject.SendReadNewSP(new byte[] { 10 }, CommandType.SelectedDelete) != Status.Error)
+                            if (Module.Instance.CommunicationObject.SendReadNewSP(new byte[] { 10 }, CommandType.Items_Delete_Selected) != Status.ECRBusy)
                             {
                                 Module.Instance.LastLabelText = ECR.Properties.Resources.sArtikli;
                                 button9.Visible = true;
@@ -1331,7 +1332,7 @@ namespace ECR.Containers
             // These handlers are raised outside the UI thread, so every control change goes
             // through Invoke. If the form's handle is gone, Invoke throws
             // InvalidOperationException; it is swallowed and the update is dropped.
-            if (e.CommandType == CommandType.ReadAll)
+            if (e.CommandType == CommandType.Items_Read)
             {
                 try
                 {
@@ -1346,7 +1347,7 @@ namespace ECR.Containers
                 }
                 catch (InvalidOperationException ex) { }
             }
-            else if (e.CommandType == CommandType.ReadCustomList)
+            else if (e.CommandType == CommandType.Items_Read_Selected)
             {
                 try
                 {
@@ -1360,7 +1361,7 @@ namespace ECR.Containers
                 }
                 catch (InvalidOperationException ex) { }
             }
-            else if (e.CommandType == CommandType.WriteCustomeList || e.CommandType == CommandType.WriteAll)
+            else if (e.CommandType == CommandType.Items_Write_Selected || e.CommandType == CommandType.Items_Write)
             {
                 try
                 {
@@ -1372,7 +1373,7 @@ namespace ECR.Containers
                 }
                 catch (InvalidOperationException ex) { }
             }
-            else if (e.CommandType == CommandType.SelectedDelete)
+            else if (e.CommandType == CommandType.Items_Delete_Selected)
             {
                 try
                 {
@@ -1385,7 +1386,7 @@ namespace ECR.Containers
                 }
                 catch (InvalidOperationException ex) { }
             }
-            else if (e.CommandType == CommandType.DeleteAll)
+            else if (e.CommandType == CommandType.Items_Delete)
             {
                 try
                 {
@@ -1425,7 +1426,7 @@ namespace ECR.Containers
           /// </summary>
           protected override void CommunicationObject_ResponseCommandExecuted(object sender, CommExeEventArgs e)
         {
-            if (e.CommandType == CommandType.ReadAll)
+            if (e.CommandType == CommandType.Items_Read)
             {
                 try
                 {
@@ -1449,7 +1450,7 @@ namespace ECR.Containers
           /// </summary>
           protected override void CommunicationObject_ResponseListRecived(object sender, RRListEventArgs e)
           {
-              if (e.CommandType == CommandType.ReadAll)
+              if (e.CommandType == CommandType.Items_Read)
               {
                   try
                   {
@@ -1457,7 +1458,7 @@ namespace ECR.Containers
                       {
                           button9.Visible = false;
                       
-                          if (e.CommandStatus == Status.Ok)
+                          if (e.CommandStatus == Status.Success)
                           {
                               foreach (byte[] recievedBytes in e.RecievedBytes)
                               {
@@ -1486,11 +1487,11 @@ namespace ECR.Containers
                                           // EncodingType. Importing a Gold file sets that type
                                           // globally, so it stays in force for later reads as
                                           // well.
-                                          if (Module.Instance.EncodingType == CodeType.ASCII)
-                                              itemName = HARCodeTable.EncodeToType(sArr[2], CodeType.ASCII);
+                                          if (Module.Instance.EncodingType == CodeType.SerbianCyrillic)
+                                              itemName = HARCodeTable.EncodeToType(sArr[2], CodeType.SerbianCyrillic);
 
-                                          else if (Module.Instance.EncodingType == CodeType.GOLD)
-                                              itemName = HARCodeTable.EncodeToType(sArr[2], CodeType.GOLD);
+                                          else if (Module.Instance.EncodingType == CodeType.SerbianLatin)
+                                              itemName = HARCodeTable.EncodeToType(sArr[2], CodeType.SerbianLatin);
 
                                           dataGridView1.Rows.Add(new object[] { sArr[1], itemName, barcode, sArr[4], price, vat, sArr[7], sArr[8] });
                                       }
@@ -1522,13 +1523,13 @@ namespace ECR.Containers
           {
 
               // After Reading From ECR
-              if (e.CommandType == CommandType.ReadAll)
+              if (e.CommandType == CommandType.Items_Read)
               {
                   try
                   {
                       this.Invoke((MethodInvoker)(() =>
                       {
-                          if (e.CommandStatus == Status.Ok)
+                          if (e.CommandStatus == Status.Success)
                           {
                               foreach (string str in e.RecievedStrings)
                               {
@@ -1537,7 +1538,7 @@ namespace ECR.Containers
                                   // A valid read record has 6 fields, or 7 in CAS100EX, where
                                   // field 6 is the internal code. The first record of any other
                                   // length is logged, reported and stops the loop.
-                                  if (sArr.Length == 6 || (sArr.Length == 7 && Module.Instance.GPMode == GPMode.CAS100EX))//restoran
+                                  if (sArr.Length == 6 || (sArr.Length == 7 && Module.Instance.GPMode == GPMode.PrinterMode))//restoran
 				  			      {
 
                                       articleCounter++;
@@ -1545,7 +1546,7 @@ namespace ECR.Containers
 
                                       string FormatedPrice = Module.Instance.FormatPrice(sArr[2], numberFormat,false);
 
-                                      if (Module.Instance.GPMode == GPMode.CAS100EX)//restoran
+                                      if (Module.Instance.GPMode == GPMode.PrinterMode)//restoran
                                       {
                                           // "-1" from the register means no value and is shown as
                                           // an empty cell. The barcode is converted by EANChecker
@@ -1648,7 +1649,7 @@ namespace ECR.Containers
                   }
                   catch (InvalidOperationException ex) { }
               }
-              else if (e.CommandType == CommandType.ReadCustomList)
+              else if (e.CommandType == CommandType.Items_Read_Selected)
               {
                   // After a selected read, each record updates the first grid row with the same
                   // key and then stops searching. A record that matches no row is counted but not
@@ -1669,7 +1670,7 @@ namespace ECR.Containers
 
                                   for (int i = 0; i < dataGridView1.Rows.Count - 1; i++)
                                   {
-                                      if (Module.Instance.GPMode == GPMode.CAS100EX)//restoran
+                                      if (Module.Instance.GPMode == GPMode.PrinterMode)//restoran
                                       {
                                           string interCode = sArr[6] == "-1" ? "" : sArr[6];
                                           string barcode = sArr[0] == "-1" ? "" : sArr[0];
@@ -1797,7 +1798,7 @@ namespace ECR.Containers
                       }));
               }
               //Za Brisanje
-              else if (e.CommandType == CommandType.SelectedDelete)
+              else if (e.CommandType == CommandType.Items_Delete_Selected)
               {
                   this.Invoke((MethodInvoker)(() =>
                       {
@@ -1842,7 +1843,7 @@ namespace ECR.Containers
                           button9.Visible = false;
                       }));
               }
-              else if (e.CommandType == CommandType.WriteAll || e.CommandType == CommandType.WriteCustomeList)
+              else if (e.CommandType == CommandType.Items_Write || e.CommandType == CommandType.Items_Write_Selected)
               {
                   // Write replies are handled on the calling thread, and only the label updates
                   // are marshalled. "ERROR" or "FiscalDay" stops the loop after a message.
@@ -1894,7 +1895,7 @@ namespace ECR.Containers
                       button9.Visible = false;
                   }));
               }
-              else if (e.CommandType == CommandType.DeleteAll)
+              else if (e.CommandType == CommandType.Items_Delete)
               {
                   // Same handling as for writes: "ERROR" or "FiscalDay" stops the loop with a
                   // message, and each other record refreshes the count. An empty reply list leaves
@@ -1948,7 +1949,7 @@ namespace ECR.Containers
         /// </summary>
         private void dataGridView1_DefaultValuesNeeded(object sender, DataGridViewRowEventArgs e)
         {
-            if (Module.Instance.GPMode == GPMode.CAS100EX)
+            if (Module.Instance.GPMode == GPMode.PrinterMode)
             {
                 e.Row.Cells[4].Value = Module.Instance.DefaultVAT;
                 e.Row.Cells[5].Value = "0";
