@@ -13,7 +13,7 @@ using System.Reflection;
 [assembly: System.Reflection.AssemblyCompanyAttribute("EleCasRegCom")]
 [assembly: System.Reflection.AssemblyConfigurationAttribute("Debug")]
 [assembly: System.Reflection.AssemblyFileVersionAttribute("1.0.0.0")]
-[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+55c591fb2c0885f0392fbc1752f47c2bd74f5528")]
+[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+14621dc449b1fb34d75ef6381c0927f5bce4fc7c")]
 [assembly: System.Reflection.AssemblyProductAttribute("EleCasRegCom")]
 [assembly: System.Reflection.AssemblyTitleAttribute("EleCasRegCom")]
 [assembly: System.Reflection.AssemblyVersionAttribute("1.0.0.0")]
