@@ -1187,7 +1187,7 @@ namespace EleCasRegCom
 
                                         long tPLU = BitConverter.ToInt64(_tPLUBytes, 0);
 
-                                        SellingItem currentSelling = new SellingItem(billNumber.ToString(), tPLU.ToString(), BitConverter.ToInt32(quantityBytes, 0), BitConverter.ToInt32(priceBytes, 0), _tar.ToString(), _3valTar.ToString());
+                                        SellingItem currentSelling = new SellingItem(billNumber.ToString(), tPLU.ToString(), BitConverter.ToInt32(priceBytes, 0), BitConverter.ToInt32(quantityBytes, 0), _tar.ToString(), _3valTar.ToString());
                                         if (opCode == 0x05) //storno
                                             currentSelling.IsStorno = true;
 
