@@ -8,6 +8,8 @@ using System.Windows.Forms;
 using ECR.Containers;
 using System.Reflection;
 using System.IO;
+using Module = EleCasRegCom.Module;
+using GP100 = EleCasRegCom.GP100;
 
 namespace ECR
 {
@@ -135,7 +137,7 @@ namespace ECR
             Module.Instance.SerialPort.StopBits = Module.Instance.StopBits;
             Module.Instance.SerialPort.DataBits = Module.Instance.DataBits;
             Module.Instance.SerialPort.Parity = Module.Instance.Parity;
-            Module.Instance.Handshake = Module.Instance.Handshake;
+            Module.Instance.SerialPort.Handshake = Module.Instance.Handshake;
             Module.Instance.SerialPort.ReadTimeout = Module.Instance.SerialPortReadTimeout;
             // Open throws if the port is busy or missing, and that exception is not caught here.
             Module.Instance.SerialPort.Open();
@@ -162,7 +164,7 @@ namespace ECR
                     // GP100 needs no register number prefix. It sends its own connection test and
                     // then uses its own init.
                     EventLogger.WriteInfoToFile("Init pomocu: " + Encoding.ASCII.GetString(GP100.CommandBytes.TEST_CONNECTION), true);
-                    if (Module.Instance.SerialPort.Write(GP100.CommandBytes.TEST_CONNECTION) == Status.Ok)
+                    if (Module.Instance.SerialPort.Write(GP100.CommandBytes.TEST_CONNECTION) == Status.Success)
                     {
                         // If init fails, the port is closed, so that the next Connect click starts
                         // again from a closed port.
@@ -203,7 +205,7 @@ namespace ECR
                         Module.Instance.InitECR[5] = c2;
                         Array.Copy(Commands.SenderCommand, 0, Module.Instance.InitECR, 6, Commands.SenderCommand.Length);
                         EventLogger.WriteInfoToFile("Init pomocu: " + System.Text.Encoding.ASCII.GetString(Module.Instance.InitECR) + " c1:" + c1.ToString() + " c2:" + c2.ToString(), true);
-                        if (Module.Instance.SerialPort.Write(Module.Instance.InitECR) == Status.Ok)
+                        if (Module.Instance.SerialPort.Write(Module.Instance.InitECR) == Status.Success)
                         {
 
                             if (Commands.InitializeECR() == false)
@@ -258,7 +260,7 @@ namespace ECR
                         Module.Instance.InitECR[5] = c2;
                         Array.Copy(Commands.SenderCommand, 0, Module.Instance.InitECR, 6, Commands.SenderCommand.Length);
 
-                        if (Module.Instance.SerialPort.Write(Module.Instance.InitECR) == Status.Ok)
+                        if (Module.Instance.SerialPort.Write(Module.Instance.InitECR) == Status.Success)
                         {
 
                             if (Commands.InitializeECR() == false)
@@ -330,9 +332,9 @@ namespace ECR
                 // A value of at least 0x1b0 selects GP100 mode, and anything below it selects GP10
                 // mode. For example, bytes B0 01 give 0x01B0, which means GP100.
                 if (conv_data1 >= 0x1b0)
-                    Module.Instance.GPMode = GPMode.GP100;
+                    Module.Instance.GPMode = GPMode.PrinterMode;
                 else
-                    Module.Instance.GPMode = GPMode.GP10;
+                    Module.Instance.GPMode = GPMode.ECRMode;
             }
         }
 
@@ -396,10 +398,10 @@ namespace ECR
             // script before it is compared with the switch labels below, so the recoding step must
             // stay ahead of the switch.
             string codePage = ibfmdata[2];
-            if (Module.Instance.EncodingType == CodeType.ByMakeEduSerCyr)
-                codePage = HARCodeTable.EncodeToType(ibfmdata[2], CodeType.ByMakeEduSerCyr);
-            else if (Module.Instance.EncodingType == CodeType.ByMacEduSerLat)
-                codePage = HARCodeTable.EncodeToType(ibfmdata[2], CodeType.ByMacEduSerLat);
+            if (Module.Instance.EncodingType == CodeType.SerbianCyrillic)
+                codePage = HARCodeTable.EncodeToType(ibfmdata[2], CodeType.SerbianCyrillic);
+            else if (Module.Instance.EncodingType == CodeType.SerbianLatin)
+                codePage = HARCodeTable.EncodeToType(ibfmdata[2], CodeType.SerbianLatin);
 
             string ibfmpibval;
 
@@ -436,7 +438,7 @@ namespace ECR
                     Module.Instance.ECRModel = ECRModel.DP50D;
                     break;
                 case "АЗ":
-                    Module.Instance.ECRModel = ECRModel.MP55D;
+                    Module.Instance.ECRModel = ECRModel.MP55LD;
                     break;
                 // An unknown code falls back on the fiscal flag. The flag is set only when the PIB
                 // is not 9 characters long and the number field reads "000000".
@@ -475,7 +477,7 @@ namespace ECR
                         Module.Instance.ECRModel = ECRModel.DP50D;
                         break;
                     case "MP55LD":
-                        Module.Instance.ECRModel = ECRModel.MP55D;
+                        Module.Instance.ECRModel = ECRModel.MP55LD;
                         break;
                     case "GP100":
                         Module.Instance.ECRModel = ECRModel.GP100;
@@ -485,21 +487,21 @@ namespace ECR
                         break;
                 }
 
-                Module.Instance.DefaultVAT = registyEditor.ReadSettings(RegistryKeyName.DefaultVAT).ToString();
-                Module.Instance.ECRNumber = registyEditor.ReadSettings(RegistryKeyName.ECRNumber).ToString();
+                Module.Instance.DefaultVAT = registyEditor.ReadSettings(RegistryKeyName.VAT).ToString();
+                Module.Instance.ECRNumber = registyEditor.ReadSettings(RegistryKeyName.NumECR).ToString();
                 // Convert.ToInt32 throws on non-numeric text. The outer catch then shows the
                 // registry error and returns false.
-                Module.Instance.SleepPeriod = Convert.ToInt32(registyEditor.ReadSettings(RegistryKeyName.ReadLoopSleepPeriod));
+                Module.Instance.SleepPeriod = Convert.ToInt32(registyEditor.ReadSettings(RegistryKeyName.SleepPeriod));
                 Module.Instance.ReadLoopWaitPeriod = Convert.ToInt32(registyEditor.ReadSettings(RegistryKeyName.ReadLoopWaitPeriod));
-                Module.Instance.PortName = registyEditor.ReadSettings(RegistryKeyName.COMPort);
+                Module.Instance.PortName = registyEditor.ReadSettings(RegistryKeyName.PortName);
 
-                if (registyEditor.ReadSettings(RegistryKeyName.CodePageSerial) == "SerCyr")
-                    Module.Instance.EncodingType = CodeType.ByMakeEduSerCyr;
+                if (registyEditor.ReadSettings(RegistryKeyName.Lang) == "SerCyr")
+                    Module.Instance.EncodingType = CodeType.SerbianCyrillic;
                 else
-                    Module.Instance.EncodingType = CodeType.ByMacEduSerLat;
+                    Module.Instance.EncodingType = CodeType.SerbianLatin;
 
 
-                if (registyEditor.ReadSettings(RegistryKeyName.LoggingEnabled) == "1")
+                if (registyEditor.ReadSettings(RegistryKeyName.Log) == "1")
                     Module.Instance.LoggingEnabled = true;
                 else
                     Module.Instance.LoggingEnabled = false;
@@ -543,7 +545,7 @@ namespace ECR
                 // These timeouts are fixed values and are not read from the registry.
                 Module.Instance.ReadLoopTimeout = 500;
                 Module.Instance.SerialPortReadTimeout = 200;
-                if (registyEditor.ReadSettings(RegistryKeyName.ShowErrorDuringRead) == "0")
+                if (registyEditor.ReadSettings(RegistryKeyName.StatusVisible) == "0")
                     Module.Instance.StatusErrorsVisible = false;
                 else
                     Module.Instance.StatusErrorsVisible = true;
