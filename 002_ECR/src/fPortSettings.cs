@@ -210,7 +210,7 @@ namespace ECR
             // 
             this.AcceptButton = this.btnSave;
             this.CancelButton = this.btnCancel;
-            this.ClientSize = new System.Drawing.Size(400, 470);
+            this.ClientSize = new System.Drawing.Size(400, 420);
             this.Controls.Add(this.tableLayoutPanel1);
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;
