@@ -19,5 +19,30 @@ namespace EleCasRegCom.Tests
                 Assert.Equal(frame, crc.BuildCRC(body));
             }
         }
+
+        [Fact]
+        public void Gp100SumMatchesCommandBytes()
+        {
+            foreach (var field in typeof(EleCasRegCom.GP100.CommandBytes).GetFields())
+            {
+                var frame = (byte[])field.GetValue(null);
+                Assert.True(CRCalculator.CheckGp100CRC(frame), field.Name);
+                // Communication sums while byte 0 and the last two are still 0.
+                var blank = (byte[])frame.Clone();
+                blank[0] = 0; blank[frame.Length - 2] = 0; blank[frame.Length - 1] = 0;
+                Assert.Equal(new[] { frame[frame.Length - 2], frame[frame.Length - 1] }, CRCalculator.GetGP100CRC(blank));
+            }
+        }
+
+        [Fact]
+        public void CorruptedFramesAreRefused()
+        {
+            var line = (byte[])Commands.ReadConfiguration.Clone();
+            line[2] ^= 0x01;
+            Assert.False(new CRCalculator(CRCalculator.CRCType.CRC_16).CheckCRC(line));
+            var gp = (byte[])EleCasRegCom.GP100.CommandBytes.TIME_READ.Clone();
+            gp[2] ^= 0x01;
+            Assert.False(CRCalculator.CheckGp100CRC(gp));
+        }
     }
 }

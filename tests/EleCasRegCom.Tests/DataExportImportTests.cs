@@ -1,0 +1,42 @@
+using System.Globalization;
+using System.IO;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+namespace EleCasRegCom.Tests
+{
+    public class DataExportImportTests
+    {
+        [Fact]
+        public void ItemsCsvExportAndImportBack()
+        {
+            Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+            Module.Instance.EncodingType = CodeType.SerbianLatin;
+            string path = Path.GetTempFileName();
+            var grid = new DataGridView();
+            foreach (var name in new[] { "PLU", "Naziv", "PDV", "Barkod", "Cena", "TipCene", "Stopa", "Grupa" })
+                grid.Columns.Add(name, name);
+            grid.Rows.Add("1", "Čaj", "2", "", "45.5", "0", "1", "3");
+            grid.Rows.Add("2", "Hleb", "1", "12345670", "60", "1", "0", "99");
+
+            Assert.True(DataExportImport.ExportToCSV(ref grid, path));
+            // Code page 1250, the grid's new-row line left out.
+            Assert.Equal(new[] { "PLU;Naziv;PDV;Barkod;Cena;TipCene;Stopa;Grupa", "1;Čaj;2;;45.5;0;1;3", "2;Hleb;1;12345670;60;1;0;99" },
+                File.ReadAllLines(path, Encoding.GetEncoding(1250)));
+
+            var back = new DataGridView();
+            foreach (DataGridViewColumn c in grid.Columns)
+                back.Columns.Add(c.Name, c.Name);
+            var label = new Label();
+            Assert.True(DataExportImport.ImportFromCSV(ref back, ref label, "Artikli", FileType.Items, path));
+            Assert.Equal(3, back.Rows.Count);
+            Assert.Equal("ČAJ", back.Rows[0].Cells[1].Value);
+            Assert.Equal("45.50", back.Rows[0].Cells[4].Value);
+            Assert.Equal("12345670", back.Rows[1].Cells[3].Value);
+            Assert.Equal("60.00", back.Rows[1].Cells[4].Value);
+            File.Delete(path);
+        }
+    }
+}
