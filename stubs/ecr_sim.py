@@ -7,11 +7,15 @@ the line protocol (models DP500, DP50D, MP55LD, MP55, DP50; line_register.py) or
 (gp100_register.py). Its tables live in memory, seeded with a few records.
 
     python3 stubs/ecr_sim.py [--link /dev/ttyS90] [--model DP500|DP50D|MP55LD|MP55|DP50|GP100]
-                             [--status-word 0x1B0]
+                             [--status-word 0x1B0] [--bad-check R2]
+
+--bad-check answers one command (line protocol: its letters, e.g. R2) with a wrong check, for the
+tests of the host's check. SIGTERM ends the program like Ctrl+C: the link is removed.
 """
 import argparse
 import os
 import select
+import signal
 import sys
 import termios
 import tty
@@ -22,7 +26,9 @@ def main():
     parser.add_argument('--link', default='/dev/ttyS90')
     parser.add_argument('--model', default='DP500')
     parser.add_argument('--status-word', default='0x1B0', help='GP100 device status word (>= 0x1B0: printer mode)')
+    parser.add_argument('--bad-check', help='answer this command with a wrong check (tests)')
     args = parser.parse_args()
+    signal.signal(signal.SIGTERM, signal.default_int_handler)
 
     if args.model.upper() == 'GP100':
         from gp100_register import GP100Register
@@ -30,6 +36,7 @@ def main():
     else:
         from line_register import LineRegister
         register = LineRegister(args.model.upper())
+    register.bad_check = args.bad_check
 
     master, slave = os.openpty()
     tty.setraw(slave)
