@@ -1,0 +1,86 @@
+using System.Reflection;
+using System.Text;
+using Shared;
+using Xunit;
+
+namespace EleCasRegCom.Tests
+{
+    /// <summary>
+    /// The line protocol against the simulated register (stubs/), through the library as the
+    /// program uses it.
+    /// </summary>
+    public class LineProtocolTests
+    {
+        private static string Field(string reply, int index)
+        {
+            return reply.Split(';')[index];
+        }
+
+        private static string Send(byte[] command)
+        {
+            byte[] request = new byte[Module.Instance.InitECR.Length + command.Length];
+            Module.Instance.InitECR.CopyTo(request, 0);
+            command.CopyTo(request, Module.Instance.InitECR.Length);
+            return Module.Instance.CommunicationObject.SendBasicSP(request);
+        }
+
+        private static RRListEventArgs ReadOperators()
+        {
+            RRListEventArgs result = null;
+            ResponseListRecievedHandler handler = (sender, e) => result = e;
+            Communication communication = Module.Instance.CommunicationObject;
+            communication.ResponseListRecived += handler;
+            try
+            {
+                Assert.Equal(Status.Success, communication.SendReadSP(new byte[] { 10 }, CommandType.Operators_Read));
+                Assert.True(Wait.Until(() => result != null));
+            }
+            finally
+            {
+                communication.ResponseListRecived -= handler;
+            }
+            Assert.Equal(CommandType.Operators_Read, result.CommandType);
+            return result;
+        }
+
+        [Fact]
+        public void ConnectsAndReadsTheIdentity()
+        {
+            using (SimulatedRegister register = new SimulatedRegister("DP500"))
+            {
+                RegisterPort.Open(register);
+                Assert.Equal(Status.Success, Module.Instance.SerialPort.Write(Module.Instance.InitECR));
+                Assert.True(Commands.InitializeECR());
+                Assert.Equal("`d", Field(Send(Commands.ibfmChar), 2));
+                Assert.Equal("101234567", Field(Send(Commands.pib), 2));
+            }
+        }
+
+        [Fact]
+        public void ReadsTheThirtyOperators()
+        {
+            using (SimulatedRegister register = new SimulatedRegister("DP50D"))
+            {
+                RegisterPort.OpenConnected(register);
+                RRListEventArgs result = ReadOperators();
+                Assert.Equal(Status.Success, result.CommandStatus);
+                Assert.Equal(30, result.RecievedBytes.Count);
+                Assert.Equal("JELENA", Field(Encoding.ASCII.GetString(result.RecievedBytes[1]), 2));
+            }
+        }
+
+        [Fact]
+        public void RefusesAReplyWithAWrongCheck()
+        {
+            using (SimulatedRegister register = new SimulatedRegister("DP500", "--bad-check", "R2"))
+            {
+                RegisterPort.OpenConnected(register);
+                MessageBoxes.Clear();
+                Assert.Empty(ReadOperators().RecievedBytes);
+                string badCheck = (string)typeof(Communication).Assembly.GetType("EleCasRegCom.Properties.Resources")
+                    .GetProperty("sGreskaCRC", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+                Assert.Equal(new[] { badCheck }, MessageBoxes.Shown);
+            }
+        }
+    }
+}
