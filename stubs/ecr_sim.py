@@ -10,7 +10,8 @@ the line protocol (models DP500, DP50D, MP55LD, MP55, DP50; line_register.py) or
                              [--status-word 0x1B0] [--bad-check R2]
 
 --bad-check answers one command (line protocol: its letters, e.g. R2) with a wrong check, for the
-tests of the host's check. SIGTERM ends the program like Ctrl+C: the link is removed.
+tests of the host's check. SIGTERM ends the program like Ctrl+C, and so does the end of the process
+that started it: the link is removed.
 """
 import argparse
 import os
@@ -47,8 +48,9 @@ def main():
         os.unlink(args.link)
     os.symlink(os.ttyname(slave), args.link)
     print('ready ' + args.link, flush=True)
+    parent = os.getppid()
     try:
-        while True:
+        while os.getppid() == parent:
             ready, _, _ = select.select([master], [], [], 0.03)
             if ready:
                 try:
