@@ -133,7 +133,7 @@ namespace ECR.Containers
                     catch (Exception ex)
                     {
                         Cursor = Cursors.Default;
-                        MessageBox.Show(ECR.Properties.Resources.sUpisNeUspesan + ex.Message, ECR.Properties.Resources.sGreska, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        MessageBox.Show(ECR.Properties.Resources.sUpisNeUspesan + " " + ex.Message, ECR.Properties.Resources.sGreska, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     }
                     Cursor = Cursors.Default;
                 }
