@@ -1,12 +1,12 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Resources;
 using System.Windows.Forms;
 using ECR.Containers;
 using EleCasRegCom;
 using Shared;
 using Xunit;
+using R = ECR.Properties.Resources;
 
 namespace ECR.Tests
 {
@@ -17,13 +17,6 @@ namespace ECR.Tests
     /// </summary>
     public class GP100TablesTests
     {
-        private static readonly ResourceManager Resources = new ResourceManager("ECR.Properties.Resources", typeof(ContainerBase).Assembly);
-
-        private static string S(string name)
-        {
-            return Resources.GetString(name);
-        }
-
         private static T Open<T>(SimulatedRegister register) where T : ContainerBase, new()
         {
             RegisterPort.OpenConnected(register);
@@ -66,7 +59,7 @@ namespace ECR.Tests
             using (SimulatedRegister register = new SimulatedRegister("GP100"))
             using (ContainerCashiers screen = Open<ContainerCashiers>(register))
             {
-                Run(screen, "readArticlesToolStripMenuItem", S("sCitanjeUspesno"));
+                Run(screen, "readArticlesToolStripMenuItem", R.sCitanjeUspesno);
                 DataGridView grid = Grid(screen);
                 Assert.Equal(11, grid.Rows.Count);      // ten and the new-row line
                 Assert.Equal("1;PERA;1", Cells(grid.Rows[0]));
@@ -81,12 +74,12 @@ namespace ECR.Tests
             using (SimulatedRegister register = new SimulatedRegister("GP100"))
             using (ContainerCashiers screen = Open<ContainerCashiers>(register))
             {
-                Run(screen, "readArticlesToolStripMenuItem", S("sCitanjeUspesno"));
+                Run(screen, "readArticlesToolStripMenuItem", R.sCitanjeUspesno);
                 Grid(screen).Rows[1].Cells[1].Value = "JOVA";
                 Grid(screen).Rows[1].Cells[2].Value = "4";
-                Run(screen, "writeArticlesToolStripMenuItem", S("sUpisUspesan"));
-                Assert.Contains(S("sUpisOperatera"), MessageBoxes.Shown);
-                Run(screen, "readArticlesToolStripMenuItem", S("sCitanjeUspesno"));
+                Run(screen, "writeArticlesToolStripMenuItem", R.sUpisUspesan);
+                Assert.Contains(R.sUpisOperatera, MessageBoxes.Shown);
+                Run(screen, "readArticlesToolStripMenuItem", R.sCitanjeUspesno);
                 Assert.Equal("2;JOVA;4", Cells(Grid(screen).Rows[1]));
                 Assert.Equal("NN;;0", Cells(Grid(screen).Rows[9]));
             }
@@ -101,7 +94,7 @@ namespace ECR.Tests
                 using (SimulatedRegister register = new SimulatedRegister("GP100"))
                 using (ContainerCashiers screen = Open<ContainerCashiers>(register))
                 {
-                    Run(screen, "readArticlesToolStripMenuItem", S("sCitanjeUspesno"));
+                    Run(screen, "readArticlesToolStripMenuItem", R.sCitanjeUspesno);
                     FileDialogs.Answer(file, () => Ui.Get<Button>(screen, "button8").PerformClick());
                     string[] lines = File.ReadAllLines(file);
                     Assert.Equal(new[] { "CashierNumber;CashierName;CashierLevel", "1;PERA;1" }, new[] { lines[0], lines[1] });
@@ -109,7 +102,7 @@ namespace ECR.Tests
 
                     File.WriteAllLines(file, new[] { "CashierNumber;CashierName;CashierLevel", "4;LAZA;2", "5;STEVA;1" });
                     FileDialogs.Answer(file, () => Ui.Get<Button>(screen, "button7").PerformClick());
-                    Assert.Contains(S("sImportFromCSVOK"), MessageBoxes.Shown);
+                    Assert.Contains(R.sImportFromCSVOK, MessageBoxes.Shown);
                     Assert.Equal("4;LAZA;2", Cells(Grid(screen).Rows[0]));
                     Assert.Equal("5;STEVA;1", Cells(Grid(screen).Rows[1]));
                 }
@@ -126,7 +119,7 @@ namespace ECR.Tests
             using (SimulatedRegister register = new SimulatedRegister("GP100"))
             using (ContainerDepartments screen = Open<ContainerDepartments>(register))
             {
-                Run(screen, "readArticlesToolStripMenuItem", S("sCitanjeUspesno"));
+                Run(screen, "readArticlesToolStripMenuItem", R.sCitanjeUspesno);
                 DataGridView grid = Grid(screen);
                 Assert.Equal(8, grid.Rows.Count);
                 Assert.Equal("1;HRANA;10.00", Cells(grid.Rows[0]));
@@ -141,16 +134,16 @@ namespace ECR.Tests
             using (SimulatedRegister register = new SimulatedRegister("GP100"))
             using (ContainerDepartments screen = Open<ContainerDepartments>(register))
             {
-                Run(screen, "readArticlesToolStripMenuItem", S("sCitanjeUspesno"));
+                Run(screen, "readArticlesToolStripMenuItem", R.sCitanjeUspesno);
                 Grid(screen).Rows[0].Cells[1].Value = "PECIVO";
                 Grid(screen).Rows[7].Cells[1].Value = "SLATKISI I GRICKALICE";
                 Click(screen, "writeArticlesToolStripMenuItem");
-                Assert.Equal(new[] { S("sGreskaDuzinaOdeljenja") }, MessageBoxes.Shown);
+                Assert.Equal(new[] { R.sGreskaDuzinaOdeljenja }, MessageBoxes.Shown);
 
                 Grid(screen).Rows[7].Cells[1].Value = "SLATKISI";
-                Run(screen, "writeArticlesToolStripMenuItem", S("sUpisUspesan"));
-                Assert.Contains(S("sUpisOdeljenja"), MessageBoxes.Shown);
-                Run(screen, "readArticlesToolStripMenuItem", S("sCitanjeUspesno"));
+                Run(screen, "writeArticlesToolStripMenuItem", R.sUpisUspesan);
+                Assert.Contains(R.sUpisOdeljenja, MessageBoxes.Shown);
+                Run(screen, "readArticlesToolStripMenuItem", R.sCitanjeUspesno);
                 Assert.Equal("1;PECIVO;10.00", Cells(Grid(screen).Rows[0]));
                 Assert.Equal("2;PICE;20.00", Cells(Grid(screen).Rows[1]));
                 Assert.Equal("8;SLATKISI;80.00", Cells(Grid(screen).Rows[7]));
@@ -166,7 +159,7 @@ namespace ECR.Tests
                 using (SimulatedRegister register = new SimulatedRegister("GP100"))
                 using (ContainerDepartments screen = Open<ContainerDepartments>(register))
                 {
-                    Run(screen, "readArticlesToolStripMenuItem", S("sCitanjeUspesno"));
+                    Run(screen, "readArticlesToolStripMenuItem", R.sCitanjeUspesno);
                     FileDialogs.Answer(file, () => Ui.Get<Button>(screen, "button8").PerformClick());
                     string[] lines = File.ReadAllLines(file);
                     Assert.Equal(9, lines.Length);
@@ -186,7 +179,7 @@ namespace ECR.Tests
             using (SimulatedRegister register = new SimulatedRegister("GP100"))
             using (ContainerJournal screen = Open<ContainerJournal>(register))
             {
-                Run(screen, "writeArticlesToolStripMenuItem", S("sBrojRacunaDo"));
+                Run(screen, "writeArticlesToolStripMenuItem", R.sBrojRacunaDo);
                 Assert.Equal(101, Ui.Get<NumericUpDown>(screen, "numericUpDown1").Value);
                 Assert.Equal(108, Ui.Get<NumericUpDown>(screen, "numericUpDown2").Value);
             }
@@ -204,7 +197,7 @@ namespace ECR.Tests
                 Ui.Get<NumericUpDown>(screen, "numericUpDown2").Value = 108;
                 for (int read = 0; read < 2; read++)
                 {
-                    Run(screen, "readArticlesToolStripMenuItem", S("sCitanjeUspesno"));
+                    Run(screen, "readArticlesToolStripMenuItem", R.sCitanjeUspesno);
                     DataGridView grid = Grid(screen);
                     Assert.Equal(30, grid.Rows.Count);
                     Assert.StartsWith("PRIJAVA", Convert.ToString(grid.Rows[0].Cells[3].Value));
@@ -227,9 +220,9 @@ namespace ECR.Tests
                 {
                     Ui.Get<NumericUpDown>(screen, "numericUpDown1").Value = 101;
                     Ui.Get<NumericUpDown>(screen, "numericUpDown2").Value = 108;
-                    Run(screen, "readArticlesToolStripMenuItem", S("sCitanjeUspesno"));
+                    Run(screen, "readArticlesToolStripMenuItem", R.sCitanjeUspesno);
                     FileDialogs.Answer(file, () => Ui.Get<Button>(screen, "button8").PerformClick());
-                    Assert.Contains(S("sExportToCSVOK"), MessageBoxes.Shown);
+                    Assert.Contains(R.sExportToCSVOK, MessageBoxes.Shown);
                     string text = File.ReadAllText(file);
                     Assert.Contains("2.5x 24.01\t\t60.02", text);
                     Assert.Contains("BI: 108", text);
@@ -252,13 +245,13 @@ namespace ECR.Tests
                 Ui.Get<NumericUpDown>(screen, "numericUpDown2").Value = 108;
                 MessageBoxes.Reply = DialogResult.No;
                 Click(screen, "delAllToolStripMenuItem");
-                Assert.Equal(new[] { S("sPotvrdaSvihBrisanja") }, MessageBoxes.Shown);
-                Run(screen, "readArticlesToolStripMenuItem", S("sCitanjeUspesno"));
+                Assert.Equal(new[] { R.sPotvrdaSvihBrisanja }, MessageBoxes.Shown);
+                Run(screen, "readArticlesToolStripMenuItem", R.sCitanjeUspesno);
                 Assert.Equal(30, Grid(screen).Rows.Count);
 
                 MessageBoxes.Reply = DialogResult.Yes;
-                Run(screen, "delAllToolStripMenuItem", S("sBrisanjeUspesano"));
-                Run(screen, "readArticlesToolStripMenuItem", S("sCitanjeUspesno"));
+                Run(screen, "delAllToolStripMenuItem", R.sBrisanjeUspesano);
+                Run(screen, "readArticlesToolStripMenuItem", R.sCitanjeUspesno);
                 Assert.Equal(0, Grid(screen).Rows.Count);
             }
         }
@@ -278,7 +271,7 @@ namespace ECR.Tests
                 Click(cashiers, "readArticlesToolStripMenuItem");
                 Click(departments, "writeArticlesToolStripMenuItem");
                 Click(journal, "readArticlesToolStripMenuItem");
-                Assert.Equal(new[] { S("sSerijskiPortZatvoren"), S("sSerijskiPortZatvoren"), S("sSerijskiPortZatvoren") }, MessageBoxes.Shown);
+                Assert.Equal(new[] { R.sSerijskiPortZatvoren, R.sSerijskiPortZatvoren, R.sSerijskiPortZatvoren }, MessageBoxes.Shown);
             }
         }
     }
