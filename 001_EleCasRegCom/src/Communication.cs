@@ -1587,7 +1587,7 @@ namespace EleCasRegCom
                                 modemStatus += ";" + Encoding.ASCII.GetString(charBytes).Trim();
                                 modemStatus += ";" + BitConverter.ToInt16(data, 96).ToString();
                                 currentData = modemBytes[98].ToString();
-                                modemStatus += ";" + BitConverter.ToInt16(data, 96).ToString();
+                                modemStatus += ";" + currentData;
                                 currentData = modemBytes[99].ToString();
                                 // The first three characters of the bit string for byte 98 are
                                 // reported, followed by byte 99.
@@ -1706,9 +1706,7 @@ namespace EleCasRegCom
                             {
                                 byte[] data = Module.Instance.GetDataFromReceivedArray(responseArray);
                                 string response = "NotOK";
-                                // Equals on arrays compares references, so this only matches when
-                                // GetDataFromReceivedArray returns that same array instance.
-                                if (data.Equals(Module.Instance.GP100OkBytes))
+                                if (Module.Instance.ByteArraysEqual(responseArray, Module.Instance.GP100OkBytes))
                                     response = "OK";
                                 else if (data.Length == 1 && data[0] == 'L')
                                     response = "Jumper";
@@ -1719,7 +1717,7 @@ namespace EleCasRegCom
                             {
                                 byte[] data = Module.Instance.GetDataFromReceivedArray(responseArray);
                                 string response = "NotOK";
-                                if (data.Equals(Module.Instance.GP100OkBytes))
+                                if (Module.Instance.ByteArraysEqual(responseArray, Module.Instance.GP100OkBytes))
                                     response = "OK";
                                 OnResponseRecived(new RREventArgs(response, lastStatus, type));
                                 DestroyWorker();

@@ -1995,6 +1995,18 @@ namespace ECR.Properties {
             }
         }
         
+        internal static string sStatusFM {
+            get {
+                return ResourceManager.GetString("sStatusFM", resourceCulture);
+            }
+        }
+        
+        internal static string sStatusUredjaja {
+            get {
+                return ResourceManager.GetString("sStatusUredjaja", resourceCulture);
+            }
+        }
+        
         internal static string sStopBitsT {
             get {
                 return ResourceManager.GetString("sStopBitsT", resourceCulture);
