@@ -5,6 +5,7 @@ command byte + data, ck = 16-bit sum of N and the body. Replies echo the request
 replies are 7F xx (RESPONSE_OK 7F 00, BARCODE_NOT_VALID 7F 11, ADVERTISEMENT_NOT_DEFINED 7F 18). The host's
 lone 06 acknowledgements, bytes outside a frame and frames with a wrong sum are ignored; a partial frame is
 dropped after ~30 ms of silence. Integers are little-endian, text is ASCII padded with spaces.
+ecr_sim.py's --bad-check takes a command byte in hex (e.g. 24): its replies then carry a wrong sum.
 
 Tables in memory (seeded below): articles by slot (42-byte records when the status word is below 0x1B0,
 48-byte printer-mode records from 0x1B0 on), cashiers, departments, journal, header and advertisement lines,
@@ -45,6 +46,7 @@ class GP100Register:
     def __init__(self, status_word=0x1B0):
         self.status_word = status_word
         self.printer = status_word >= 0x1B0
+        self.bad_check = None
         self.buf = b''
         # articles: slot -> [key, name bytes, price, group, tax byte (taxA << 4 | taxV), price type]
         names = ['HLEB', 'MLEKO 1L', 'JOGURT', 'SIR 500G', 'JAJA 10', 'KAFA 200G', 'CAJ', 'SECER 1KG',
@@ -108,7 +110,10 @@ class GP100Register:
             s = (n + sum(req[2:n + 2])) & 0xFFFF
             if n == 0 or req[-2:] != bytes([s >> 8, s & 0xFF]):
                 continue
-            out += self.answer(req[2:n + 2])
+            reply = self.answer(req[2:n + 2])
+            if self.bad_check is not None and req[2] == int(self.bad_check, 16):
+                reply = reply[:-1] + bytes([reply[-1] ^ 0x01])
+            out += reply
         return out
 
     def idle(self):
@@ -136,13 +141,15 @@ class GP100Register:
             self.plu.clear()
             return OK
         if cmd == 0x25:
-            if len(d) == 240:
+            if len(d) == 240:                                        # unused records come as zeros
                 self.cashiers[:] = d
+                for k in range(10):
+                    self.cashiers[24 * k + 4:24 * k + 16] = self.cashiers[24 * k + 4:24 * k + 16].replace(b'\x00', b' ')
                 return OK
             return frame(cmd, self.cashiers)
         if cmd == 0x24:
             if len(d) == 144:
-                self.dep_names[:] = d
+                self.dep_names[:] = d.replace(b'\x00', b' ')
                 return OK
             return frame(cmd, self.dep_names + b''.join(struct.pack('<q', p) for p in self.dep_prices))
         if cmd == 0x19:

@@ -1,0 +1,83 @@
+using System.Collections.Generic;
+using System.Reflection;
+using System.Text;
+using EleCasRegCom.GP100;
+using Shared;
+using Xunit;
+
+namespace EleCasRegCom.Tests
+{
+    /// <summary>
+    /// GP100's binary protocol against the simulated register (stubs/), through the library as the
+    /// program uses it.
+    /// </summary>
+    public class Gp100Tests
+    {
+        /// <summary>Department_Read with its list event; null when a message box came instead.</summary>
+        private static List<string> ReadDepartments()
+        {
+            RRListEventArgs result = null;
+            ResponseListRecievedHandler handler = (sender, e) => result = e;
+            Communication communication = Module.Instance.CommunicationObject;
+            communication.ResponseListRecived += handler;
+            MessageBoxes.Clear();
+            try
+            {
+                Assert.Equal(Status.Success, communication.SendReadNewSP(CommandBytes.READ_DEPARTMENTS, CommandType.Department_Read));
+                Assert.True(Wait.Until(() => result != null || MessageBoxes.Shown.Length > 0));
+                Wait.Until(() => result != null, 300);
+            }
+            finally
+            {
+                communication.ResponseListRecived -= handler;
+            }
+            if (result == null)
+                return null;
+            Assert.Equal(CommandType.Department_Read, result.CommandType);
+            return result.RecievedStrings;
+        }
+
+        [Fact]
+        public void ConnectsAndReadsIbfmAndPib()
+        {
+            using (SimulatedRegister register = new SimulatedRegister("GP100"))
+            {
+                RegisterPort.Open(register);
+                Assert.Equal(Status.Success, Module.Instance.SerialPort.Write(CommandBytes.TEST_CONNECTION));
+                Assert.True(CommandHandler.InitECR());
+                byte[] reply = CommandHandler.SendDataAndReadResponseGP100(CommandBytes.FISCAL_MEMORY_STATUS);
+                Assert.True(reply.Length > 43);
+                byte[] ibfm = new byte[8];
+                System.Array.Copy(reply, 20, ibfm, 0, 8);
+                Assert.Equal("AB123456", HARCodeTable.EncodeGp100Bytes(ibfm).Trim());
+                Assert.Equal("101234567", Encoding.ASCII.GetString(reply, 28, 16).Trim().Substring(0, 9));
+            }
+        }
+
+        [Fact]
+        public void ReadsTheEightDepartments()
+        {
+            using (SimulatedRegister register = new SimulatedRegister("GP100"))
+            {
+                RegisterPort.OpenConnected(register);
+                List<string> departments = ReadDepartments();
+                Assert.Equal(8, departments.Count);
+                Assert.Equal("HRANA;1000", departments[0]);
+                Assert.Equal("OSTALO;8000", departments[7]);
+            }
+        }
+
+        [Fact]
+        public void RefusesAReplyWithAWrongCheck()
+        {
+            using (SimulatedRegister register = new SimulatedRegister("GP100", "--bad-check", "24"))
+            {
+                RegisterPort.OpenConnected(register);
+                Assert.Null(ReadDepartments());
+                string badCheck = (string)typeof(Communication).Assembly.GetType("EleCasRegCom.Properties.Resources")
+                    .GetProperty("sGreskaCRC", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+                Assert.Equal(new[] { badCheck }, MessageBoxes.Shown);
+            }
+        }
+    }
+}
