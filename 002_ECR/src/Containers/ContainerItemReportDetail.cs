@@ -95,7 +95,7 @@ namespace ECR.Containers
                     catch (Exception ex)
                     {
                         Cursor = Cursors.Default;
-                        MessageBox.Show(ECR.Properties.Resources.sGreskaRead + ex.Message, ECR.Properties.Resources.sGreska, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        MessageBox.Show(ECR.Properties.Resources.sGreskaRead + " " + ex.Message, ECR.Properties.Resources.sGreska, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     }
                     Cursor = Cursors.Default;
                 }
