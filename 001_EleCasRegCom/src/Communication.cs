@@ -815,7 +815,7 @@ namespace EleCasRegCom
                                             }
                                             byte[] descriptionTrimmedBytes = new byte[32 - emptyCharsCount];
                                             Array.Copy(descriptionBytes, 0, descriptionTrimmedBytes, 0, 32 - emptyCharsCount);
-                                            prikazNaz = HARCodeTable.EncodeGp100Bytes(descriptionTrimmedBytes);
+                                            prikazNaz = HARCodeTable.EncodeGp100Bytes(descriptionTrimmedBytes).Trim();
                                             SpeAkcCena = BitConverter.ToInt32(data, 40);
                                             _tur = data[44];
                                             string mask = Module.Instance.GetBitString(data[45]);
@@ -843,7 +843,7 @@ namespace EleCasRegCom
                                             }
                                             byte[] descriptionTrimmedBytes = new byte[28 - emptyCharsCount];
                                             Array.Copy(descriptionBytes, 0, descriptionTrimmedBytes, 0, 28 - emptyCharsCount);
-                                            prikazNaz = HARCodeTable.EncodeGp100Bytes(descriptionTrimmedBytes);
+                                            prikazNaz = HARCodeTable.EncodeGp100Bytes(descriptionTrimmedBytes).Trim();
                                             SpeAkcCena = BitConverter.ToInt32(data, 36);
                                             _tur = data[40];
                                             string mask = Module.Instance.GetBitString(data[41]);
@@ -884,7 +884,7 @@ namespace EleCasRegCom
                                         }
                                         byte[] descriptionTrimmedBytes = new byte[28 - emptyCharsCount];
                                         Array.Copy(descriptionBytes, 0, descriptionTrimmedBytes, 0, 28 - emptyCharsCount);
-                                        prikazNaz = HARCodeTable.EncodeGp100Bytes(descriptionTrimmedBytes);
+                                        prikazNaz = HARCodeTable.EncodeGp100Bytes(descriptionTrimmedBytes).Trim();
                                         SpeAkcCena = BitConverter.ToInt32(data, 36);
                                         _tur = data[40];
                                         string mask = Module.Instance.GetBitString(data[41]);

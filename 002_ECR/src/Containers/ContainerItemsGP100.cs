@@ -102,8 +102,8 @@ namespace ECR.Containers
                 try
                 {
                     // One of the two must be defined
-                    numberFormat = new CultureInfo("sr-Latn-CS").NumberFormat;
-                    ci = new CultureInfo("sr-Latn-CS");
+                    numberFormat = new CultureInfo("sr-Latn-RS").NumberFormat;
+                    ci = new CultureInfo("sr-Latn-RS");
                 }
                 catch (Exception drugi)
                 {
@@ -1663,7 +1663,6 @@ namespace ECR.Containers
                               if (sArr.Length == 6 || sArr.Length == 7)
                               {
 
-                                  articleCounter++;
                                   label1.Text = ECR.Properties.Resources.sArtikli + " -> " + ECR.Properties.Resources.sBrojProcitanih + " " + articleCounter.ToString();
 
                                   string FormatedPrice = Module.Instance.FormatPrice(sArr[2], numberFormat,false);
@@ -1745,9 +1744,9 @@ namespace ECR.Containers
                                       }
                                       else//obicni
                                       {
-                                          // Outside CAS100EX the match is made on column 1 against
+                                          // Outside CAS100EX the match is made on column 2 against
                                           // the barcode field.
-                                          if (dataGridView1.Rows[i].Cells[1].Value.ToString() == sArr[0])
+                                          if (dataGridView1.Rows[i].Cells[2].Value.ToString() == sArr[0])
                                           {
 
                                               dataGridView1.Rows[i].Cells[0].Value = "";
