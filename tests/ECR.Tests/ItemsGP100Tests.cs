@@ -136,5 +136,139 @@ namespace ECR.Tests
             Click("readArticlesToolStripMenuItem");
             Assert.Equal(1, grid.Rows.Count);
         }
+
+        private const string Good = "BUREK;8600000000101";
+        private const string Bad = "PITA;8600000000102";
+
+        [Theory]
+        [InlineData("GP100", 0x1B0, "<OBJ><PLU Bar=\"8600000000101\" Des=\"BUREK\" Pr=\"25000\" V=\"3\" M=\"0\" D=\"2\" IK=\"7\">0</PLU><PLU Bar=\"8600000000102\" Des=\"PITA\" Pr=\"0\" V=\"3\" M=\"0\" D=\"2\">0</PLU></OBJ>")]
+        [InlineData("GP100", 0x1A0, "<OBJ><PLU Bar=\"8600000000101\" Des=\"BUREK\" Pr=\"25000\" V=\"3\" M=\"0\" D=\"2\">0</PLU><PLU Bar=\"8600000000102\" Des=\"PITA\" Pr=\"0\" V=\"3\" M=\"0\" D=\"2\">0</PLU></OBJ>")]
+        [InlineData("Gold", 0x1A0, "PLU;Naziv;PDV;Barkod;Cena;Kolicina;Grupa\n101;BUREK;4;8600000000101;250.00;0;0\nX;PITA;4;8600000000102;120.00;0;0\n")]
+        [InlineData("GenSC", 0x1B0, "<ROOT><Artikli><BarKod>8600000000101</BarKod><Naziv>BUREK</Naziv><Cena>250.00</Cena><PoreskaGrupa>4</PoreskaGrupa><Odeljenje>2</Odeljenje></Artikli><Artikli><BarKod>8600000000102</BarKod><Naziv>PITA</Naziv><Cena>120.00</Cena><PoreskaGrupa>4</PoreskaGrupa></Artikli></ROOT>")]
+        [InlineData("HCPLC", 0x1A0, "<ROOT><DATA PLU=\"8600000000101\" DESC=\"BUREK\" PRC=\"25000\" VAT=\"3\" MES=\"0\" DEP=\"2\"/><DATA PLU=\"8600000000102\" DESC=\"PITA\" PRC=\"0\" VAT=\"3\" MES=\"0\" DEP=\"2\"/></ROOT>")]
+        public void ImportListsTheBadRow(string format, int statusWord, string content)
+        {
+            Open(statusWord);
+            string file = Path.Combine(dir, format == "Gold" ? "artikli.csv" : "artikli.xml");
+            File.WriteAllText(file, content);
+            string[] errors = Import(format, file);
+
+            Assert.Equal(2, grid.Rows.Count);
+            Assert.Equal(new[] { format == "GP100" && statusWord >= 0x1B0 ? "7" : "", "BUREK", "8600000000101", "250.00", "3", "0", format == "Gold" ? "0" : "2" }, Row(0));
+            Assert.Equal(1, errors.Length);
+            Assert.StartsWith("2;", errors[0]);
+            Assert.Contains("PITA", errors[0]);
+        }
+
+        [Theory, InlineData(0x1B0), InlineData(0x1A0)]
+        public void ExportReadsBackByTheGP100Import(int statusWord)
+        {
+            Open(statusWord);
+            Click("readArticlesToolStripMenuItem");
+            string[][] read = Enumerable.Range(0, 12).Select(Row).ToArray();
+            string file = Path.Combine(dir, "izvoz.xml");
+            FileDialogs.Answer(file, () => Ui.Get<Button>(screen, "button8").PerformClick());
+            Assert.Contains(R.sExportToXMLOK, MessageBoxes.Shown);
+            Assert.Contains("<PLU Bar=\"8600000000002\" Des=\"MLEKO 1L\" Pr=\"2300\" V=\"3\" M=\"1\" D=\"2\" " + (statusWord >= 0x1B0 ? "IK=\"2\" " : "") + ">0</PLU>", File.ReadAllText(file));
+
+            grid.Rows.Clear();
+            Assert.Empty(Import("GP100", file));
+            Assert.Contains(R.sImportFromXMLOK, MessageBoxes.Shown);
+            Assert.Equal(read, Enumerable.Range(0, grid.Rows.Count - 1).Select(Row).ToArray());
+        }
+
+        /// <summary>Imports the file through button7 as a user does: the format chosen in
+        /// ImportDetails, the file in the open dialog; returns "row;text" of the rows fImportErrors
+        /// lists (empty when it does not show).</summary>
+        private string[] Import(string format, string file)
+        {
+            string[] errors = new string[0];
+            FileDialogs.Answer(file, () =>
+                Answer<ImportDetails>(f =>
+                {
+                    Ui.Get<RadioButton>(f, "radioButton" + (Array.IndexOf(new[] { "GP100", "Gold", "GenSC", "HCPLC" }, format) + 1)).Checked = true;
+                    Ui.Get<Button>(f, "button1").PerformClick();
+                }, () =>
+                Answer<fImportErrors>(f =>
+                {
+                    errors = Ui.Get<DataGridView>(f, "dataGridView1").Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value + ";" + r.Cells[1].Value).ToArray();
+                    Ui.Get<Button>(f, "button1").PerformClick();
+                }, () =>
+                Ui.Get<Button>(screen, "button7").PerformClick())));
+            return errors;
+        }
+
+        /// <summary>Runs action; when a T form shows meanwhile, answers it on its own thread.</summary>
+        private static void Answer<T>(Action<T> answer, Action action) where T : Form
+        {
+            bool done = false;
+            Thread watcher = new Thread(() =>
+            {
+                while (!done)
+                {
+                    Thread.Sleep(30);
+                    T form = null;
+                    try
+                    {
+                        form = Application.OpenForms.OfType<T>().FirstOrDefault();
+                    }
+                    catch (InvalidOperationException)
+                    {
+                    }
+                    if (form != null && form.Visible && form.IsHandleCreated)
+                    {
+                        form.Invoke((MethodInvoker)(() => answer(form)));
+                        return;
+                    }
+                }
+            });
+            watcher.IsBackground = true;
+            watcher.Start();
+            try
+            {
+                action();
+            }
+            finally
+            {
+                done = true;
+                watcher.Join();
+            }
+        }
+
+        [Theory, InlineData(0x1B0, 33), InlineData(0x1A0, 29)]
+        public void CellValidationRefusesALongNameAndABadPrice(int statusWord, int tooLong)
+        {
+            Open(statusWord);
+            Click("readArticlesToolStripMenuItem");
+
+            Assert.False(Edit(0, 1, new string('A', tooLong)));
+            Assert.Equal(statusWord >= 0x1B0 ? R.sGreskaOperatorDuzinaNazivaItema32 : R.sGreskaOperatorDuzinaNazivaItema28, MessageBoxes.Shown.Single());
+            // A new article: its name, then a price the grid checks as typed (in a filled row it
+            // checks the committed price).
+            Assert.True(Edit(12, 1, "BUREK"));
+            Assert.False(Edit(12, 3, "12a"));
+            Assert.Equal(string.Format(R.sGreskaPrice, "12a", R.sCena), MessageBoxes.Shown.Single());
+            grid.CancelEdit();
+            Assert.Equal("HLEB", grid.Rows[0].Cells[1].Value);
+        }
+
+        /// <summary>Types text into a cell and leaves it; false when the grid keeps the user there.</summary>
+        private bool Edit(int row, int column, string text)
+        {
+            grid.CancelEdit();
+            grid.CurrentCell = grid.Rows[row].Cells[column];
+            grid.BeginEdit(true);
+            grid.EditingControl.Text = text;
+            grid.NotifyCurrentCellDirty(true);
+            MessageBoxes.Clear();
+            try
+            {
+                grid.CurrentCell = grid.Rows[row].Cells[2];
+            }
+            catch (InvalidOperationException)
+            {
+            }
+            return grid.CurrentCell.ColumnIndex == 2;
+        }
     }
 }
