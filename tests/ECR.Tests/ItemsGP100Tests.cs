@@ -270,5 +270,23 @@ namespace ECR.Tests
             }
             return grid.CurrentCell.ColumnIndex == 2;
         }
+
+        [Fact]
+        public void DeleteByNumbersSendsOnlyTheNumbers()
+        {
+            // Line-protocol models delete PLU 1..2100 (PLU size 0) one by one from splitButton3.
+            register = new SimulatedRegister("DP500");
+            RegisterPort.OpenConnected(register);
+            Module.Instance.PluSize = 0;
+            Module.Instance.CustomList.Add("1;PERA;1");     // as an earlier operators write leaves it
+            host = new Form();
+            screen = new ContainerItemsGP100();
+            host.Controls.Add(screen);
+            host.Show();
+            Ui.Get<Button>(screen, "splitButton3").PerformClick();
+
+            Assert.Equal(Enumerable.Range(1, 2100).Select(n => n.ToString()), Module.Instance.CustomList);
+            Ui.Get<Button>(screen, "button9").PerformClick();
+        }
     }
 }

@@ -1169,8 +1169,7 @@ namespace ECR.Containers
                     try
                     {
                         
-                        // CustomList is not cleared first, so entries left from an earlier
-                        // operation are sent along with these.
+                        Module.Instance.CustomList.Clear();
                         if (Module.Instance.PluSize == 0)
                         {
                             for (int i = 1; i < 2101; i++)
