@@ -30,6 +30,11 @@ namespace ECR.Tests
             RegisterPort.OpenConnected(register);
             // As ConnectToECR sets it from the device status word.
             Module.Instance.GPMode = statusWord >= 0x1B0 ? GPMode.PrinterMode : GPMode.ECRMode;
+            ShowScreen();
+        }
+
+        private void ShowScreen()
+        {
             MessageBoxes.Clear();
             Directory.CreateDirectory(dir);
             host = new Form();
@@ -132,13 +137,12 @@ namespace ECR.Tests
             Assert.Equal(11, grid.Rows.Count);
             Assert.DoesNotContain(grid.Rows.Cast<DataGridViewRow>(), r => (string)r.Cells[1].Value == "HLEB" || (string)r.Cells[1].Value == "KAFA 200G");
 
+            MessageBoxes.Clear();
             Click("delAllToolStripMenuItem");
+            Assert.Equal(new[] { R.sBrisanjeArtikala }, MessageBoxes.Shown);
             Click("readArticlesToolStripMenuItem");
             Assert.Equal(1, grid.Rows.Count);
         }
-
-        private const string Good = "BUREK;8600000000101";
-        private const string Bad = "PITA;8600000000102";
 
         [Theory]
         [InlineData("GP100", 0x1B0, "<OBJ><PLU Bar=\"8600000000101\" Des=\"BUREK\" Pr=\"25000\" V=\"3\" M=\"0\" D=\"2\" IK=\"7\">0</PLU><PLU Bar=\"8600000000102\" Des=\"PITA\" Pr=\"0\" V=\"3\" M=\"0\" D=\"2\">0</PLU></OBJ>")]
@@ -279,10 +283,7 @@ namespace ECR.Tests
             RegisterPort.OpenConnected(register);
             Module.Instance.PluSize = 0;
             Module.Instance.CustomList.Add("1;PERA;1");     // as an earlier operators write leaves it
-            host = new Form();
-            screen = new ContainerItemsGP100();
-            host.Controls.Add(screen);
-            host.Show();
+            ShowScreen();
             Ui.Get<Button>(screen, "splitButton3").PerformClick();
 
             Assert.Equal(Enumerable.Range(1, 2100).Select(n => n.ToString()), Module.Instance.CustomList);
