@@ -91,7 +91,7 @@ namespace ECR.Containers
             DialogResult result = openFileDialog1.ShowDialog();
             if (result == DialogResult.OK)
             {
-                if (DataExportImport.ImportFromCSV(ref dataGridView1, ref label1, ECR.Properties.Resources.sKlisei, FileType.Clicke, openFileDialog1.FileName))
+                if (DataExportImport.ImportFromCSV(ref dataGridView1, ref label1, ECR.Properties.Resources.sKlisei, FileType.Cliches, openFileDialog1.FileName))
                     MessageBox.Show(ECR.Properties.Resources.sImportFromCSVOK, ECR.Properties.Resources.sObavestenje, MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
         }
@@ -240,12 +240,12 @@ namespace ECR.Containers
         {
             if (Module.Instance.SerialPort.IsOpen)
             {
-                if (Module.Instance.ECRModel == ECRModel.ZENNOVIK3000 || Module.Instance.ECRModel == ECRModel.ZENNOVIK4100 || Module.Instance.ECRModel == ECRModel.ZENNOVIK4350 || Module.Instance.ECRModel == ECRModel.ZENNOVIK4480 || Module.Instance.ECRModel == ECRModel.ZENNOVIK6030)
+                if (Module.Instance.ECRModel == ECRModel.DP500 || Module.Instance.ECRModel == ECRModel.DP50D || Module.Instance.ECRModel == ECRModel.MP55LD || Module.Instance.ECRModel == ECRModel.MP55 || Module.Instance.ECRModel == ECRModel.DP50)
                 {
                     this.Cursor = Cursors.WaitCursor;
                     try
                     {
-                        if (Module.Instance.CommunicationObject.SendReadSP(new[] { (byte)10 }, CommandType.SP_READLIST) != Status.Error_Communicate)
+                        if (Module.Instance.CommunicationObject.SendReadSP(new[] { (byte)10 }, CommandType.Cliche_Read) != Status.ECRBusy)
                         {
                             dataGridView1.Rows.Clear();
                             Module.Instance.LastLabelText = ECR.Properties.Resources.sKlisei;
@@ -274,7 +274,7 @@ namespace ECR.Containers
             // placeholder.
             if (Module.Instance.SerialPort.IsOpen && dataGridView1.Rows.Count > 1)
             {
-                if (Module.Instance.ECRModel == ECRModel.ZENNOVIK3000 || Module.Instance.ECRModel == ECRModel.ZENNOVIK4100 || Module.Instance.ECRModel == ECRModel.ZENNOVIK4350 || Module.Instance.ECRModel == ECRModel.ZENNOVIK4480 || Module.Instance.ECRModel == ECRModel.ZENNOVIK6030)
+                if (Module.Instance.ECRModel == ECRModel.DP500 || Module.Instance.ECRModel == ECRModel.DP50D || Module.Instance.ECRModel == ECRModel.MP55LD || Module.Instance.ECRModel == ECRModel.MP55 || Module.Instance.ECRModel == ECRModel.DP50)
                 {
                     Module.Instance.CustomList.Clear();
                     // Only the first 13 grid rows are looked at, and the new-row placeholder
@@ -289,12 +289,12 @@ namespace ECR.Containers
                             //aligning
                             int _numOfSpaces, _index;
                             // Only right and center alignment add padding; left-aligned text is
-                            // sent trimmed. The line width is 24 for ZENNOVIK6030 and 18 for the other
+                            // sent trimmed. The line width is 24 for DP50 and 18 for the other
                             // models. Example: "ABC" right-aligned on an 18-wide line gets 15
                             // leading spaces. Text at or over the width is sent unchanged.
                             if (dataGridView1.Rows[i].Cells[1].Style.Alignment == DataGridViewContentAlignment.MiddleRight)
                             {
-                                if (Module.Instance.ECRModel == ECRModel.ZENNOVIK6030)
+                                if (Module.Instance.ECRModel == ECRModel.DP50)
                                 {
                                     if (_txt.Length < 24)
                                     {
@@ -318,7 +318,7 @@ namespace ECR.Containers
                                 // Centering adds leading spaces only and leaves the right side
                                 // unpadded. Example: 12 characters on an 18-wide line get 3
                                 // leading spaces.
-                                if (Module.Instance.ECRModel == ECRModel.ZENNOVIK6030)
+                                if (Module.Instance.ECRModel == ECRModel.DP50)
                                 {
                                     if (_txt.Length < 24)
                                     {
@@ -342,13 +342,13 @@ namespace ECR.Containers
                                 }
                             }
 
-                            // Only Hungarian and Slovak text is converted, and it is uppercased
+                            // Only SerbianCyrillic and SerbianLatin text is converted, and it is uppercased
                             // first. Any other encoding type sends the padded text as it is.
                             string _encodedText = _txt;
-                            if (Module.Instance.EncodingType == CodeType.Hungarian)
-                                _encodedText = EleCasRegCom.HARCodeTable.DecodeToType(_txt.ToUpper(), CodeType.Hungarian);
-                            else if (Module.Instance.EncodingType == CodeType.Slovak)
-                                _encodedText = EleCasRegCom.HARCodeTable.DecodeToType(_txt.ToUpper(), CodeType.Slovak);
+                            if (Module.Instance.EncodingType == CodeType.SerbianCyrillic)
+                                _encodedText = EleCasRegCom.HARCodeTable.DecodeToType(_txt.ToUpper(), CodeType.SerbianCyrillic);
+                            else if (Module.Instance.EncodingType == CodeType.SerbianLatin)
+                                _encodedText = EleCasRegCom.HARCodeTable.DecodeToType(_txt.ToUpper(), CodeType.SerbianLatin);
 
                             // Each entry has the form "line;text". The response handler splits on
                             // ';' and matches the first field against column 0 to find the row
@@ -363,7 +363,7 @@ namespace ECR.Containers
                         // Module.Instance.CustomList is read again in
                         // CommunicationObject_ResponseCustomListRecieved to update the grid. It
                         // must keep its entries until that response arrives.
-                        if (Module.Instance.CommunicationObject.SendReadSP(new[] { (byte)10 }, CommandType.SP_READCUSTOMLIST) != Status.Error_Communicate)
+                        if (Module.Instance.CommunicationObject.SendReadSP(new[] { (byte)10 }, CommandType.Cliche_Write) != Status.ECRBusy)
                         {
                             Module.Instance.LastLabelText = ECR.Properties.Resources.sKlisei;
                             label1.Text = ECR.Properties.Resources.sKlisei + " -> " + ECR.Properties.Resources.sBrisanje;
@@ -381,12 +381,12 @@ namespace ECR.Containers
         }
 
         /// <summary>
-        /// Shows progress only. e.Number is reported as the count read for SP_READLIST and as the
-        /// count written for SP_READCUSTOMLIST.
+        /// Shows progress only. e.Number is reported as the count read for Cliche_Read and as the
+        /// count written for Cliche_Write.
         /// </summary>
         protected override void CommunicationObject_ResponseCommandExecuted(object sender, CommExeEventArgs e)
         {
-            if (e.CommandType == CommandType.SP_READLIST)
+            if (e.CommandType == CommandType.Cliche_Read)
             {
                 try
                 {
@@ -399,7 +399,7 @@ namespace ECR.Containers
                 }
                 catch (InvalidOperationException) { }
             }
-            else if (e.CommandType == CommandType.SP_READCUSTOMLIST)
+            else if (e.CommandType == CommandType.Cliche_Write)
             {
                 try
                 {
@@ -420,7 +420,7 @@ namespace ECR.Containers
         /// </summary>
         protected override void CommunicationObject_ResponseListRecived(object sender, RRListEventArgs e)
         {
-            if (e.CommandType == CommandType.SP_READLIST)
+            if (e.CommandType == CommandType.Cliche_Read)
             {
                 try
                 {
@@ -444,10 +444,10 @@ namespace ECR.Containers
                                 if (_splited.Length > 3)
                                 {
                                     string _resStr = _splited[2];
-                                    if (Module.Instance.EncodingType == CodeType.Hungarian)
-                                        _resStr = EleCasRegCom.HARCodeTable.EncodeToType(_splited[2], CodeType.Hungarian);
-                                    else if (Module.Instance.EncodingType == CodeType.Slovak)
-                                        _resStr = EleCasRegCom.HARCodeTable.EncodeToType(_splited[2], CodeType.Slovak);
+                                    if (Module.Instance.EncodingType == CodeType.SerbianCyrillic)
+                                        _resStr = EleCasRegCom.HARCodeTable.EncodeToType(_splited[2], CodeType.SerbianCyrillic);
+                                    else if (Module.Instance.EncodingType == CodeType.SerbianLatin)
+                                        _resStr = EleCasRegCom.HARCodeTable.EncodeToType(_splited[2], CodeType.SerbianLatin);
 
                                     dataGridView1.Rows.Add(
                                         _splited[1],
@@ -475,7 +475,7 @@ namespace ECR.Containers
         /// </summary>
         protected override void CommunicationObject_ResponseCustomListRecieved(object sender, RRListEventArgs e)
         {
-            if (e.CommandType == CommandType.SP_READCUSTOMLIST)
+            if (e.CommandType == CommandType.Cliche_Write)
             {
                 try
                 {
@@ -493,10 +493,10 @@ namespace ECR.Containers
                                     if (dataGridView1.Rows[i].Cells[0].Value.ToString() == _splitedString[0])
                                     {
                                         string _txt = _splitedString[1];
-                                        if (Module.Instance.EncodingType == CodeType.Hungarian)
-                                            _txt = EleCasRegCom.HARCodeTable.EncodeToType(_splitedString[1], CodeType.Hungarian);
-                                        else if (Module.Instance.EncodingType == CodeType.Slovak)
-                                            _txt = EleCasRegCom.HARCodeTable.EncodeToType(_splitedString[1], CodeType.Slovak);
+                                        if (Module.Instance.EncodingType == CodeType.SerbianCyrillic)
+                                            _txt = EleCasRegCom.HARCodeTable.EncodeToType(_splitedString[1], CodeType.SerbianCyrillic);
+                                        else if (Module.Instance.EncodingType == CodeType.SerbianLatin)
+                                            _txt = EleCasRegCom.HARCodeTable.EncodeToType(_splitedString[1], CodeType.SerbianLatin);
                                         dataGridView1.Rows[i].Cells[1].Value = _txt;
                                     }
                                 }

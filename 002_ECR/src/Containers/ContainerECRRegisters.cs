@@ -116,11 +116,11 @@ namespace ECR.Containers
         {
             if (Module.Instance.SerialPort.IsOpen)
             {
-                if (Module.Instance.ECRModel == EleCasRegCom.ECRModel.DATECS_FP600 ||
-                    Module.Instance.ECRModel == EleCasRegCom.ECRModel.DATECS_DP150 ||
-                    Module.Instance.ECRModel == EleCasRegCom.ECRModel.DATECS_DP25 ||
-                    Module.Instance.ECRModel == EleCasRegCom.ECRModel.HUGIN_HEOPTIMAL || 
-                    Module.Instance.ECRModel == EleCasRegCom.ECRModel.HUGIN_HYTRONIC)
+                if (Module.Instance.ECRModel == EleCasRegCom.ECRModel.DP500 ||
+                    Module.Instance.ECRModel == EleCasRegCom.ECRModel.DP50D ||
+                    Module.Instance.ECRModel == EleCasRegCom.ECRModel.MP55LD ||
+                    Module.Instance.ECRModel == EleCasRegCom.ECRModel.MP55 || 
+                    Module.Instance.ECRModel == EleCasRegCom.ECRModel.DP50)
                 {
                     // The frame is the InitECR prefix followed by the ECRreg command. For example,
                     // a 3-byte InitECR and a 5-byte ECRreg give an 8-byte frame with ECRreg
@@ -129,11 +129,11 @@ namespace ECR.Containers
                     Array.Copy(Module.Instance.InitECR, 0, all, 0, Module.Instance.InitECR.Length);
                     Array.Copy(Commands.ECRreg, 0, all, Module.Instance.InitECR.Length, Commands.ECRreg.Length);
 
-                    EleCasRegCom.Status stat = Module.Instance.CommunicationObject.SendReadSP(all, EleCasRegCom.CommandType.ECRRegisters);
+                    EleCasRegCom.Status stat = Module.Instance.CommunicationObject.SendReadSP(all, EleCasRegCom.CommandType.ECRRegister);
 
                     // A canceled send keeps the previous rows. Otherwise the grid is cleared, and
                     // rows come only from the response handler.
-                    if (stat != EleCasRegCom.Status.Canceled)
+                    if (stat != EleCasRegCom.Status.ECRBusy)
                     {
                         dataGridView1.Rows.Clear();
                     }
@@ -153,7 +153,7 @@ namespace ECR.Containers
         /// </summary>
         protected override void CommunicationObject_ResponseRecived(object sender, EleCasRegCom.RREventArgs e)
         {        
-            if (e.CommandType == EleCasRegCom.CommandType.ECRRegisters)
+            if (e.CommandType == EleCasRegCom.CommandType.ECRRegister)
             {
                 try
                 {

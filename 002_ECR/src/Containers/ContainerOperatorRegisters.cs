@@ -83,11 +83,11 @@ namespace ECR.Containers
             {
                 // Only these register models support the operator register report; every other
                 // model gets the "not supported" notice and nothing is sent.
-                if ((Module.Instance.ECRModel == ECRModel.ELTRADE_FPr01EFT_1) ||
-                        (Module.Instance.ECRModel == ECRModel.ELTRADE_ChipZarez_3) ||
-                        (Module.Instance.ECRModel == ECRModel.ELTRADE_FPr01PP_ChipZarez_2) ||
-                        (Module.Instance.ECRModel == ECRModel.ELTRADE_SP_4) ||
-                        (Module.Instance.ECRModel == ECRModel.ELTRADE_SR_0))
+                if ((Module.Instance.ECRModel == ECRModel.DP500) ||
+                        (Module.Instance.ECRModel == ECRModel.DP50D) ||
+                        (Module.Instance.ECRModel == ECRModel.MP55LD) ||
+                        (Module.Instance.ECRModel == ECRModel.MP55) ||
+                        (Module.Instance.ECRModel == ECRModel.DP50))
 
                 {
                     Cursor = Cursors.WaitCursor;
@@ -97,8 +97,8 @@ namespace ECR.Containers
                         // through the response events, so this only clears the grid and shows
                         // button9 once the send did not report a communication error.
                         if (Module.Instance.CommunicationObject.SendReadSP(
-                                                new byte[] { 10 }, CommandType.REGISTRI_PREP) !=
-                                                                                            Status.COMMUNICATION_ERROR)
+                                                new byte[] { 10 }, CommandType.OperatorRegister) !=
+                                                                                            Status.ECRBusy)
                         {
                             dataGridView1.Rows.Clear();
                             Module.Instance.LastLabelText = (ECR.Properties.Resources.sOperatorRegistri);
@@ -130,7 +130,7 @@ namespace ECR.Containers
             // This handler runs off the UI thread, so the label is updated through Invoke;
             // InvalidOperationException is swallowed because Invoke throws it when the control has
             // no handle, such as after the screen has been closed.
-            if (e.CommandType== CommandType.REGISTRI_PREP)
+            if (e.CommandType== CommandType.OperatorRegister)
             {
                 try
                 {
@@ -153,7 +153,7 @@ namespace ECR.Containers
         {
             MethodInvoker mi;
                        
-            if (e.CommandType == CommandType.REGISTRI_PREP)
+            if (e.CommandType == CommandType.OperatorRegister)
             {
                 try
                 {
@@ -163,7 +163,7 @@ namespace ECR.Containers
                     {
                         button9.Visible = false;
                         
-                        if (e.CommandStatus == Status.OK)
+                        if (e.CommandStatus == Status.Success)
                         {
                             int count = 0;
                             string[] odg;

@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
 using EleCasRegCom;
+using GP100 = EleCasRegCom.GP100;
 
 namespace ECR.Containers
 {
@@ -318,16 +319,16 @@ namespace ECR.Containers
         {
             if (Module.Instance.SerialPort.IsOpen)
             {
-                if (Module.Instance.ECRModel == ECRModel.D830 ||
-                    Module.Instance.ECRModel == ECRModel.D8 ||
-                    Module.Instance.ECRModel == ECRModel.D2000 ||
-                    Module.Instance.ECRModel == ECRModel.Amida ||
-                    Module.Instance.ECRModel == ECRModel.ORTOtronic)
+                if (Module.Instance.ECRModel == ECRModel.DP500 ||
+                    Module.Instance.ECRModel == ECRModel.DP50D ||
+                    Module.Instance.ECRModel == ECRModel.MP55LD ||
+                    Module.Instance.ECRModel == ECRModel.MP55 ||
+                    Module.Instance.ECRModel == ECRModel.DP50)
                 {
                     Cursor = System.Windows.Forms.Cursors.WaitCursor;
                     try
                     {
-                        if (Module.Instance.CommunicationObject.SendReadSP(new byte[] { 10 }, CommandType.ReadOperators) != Status.Error)
+                        if (Module.Instance.CommunicationObject.SendReadSP(new byte[] { 10 }, CommandType.Operators_Read) != Status.ECRBusy)
                         {
                             // The grid is cleared only after the send is accepted. Rows arrive
                             // later through CommunicationObject_ResponseListRecived, not from this
@@ -348,14 +349,14 @@ namespace ECR.Containers
                     }
                     Cursor = System.Windows.Forms.Cursors.Default;
                 }
-                else if (Module.Instance.ECRModel == ECRModel.GP)
+                else if (Module.Instance.ECRModel == ECRModel.GP100)
                 {
                     Cursor = System.Windows.Forms.Cursors.WaitCursor;
                     try
                     {
                         // GP registers use a different command path from the other supported
                         // models. Any other model gets the not-supported message.
-                        if (Module.Instance.CommunicationObject.SendReadNewSP(GP100.CommandBytes.READ_CASHIERS, CommandType.ReadOperators) != Status.Error)
+                        if (Module.Instance.CommunicationObject.SendReadNewSP(GP100.CommandBytes.READ_CASHIERS, CommandType.Operators_Read) != Status.ECRBusy)
                         {
                             dataGridView1.Rows.Clear();
                             Module.Instance.LastLabelText = global::ECR.Properties.Resources.sOperatori;
@@ -378,11 +379,11 @@ namespace ECR.Containers
         {
             if (Module.Instance.SerialPort.IsOpen)
             {
-                if (Module.Instance.ECRModel == ECRModel.D830 ||
-                    Module.Instance.ECRModel == ECRModel.D8 ||
-                    Module.Instance.ECRModel == ECRModel.D2000 ||
-                    Module.Instance.ECRModel == ECRModel.Amida ||
-                    Module.Instance.ECRModel == ECRModel.ORTOtronic)
+                if (Module.Instance.ECRModel == ECRModel.DP500 ||
+                    Module.Instance.ECRModel == ECRModel.DP50D ||
+                    Module.Instance.ECRModel == ECRModel.MP55LD ||
+                    Module.Instance.ECRModel == ECRModel.MP55 ||
+                    Module.Instance.ECRModel == ECRModel.DP50)
                 {
                     Cursor = System.Windows.Forms.Cursors.WaitCursor;
                     try
@@ -404,13 +405,13 @@ namespace ECR.Containers
                                 string name = dataGridView1.Rows[i].Cells[1].Value.ToString();
 
                                 // The name is uppercased and passed through DecodeToType only for
-                                // Win1250 or IBM852. Any other encoding sends the cell text
+                                // SerbianCyrillic or SerbianLatin. Any other encoding sends the cell text
                                 // unchanged and not uppercased.
-                                if (Module.Instance.EncodingType == CodeType.Win1250)
-                                    name = HARCodeTable.DecodeToType(dataGridView1.Rows[i].Cells[1].Value.ToString().ToUpper(), CodeType.Win1250);
+                                if (Module.Instance.EncodingType == CodeType.SerbianCyrillic)
+                                    name = HARCodeTable.DecodeToType(dataGridView1.Rows[i].Cells[1].Value.ToString().ToUpper(), CodeType.SerbianCyrillic);
                                 else
-                                    if (Module.Instance.EncodingType == CodeType.IBM852)
-                                        name = HARCodeTable.DecodeToType(dataGridView1.Rows[i].Cells[1].Value.ToString().ToUpper(), CodeType.IBM852);
+                                    if (Module.Instance.EncodingType == CodeType.SerbianLatin)
+                                        name = HARCodeTable.DecodeToType(dataGridView1.Rows[i].Cells[1].Value.ToString().ToUpper(), CodeType.SerbianLatin);
 
                                 // Entries are joined as number;name;password.
                                 // ResponseCustomListRecieved splits them back in that order, so
@@ -423,7 +424,7 @@ namespace ECR.Containers
                         {
                             // This sends the write-operators command, and the rows come from
                             // CustomList, which is filled above.
-                            if (Module.Instance.CommunicationObject.SendReadSP(new byte[] { 10 }, CommandType.WriteOperators) != Status.Error)
+                            if (Module.Instance.CommunicationObject.SendReadSP(new byte[] { 10 }, CommandType.Operators_Write) != Status.ECRBusy)
                             {
                                 Module.Instance.LastLabelText = global::ECR.Properties.Resources.sOperatori;
                                 label1.Text = global::ECR.Properties.Resources.sOperatori + " -> " + global::ECR.Properties.Resources.sBrisanje;
@@ -449,7 +450,7 @@ namespace ECR.Containers
         /// </summary>
         protected override void CommunicationObject_ResponseCommandExecuted(object sender, CommExeEventArgs e)
         {
-            if (e.CommandType == CommandType.ReadOperators)
+            if (e.CommandType == CommandType.Operators_Read)
             {
                 try
                 {
@@ -462,7 +463,7 @@ namespace ECR.Containers
                 }
                 catch (InvalidOperationException enp) { }
             }
-            else if (e.CommandType == CommandType.WriteOperators)
+            else if (e.CommandType == CommandType.Operators_Write)
             {
                 try
                 {
@@ -480,7 +481,7 @@ namespace ECR.Containers
         /// </summary>
         protected override void CommunicationObject_ResponseListRecived(object sender, RRListEventArgs e)
         {
-            if (e.CommandType == CommandType.ReadOperators)
+            if (e.CommandType == CommandType.Operators_Read)
             {
                 try
                 {
@@ -489,7 +490,7 @@ namespace ECR.Containers
                         button9.Visible = false;
                         // On a non-OK status nothing is added, so the grid stays as ReadAll
                         // cleared it.
-                        if (e.CommandStatus == Status.OK)
+                        if (e.CommandStatus == Status.Success)
                         {
                             foreach (byte[] i in e.RecievedBytes)
                             {
@@ -501,11 +502,11 @@ namespace ECR.Containers
                                 {
                                     string name = data_split[2];
 
-                                    if (Module.Instance.EncodingType == CodeType.Win1250)
-                                        name = HARCodeTable.EncodeToType(data_split[2], CodeType.Win1250);
+                                    if (Module.Instance.EncodingType == CodeType.SerbianCyrillic)
+                                        name = HARCodeTable.EncodeToType(data_split[2], CodeType.SerbianCyrillic);
                                     else
-                                        if (Module.Instance.EncodingType == CodeType.IBM852)
-                                            name = HARCodeTable.EncodeToType(data_split[2], CodeType.IBM852);
+                                        if (Module.Instance.EncodingType == CodeType.SerbianLatin)
+                                            name = HARCodeTable.EncodeToType(data_split[2], CodeType.SerbianLatin);
 
                                     dataGridView1.Rows.Add(data_split[1],
                                                            name,
@@ -532,14 +533,14 @@ namespace ECR.Containers
         /// </summary>
         protected override void CommunicationObject_ResponseCustomListRecieved(object sender, RRListEventArgs e)
         {
-            if (e.CommandType == CommandType.WriteOperators)
+            if (e.CommandType == CommandType.Operators_Write)
             {
                 try
                 {
                     this.Invoke(new MethodInvoker(delegate()
                     {
                         button9.Visible = false;
-                        if (e.CommandStatus == Status.OK)
+                        if (e.CommandStatus == Status.Success)
                         {
                             string[] data_split;
                             foreach (string data in Module.Instance.CustomList)
@@ -555,11 +556,11 @@ namespace ECR.Containers
                                     {
                                         string name = data_split[1];
 
-                                        if (Module.Instance.EncodingType == CodeType.Win1250)
-                                            name = HARCodeTable.EncodeToType(data_split[1], CodeType.Win1250);
+                                        if (Module.Instance.EncodingType == CodeType.SerbianCyrillic)
+                                            name = HARCodeTable.EncodeToType(data_split[1], CodeType.SerbianCyrillic);
                                         else
-                                            if (Module.Instance.EncodingType == CodeType.IBM852)
-                                                name = HARCodeTable.EncodeToType(data_split[1], CodeType.IBM852);
+                                            if (Module.Instance.EncodingType == CodeType.SerbianLatin)
+                                                name = HARCodeTable.EncodeToType(data_split[1], CodeType.SerbianLatin);
 
                                         dataGridView1.Rows[i].Cells[1].Value = name;
                                         dataGridView1.Rows[i].Cells[2].Value = data_split[2];

@@ -7,6 +7,7 @@ using System.ComponentModel;
 using System.Text;
 
 using EleCasRegCom;
+using CommandType = EleCasRegCom.CommandType;
 using ECR.Properties;
 
 namespace ECR.Containers
@@ -69,7 +70,7 @@ namespace ECR.Containers
             {
                 // The import writes straight into the grid and label1. The success box is shown
                 // only when ImportFromCSV returns true, and a failed import shows nothing here.
-                if (DataExportImport.ImportFromCSV(ref dataGridView1, ref label1, Resources.sItemsReport, FileType.RecieptFormat, openFileDialog1.FileName))
+                if (DataExportImport.ImportFromCSV(ref dataGridView1, ref label1, Resources.sItemsReport, FileType.ReceiptFormat, openFileDialog1.FileName))
                     MessageBox.Show(Resources.sImportFromCSVOK, Resources.sObavestenje, MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
         }
@@ -96,17 +97,17 @@ namespace ECR.Containers
             {
                 // Only these models accept the receipt-format commands. Any other model gets a
                 // not-supported message, and nothing is sent.
-                if (Module.Instance.ECRModel == ECRModel.BL303 || Module.Instance.ECRModel == ECRModel.P1G|| Module.Instance.ECRModel == ECRModel.ECR300 || Module.Instance.ECRModel == ECRModel.ECR150 || Module.Instance.ECRModel == ECRModel.ECR100)
+                if (Module.Instance.ECRModel == ECRModel.DP500 || Module.Instance.ECRModel == ECRModel.DP50D|| Module.Instance.ECRModel == ECRModel.MP55LD || Module.Instance.ECRModel == ECRModel.MP55 || Module.Instance.ECRModel == ECRModel.DP50)
                 {
                     this.Cursor = Cursors.WaitCursor;
                     try
                     {
                         // The read command is InitECR followed by ReadRF in one buffer. The reply
-                        // arrives asynchronously as a ReadRF response.
+                        // arrives asynchronously as a RecieptFormat_Read response.
                         byte[] send = new byte[Module.Instance.InitECR.Length + Commands.ReadRF.Length];
                         Array.Copy(Module.Instance.InitECR, 0, send, 0, Module.Instance.InitECR.Length);
                         Array.Copy(Commands.ReadRF, 0, send, Module.Instance.InitECR.Length, Commands.ReadRF.Length);
-                        Module.Instance.CommunicationObject.SendReadSP(send, CommandType.ReadRF);
+                        Module.Instance.CommunicationObject.SendReadSP(send, CommandType.RecieptFormat_Read);
                     }
                     catch (Exception ex)
                     {
@@ -126,14 +127,14 @@ namespace ECR.Containers
                 MessageBox.Show(ECR.Properties.Resources.sSerijskiPortZatvoren, ECR.Properties.Resources.sObavestenje, MessageBoxButtons.OK, MessageBoxIcon.Information);
         }
         /// <summary>
-        /// This override sends the grid contents to the register as a WriteRF command. The
+        /// This override sends the grid contents to the register as a RecieptFormat_Write command. The
         /// register's reply is handled in CommunicationObject_ResponseRecived.
         /// </summary>
         protected override void ReadSelected()
         {
             if (Module.Instance.SerialPort.IsOpen)
             {
-                if (Module.Instance.ECRModel == ECRModel.BL303 || Module.Instance.ECRModel == ECRModel.P1G || Module.Instance.ECRModel == ECRModel.ECR300 || Module.Instance.ECRModel == ECRModel.ECR150 || Module.Instance.ECRModel == ECRModel.ECR100)
+                if (Module.Instance.ECRModel == ECRModel.DP500 || Module.Instance.ECRModel == ECRModel.DP50D || Module.Instance.ECRModel == ECRModel.MP55LD || Module.Instance.ECRModel == ECRModel.MP55 || Module.Instance.ECRModel == ECRModel.DP50)
                 {
                     this.Cursor = Cursors.WaitCursor;
                     try
@@ -217,7 +218,7 @@ namespace ECR.Containers
                             Array.Copy(Module.Instance.InitECR, 0, send, 0, Module.Instance.InitECR.Length);
                             Array.Copy(calcCRC, 0, send, Module.Instance.InitECR.Length, calcCRC.Length);
                             EventLogger.WriteInfoToFile("Write ReceiptFormat -> " + Encoding.ASCII.GetString(send), true);
-                            Module.Instance.CommunicationObject.SendReadSP(send, CommandType.WriteRF);
+                            Module.Instance.CommunicationObject.SendReadSP(send, CommandType.RecieptFormat_Write);
                         }
                         else
                         {
@@ -244,7 +245,7 @@ namespace ECR.Containers
 
         protected override void CommunicationObject_ResponseRecived(object sender, RREventArgs e)
         {
-            if (e.CommandType == CommandType.ReadRF)
+            if (e.CommandType == CommandType.RecieptFormat_Read)
             {
                 try
                 {
@@ -252,7 +253,7 @@ namespace ECR.Containers
                     // work is marshalled through Invoke.
                     this.Invoke(new MethodInvoker(delegate ()
                     {
-                        if (e.CommandStatus == Status.Inicijalno)
+                        if (e.CommandStatus == Status.Success)
                         {
                             String prior = System.Text.Encoding.ASCII.GetString(e.RecievedBytes);
                             bool was = false;
@@ -307,13 +308,13 @@ namespace ECR.Containers
 
                 }
             }
-            else if (e.CommandType == CommandType.WriteRF)
+            else if (e.CommandType == CommandType.RecieptFormat_Write)
             {
                 try
                 {
                     this.Invoke(new MethodInvoker(delegate ()
                     {
-                        if (e.CommandStatus == Status.Inicijalno)
+                        if (e.CommandStatus == Status.Success)
                         {
                             // Only the second reply byte decides which message is shown: one value
                             // means the write was accepted, another means it was rejected, and

@@ -314,7 +314,7 @@ namespace ECR.Containers
             dlgresults = openFileDialog1.ShowDialog();
             if (dlgresults == DialogResult.OK)
             {
-                if (DataExportImport.ImportFromCSV(ref dataGridView1, ref label1, ECR.Properties.Resources.sArtikli, EleCasRegCom.FileType.Artikli, openFileDialog1.FileName) == true)
+                if (DataExportImport.ImportFromCSV(ref dataGridView1, ref label1, ECR.Properties.Resources.sArtikli, EleCasRegCom.FileType.Items, openFileDialog1.FileName) == true)
                 {
                     MessageBox.Show(ECR.Properties.Resources.sImportFromCSVOK, ECR.Properties.Resources.sObavestenje, MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
@@ -615,7 +615,7 @@ namespace ECR.Containers
         }
 
         /// <summary>
-        /// Requests the full article list. Only the ALFA family is handled. Rows arrive later
+        /// Requests the full article list. Only the line-protocol models are handled. Rows arrive later
         /// through CommunicationObject_ResponseListRecived.
         /// </summary>
         protected override void ReadAll()
@@ -623,18 +623,18 @@ namespace ECR.Containers
             String mess;
             if (Module.Instance.SerialPort.IsOpen)
             {
-                if (Module.Instance.ECRModel == ECRModel.ALFA_BT ||
-                    Module.Instance.ECRModel == ECRModel.ALFAplus_BT ||
-                    Module.Instance.ECRModel == ECRModel.ALFAplus_MODEM ||
-                    Module.Instance.ECRModel == ECRModel.ALFAplus ||
-                    Module.Instance.ECRModel == ECRModel.ALFA)
+                if (Module.Instance.ECRModel == ECRModel.DP500 ||
+                    Module.Instance.ECRModel == ECRModel.DP50D ||
+                    Module.Instance.ECRModel == ECRModel.MP55LD ||
+                    Module.Instance.ECRModel == ECRModel.MP55 ||
+                    Module.Instance.ECRModel == ECRModel.DP50)
                 {
                     this.Cursor = System.Windows.Forms.Cursors.WaitCursor;
                     try
                     {
                         // The grid is cleared only when the request was accepted. If a transfer is
                         // already in progress, the current rows stay.
-                        if (Module.Instance.CommunicationObject.SendReadSP(new byte[] { 10 }, CommandType.GetDepartments) != Status.RecProgress)
+                        if (Module.Instance.CommunicationObject.SendReadSP(new byte[] { 10 }, CommandType.Items_Read) != Status.ECRBusy)
                         {
                             dataGridView1.Rows.Clear();
                             Module.Instance.LastLabelText = ECR.Properties.Resources.sArtikli;
@@ -683,11 +683,11 @@ namespace ECR.Containers
             String mess;
             if (Module.Instance.SerialPort.IsOpen)
             {
-                if (Module.Instance.ECRModel == ECRModel.ALFA_BT ||
-                    Module.Instance.ECRModel == ECRModel.ALFAplus_BT ||
-                    Module.Instance.ECRModel == ECRModel.ALFAplus_MODEM ||
-                    Module.Instance.ECRModel == ECRModel.ALFAplus ||
-                    Module.Instance.ECRModel == ECRModel.ALFA)
+                if (Module.Instance.ECRModel == ECRModel.DP500 ||
+                    Module.Instance.ECRModel == ECRModel.DP50D ||
+                    Module.Instance.ECRModel == ECRModel.MP55LD ||
+                    Module.Instance.ECRModel == ECRModel.MP55 ||
+                    Module.Instance.ECRModel == ECRModel.DP50)
                 {
                     this.Cursor = System.Windows.Forms.Cursors.WaitCursor;
                     try
@@ -702,7 +702,7 @@ namespace ECR.Containers
                         {
                             Module.Instance.LastLabelText = ECR.Properties.Resources.sArtikli;
                             label1.Text = ECR.Properties.Resources.sArtikli;
-                            if (Module.Instance.CommunicationObject.SendReadSP(new byte[] { 10 }, CommandType.GetDepartmentsC) != Status.RecProgress)
+                            if (Module.Instance.CommunicationObject.SendReadSP(new byte[] { 10 }, CommandType.Items_Read_Selected) != Status.ECRBusy)
                             {
                                 button9.Visible = true;
                             }
@@ -735,11 +735,11 @@ namespace ECR.Containers
             String mess;
             if (Module.Instance.SerialPort.IsOpen)
             {
-                if (Module.Instance.ECRModel == ECRModel.ALFA_BT ||
-                    Module.Instance.ECRModel == ECRModel.ALFAplus_BT ||
-                    Module.Instance.ECRModel == ECRModel.ALFAplus_MODEM ||
-                    Module.Instance.ECRModel == ECRModel.ALFAplus ||
-                    Module.Instance.ECRModel == ECRModel.ALFA)
+                if (Module.Instance.ECRModel == ECRModel.DP500 ||
+                    Module.Instance.ECRModel == ECRModel.DP50D ||
+                    Module.Instance.ECRModel == ECRModel.MP55LD ||
+                    Module.Instance.ECRModel == ECRModel.MP55 ||
+                    Module.Instance.ECRModel == ECRModel.DP50)
                 {
                     this.Cursor = System.Windows.Forms.Cursors.WaitCursor;
                     try
@@ -770,10 +770,10 @@ namespace ECR.Containers
                                 strItem16 = strItem;
                                 // The name is upper-cased and converted to the register's code
                                 // table, when one is configured, before sending.
-                                if (Module.Instance.EncodingType == CodeType.WpcCodeType)
-                                    strItem16 = HARCodeTable.DecodeToType(strItem.ToUpper(), CodeType.WpcCodeType);
-                                else if (Module.Instance.EncodingType == CodeType.Cp852CodeType)
-                                    strItem16 = HARCodeTable.DecodeToType(strItem.ToUpper(), CodeType.Cp852CodeType);
+                                if (Module.Instance.EncodingType == CodeType.SerbianCyrillic)
+                                    strItem16 = HARCodeTable.DecodeToType(strItem.ToUpper(), CodeType.SerbianCyrillic);
+                                else if (Module.Instance.EncodingType == CodeType.SerbianLatin)
+                                    strItem16 = HARCodeTable.DecodeToType(strItem.ToUpper(), CodeType.SerbianLatin);
 
                                 // Record layout: PLU;name;VAT;barcode;price;price type;stand;group
                                 // followed by ";;". Commas are removed from the price. An example:
@@ -783,7 +783,7 @@ namespace ECR.Containers
                         }
                         if (Module.Instance.CustomList.Count > 0)
                         {
-                            if (Module.Instance.CommunicationObject.SendReadSP(new byte[] { 10 }, CommandType.SetDepartmentsC) != Status.RecProgress)
+                            if (Module.Instance.CommunicationObject.SendReadSP(new byte[] { 10 }, CommandType.Items_Write_Selected) != Status.ECRBusy)
                             {
                                 Module.Instance.LastLabelText = ECR.Properties.Resources.sArtikli;
                                 label1.Text = ECR.Properties.Resources.sArtikli + " -> " + ECR.Properties.Resources.sUpis;
@@ -817,11 +817,11 @@ namespace ECR.Containers
             String mess;
             if (Module.Instance.SerialPort.IsOpen)
             {
-                if (Module.Instance.ECRModel == ECRModel.ALFA_BT ||
-                    Module.Instance.ECRModel == ECRModel.ALFAplus_BT ||
-                    Module.Instance.ECRModel == ECRModel.ALFAplus_MODEM ||
-                    Module.Instance.ECRModel == ECRModel.ALFAplus ||
-                    Module.Instance.ECRModel == ECRModel.ALFA)
+                if (Module.Instance.ECRModel == ECRModel.DP500 ||
+                    Module.Instance.ECRModel == ECRModel.DP50D ||
+                    Module.Instance.ECRModel == ECRModel.MP55LD ||
+                    Module.Instance.ECRModel == ECRModel.MP55 ||
+                    Module.Instance.ECRModel == ECRModel.DP50)
                 {
                     this.Cursor = System.Windows.Forms.Cursors.WaitCursor;
                     try
@@ -850,10 +850,10 @@ namespace ECR.Containers
 
                                 String strItem16;
                                 strItem16 = strItem;
-                                if (Module.Instance.EncodingType == CodeType.WpcCodeType)
-                                    strItem16 = HARCodeTable.DecodeToType(strItem.ToUpper(), CodeType.WpcCodeType);
-                                else if (Module.Instance.EncodingType == CodeType.Cp852CodeType)
-                                    strItem16 = HARCodeTable.DecodeToType(strItem.ToUpper(), CodeType.Cp852CodeType);
+                                if (Module.Instance.EncodingType == CodeType.SerbianCyrillic)
+                                    strItem16 = HARCodeTable.DecodeToType(strItem.ToUpper(), CodeType.SerbianCyrillic);
+                                else if (Module.Instance.EncodingType == CodeType.SerbianLatin)
+                                    strItem16 = HARCodeTable.DecodeToType(strItem.ToUpper(), CodeType.SerbianLatin);
 
                                 String strPriceS = Commands.RemoveChar(strPrice, ',');
 
@@ -862,7 +862,7 @@ namespace ECR.Containers
                         }
                         if (Module.Instance.CustomList.Count > 0)
                         {
-                            if (Module.Instance.CommunicationObject.SendReadSP(new byte[] { 10 }, CommandType.SetDepartmentsC) != Status.RecProgress)
+                            if (Module.Instance.CommunicationObject.SendReadSP(new byte[] { 10 }, CommandType.Items_Write_Selected) != Status.ECRBusy)
                             {
                                 Module.Instance.LastLabelText = ECR.Properties.Resources.sArtikli;
                                 label1.Text = ECR.Properties.Resources.sArtikli + " -> " + ECR.Properties.Resources.sUpis;
@@ -900,11 +900,11 @@ namespace ECR.Containers
             String mess;
             if (Module.Instance.SerialPort.IsOpen)
             {
-                if (Module.Instance.ECRModel == ECRModel.ALFA_BT ||
-                    Module.Instance.ECRModel == ECRModel.ALFAplus_BT ||
-                    Module.Instance.ECRModel == ECRModel.ALFAplus_MODEM ||
-                    Module.Instance.ECRModel == ECRModel.ALFAplus ||
-                    Module.Instance.ECRModel == ECRModel.ALFA)
+                if (Module.Instance.ECRModel == ECRModel.DP500 ||
+                    Module.Instance.ECRModel == ECRModel.DP50D ||
+                    Module.Instance.ECRModel == ECRModel.MP55LD ||
+                    Module.Instance.ECRModel == ECRModel.MP55 ||
+                    Module.Instance.ECRModel == ECRModel.DP50)
                 {
                     this.Cursor = System.Windows.Forms.Cursors.WaitCursor;
                     try
@@ -934,7 +934,7 @@ namespace ECR.Containers
                         {
                             // Pauses half a second before the delete command is sent.
                             System.Threading.Thread.Sleep(500);
-                            if (Module.Instance.CommunicationObject.SendReadSP(new byte[] { 10 }, CommandType.SetDepartmentsD) != Status.RecProgress)
+                            if (Module.Instance.CommunicationObject.SendReadSP(new byte[] { 10 }, CommandType.Items_Delete_Selected) != Status.ECRBusy)
                             {
                                 Module.Instance.LastLabelText = ECR.Properties.Resources.sArtikli;
                                 label1.Text = ECR.Properties.Resources.sArtikli + " -> " + ECR.Properties.Resources.sBrisanje;
@@ -967,11 +967,11 @@ namespace ECR.Containers
             String mess;
             if (Module.Instance.SerialPort.IsOpen)
             {
-                if (Module.Instance.ECRModel == ECRModel.ALFA_BT ||
-                    Module.Instance.ECRModel == ECRModel.ALFAplus_BT ||
-                    Module.Instance.ECRModel == ECRModel.ALFAplus_MODEM ||
-                    Module.Instance.ECRModel == ECRModel.ALFAplus ||
-                    Module.Instance.ECRModel == ECRModel.ALFA)
+                if (Module.Instance.ECRModel == ECRModel.DP500 ||
+                    Module.Instance.ECRModel == ECRModel.DP50D ||
+                    Module.Instance.ECRModel == ECRModel.MP55LD ||
+                    Module.Instance.ECRModel == ECRModel.MP55 ||
+                    Module.Instance.ECRModel == ECRModel.DP50)
                 {
                     this.Cursor = System.Windows.Forms.Cursors.WaitCursor;
                     try
@@ -986,7 +986,7 @@ namespace ECR.Containers
                         }
                         if (Module.Instance.CustomList.Count > 0)
                         {
-                            if (Module.Instance.CommunicationObject.SendReadSP(new byte[] { 10 }, CommandType.SetDepartmentsD) != Status.RecProgress)
+                            if (Module.Instance.CommunicationObject.SendReadSP(new byte[] { 10 }, CommandType.Items_Delete_Selected) != Status.ECRBusy)
                             {
                                 Module.Instance.LastLabelText = ECR.Properties.Resources.sArtikli;
                                 label1.Text = ECR.Properties.Resources.sArtikli + " -> " + ECR.Properties.Resources.sBrisanje;
@@ -1018,11 +1018,11 @@ namespace ECR.Containers
             String mess;
             if (Module.Instance.SerialPort.IsOpen)
             {
-                if (Module.Instance.ECRModel == ECRModel.ALFA_BT ||
-                    Module.Instance.ECRModel == ECRModel.ALFAplus_BT ||
-                    Module.Instance.ECRModel == ECRModel.ALFAplus_MODEM ||
-                    Module.Instance.ECRModel == ECRModel.ALFAplus ||
-                    Module.Instance.ECRModel == ECRModel.ALFA)
+                if (Module.Instance.ECRModel == ECRModel.DP500 ||
+                    Module.Instance.ECRModel == ECRModel.DP50D ||
+                    Module.Instance.ECRModel == ECRModel.MP55LD ||
+                    Module.Instance.ECRModel == ECRModel.MP55 ||
+                    Module.Instance.ECRModel == ECRModel.DP50)
                 {
                     this.Cursor = System.Windows.Forms.Cursors.WaitCursor;
                     try
@@ -1037,7 +1037,7 @@ namespace ECR.Containers
                         }
                         if (Module.Instance.CustomList.Count > 0)
                         {
-                            if (Module.Instance.CommunicationObject.SendReadSP(new byte[] { 10 }, CommandType.SetDepartmentsD) != Status.RecProgress)
+                            if (Module.Instance.CommunicationObject.SendReadSP(new byte[] { 10 }, CommandType.Items_Delete_Selected) != Status.ECRBusy)
                             {
                                 Module.Instance.LastLabelText = ECR.Properties.Resources.sArtikli;
                                 label1.Text = ECR.Properties.Resources.sArtikli + " -> " + ECR.Properties.Resources.sBrisanje;
@@ -1072,7 +1072,7 @@ namespace ECR.Containers
         /// </summary>
         protected override void CommunicationObject_ResponseCommandExecuted(Object sender, CommExeEventArgs e)
         {
-            if (e.CommandType == CommandType.GetDepartments || e.CommandType == CommandType.GetDepartmentsC)
+            if (e.CommandType == CommandType.Items_Read || e.CommandType == CommandType.Items_Read_Selected)
             {
                 try
                 {
@@ -1082,7 +1082,7 @@ namespace ECR.Containers
                 {
                 }
             }
-            else if (e.CommandType == CommandType.SetDepartments || e.CommandType == CommandType.SetDepartmentsC)
+            else if (e.CommandType == CommandType.Items_Write || e.CommandType == CommandType.Items_Write_Selected)
             {
                 try
                 {
@@ -1092,7 +1092,7 @@ namespace ECR.Containers
                 {
                 }
             }
-            else if (e.CommandType == CommandType.DeleteDepartments || e.CommandType == CommandType.SetDepartmentsD)
+            else if (e.CommandType == CommandType.Items_Delete || e.CommandType == CommandType.Items_Delete_Selected)
             {
                 try
                 {
@@ -1110,14 +1110,14 @@ namespace ECR.Containers
         /// </summary>
         protected override void CommunicationObject_ResponseListRecived(Object sender, RRListEventArgs e)
         {
-            if (e.CommandType == CommandType.GetDepartments)
+            if (e.CommandType == CommandType.Items_Read)
             {
                 try
                 {
                     this.Invoke(new MethodInvoker(delegate()
                         {
                             button9.Visible = false;
-                            if (e.CommandStatus == Status.AllOK)
+                            if (e.CommandStatus == Status.Success)
                             {
                                 string[] words;
                                 string Price;
@@ -1145,10 +1145,10 @@ namespace ECR.Containers
                                             if (words[6] != "")
                                                 Stand = words[6];
                                             String ItemNameDecoded = words[2];
-                                            if (Module.Instance.EncodingType == CodeType.WpcCodeType)
-                                                ItemNameDecoded = HARCodeTable.EncodeToType(words[2], CodeType.WpcCodeType);
-                                            else if (Module.Instance.EncodingType == CodeType.Cp852CodeType)
-                                                ItemNameDecoded = HARCodeTable.EncodeToType(words[2], CodeType.Cp852CodeType);
+                                            if (Module.Instance.EncodingType == CodeType.SerbianCyrillic)
+                                                ItemNameDecoded = HARCodeTable.EncodeToType(words[2], CodeType.SerbianCyrillic);
+                                            else if (Module.Instance.EncodingType == CodeType.SerbianLatin)
+                                                ItemNameDecoded = HARCodeTable.EncodeToType(words[2], CodeType.SerbianLatin);
                                             // Fields 3 to 8 go into grid columns 2 to 7 in order.
                                             dataGridView1.Rows.Add(words[1], ItemNameDecoded, PriceType, words[4], Price, Stand, words[7], words[8]);
                                         }
@@ -1177,14 +1177,14 @@ namespace ECR.Containers
         /// </summary>
         protected override void CommunicationObject_ResponseCustomListRecieved(Object sender, RRListEventArgs e)
         {
-            if (e.CommandType == CommandType.GetDepartmentsC)
+            if (e.CommandType == CommandType.Items_Read_Selected)
             {
                 try
                 {
                     this.Invoke(new MethodInvoker(delegate()
                     {
                         button9.Visible = false;
-                        if (e.CommandStatus == Status.AllOK)
+                        if (e.CommandStatus == Status.Success)
                         {
                             string[] words;
                             foreach (byte[] response in e.RecievedBytes)
@@ -1204,10 +1204,10 @@ namespace ECR.Containers
                                                 if (words[6] != "")
                                                     Stand = words[6];
                                                 String ItemNameDecoded = words[2];
-                                                if (Module.Instance.EncodingType == CodeType.WpcCodeType)
-                                                    ItemNameDecoded = HARCodeTable.EncodeToType(words[2], CodeType.WpcCodeType);
-                                                else if (Module.Instance.EncodingType == CodeType.Cp852CodeType)
-                                                    ItemNameDecoded = HARCodeTable.EncodeToType(words[2], CodeType.Cp852CodeType);
+                                                if (Module.Instance.EncodingType == CodeType.SerbianCyrillic)
+                                                    ItemNameDecoded = HARCodeTable.EncodeToType(words[2], CodeType.SerbianCyrillic);
+                                                else if (Module.Instance.EncodingType == CodeType.SerbianLatin)
+                                                    ItemNameDecoded = HARCodeTable.EncodeToType(words[2], CodeType.SerbianLatin);
                                                 dataGridView1.Rows[loop].Cells[1].Value = ItemNameDecoded;
                                                 dataGridView1.Rows[loop].Cells[2].Value = words[3];
                                                 dataGridView1.Rows[loop].Cells[3].Value = words[4];
@@ -1236,14 +1236,14 @@ namespace ECR.Containers
                 }
             }
 
-            else if (e.CommandType == CommandType.SetDepartmentsC)
+            else if (e.CommandType == CommandType.Items_Write_Selected)
             {
                 try
                 {
                     this.Invoke(new MethodInvoker(delegate()
                     {
                         button9.Visible = false;
-                        if (e.CommandStatus == Status.AllOK)
+                        if (e.CommandStatus == Status.Success)
                         {
                             // The rows are refreshed from what was sent only when the reply count
                             // equals the number of records sent. Otherwise the write is shown as
@@ -1265,10 +1265,10 @@ namespace ECR.Containers
                                             // The sent name is held in register encoding, so it is
                                             // converted back for display.
                                             String strItem16 = words[1];
-                                            if (Module.Instance.EncodingType == CodeType.WpcCodeType)
-                                                strItem16 = HARCodeTable.EncodeToType(words[1], CodeType.WpcCodeType);
-                                            else if (Module.Instance.EncodingType == CodeType.Cp852CodeType)
-                                                strItem16 = HARCodeTable.EncodeToType(words[1], CodeType.Cp852CodeType);
+                                            if (Module.Instance.EncodingType == CodeType.SerbianCyrillic)
+                                                strItem16 = HARCodeTable.EncodeToType(words[1], CodeType.SerbianCyrillic);
+                                            else if (Module.Instance.EncodingType == CodeType.SerbianLatin)
+                                                strItem16 = HARCodeTable.EncodeToType(words[1], CodeType.SerbianLatin);
 
                                             dataGridView1.Rows[loop].Cells[1].Value = strItem16;
                                             dataGridView1.Rows[loop].Cells[2].Value = words[2];
@@ -1293,13 +1293,13 @@ namespace ECR.Containers
                 {
                 }
             }
-            else if (e.CommandType == CommandType.SetDepartmentsD)
+            else if (e.CommandType == CommandType.Items_Delete_Selected)
             {
                 try
                 {
                     this.Invoke(new MethodInvoker(delegate()
                     {
-                        if (e.CommandStatus == Status.AllOK)
+                        if (e.CommandStatus == Status.Success)
                         {
                             // The same count check applies to deletes. Rows whose PLU matches a
                             // deleted record are removed from the grid.
