@@ -352,7 +352,7 @@ namespace EleCasRegCom
                             // file format.
                             string[] arrItem = line.Split(separators, StringSplitOptions.None);
                             int tempInt;
-                            // For a FileType other than these three, lines are read but nothing is
+                            // For a FileType other than these four, lines are read but nothing is
                             // checked or added, and the method returns true.
                             switch (type)
                             {
@@ -672,6 +672,13 @@ namespace EleCasRegCom
                                     }
 
 
+                                    break;
+
+                                // Receipt-format columns are 0 description and 1 value, the two
+                                // columns its export writes; each line is one of the fixed rows.
+                                case FileType.ReceiptFormat:
+                                    if (Module.Instance.StatusErrorsVisible) lab.Text = labVal + " -> " + Properties.Resources.sBrojProcitanih + i.ToString();
+                                    dgw.Rows.Add(arrItem[0], arrItem[1]);
                                     break;
                             }
                         }

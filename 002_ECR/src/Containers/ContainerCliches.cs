@@ -323,7 +323,7 @@ namespace ECR.Containers
                                     if (_txt.Length < 24)
                                     {
                                         _numOfSpaces = 24 - _txt.Length;
-                                        double num = _numOfSpaces / 2;
+                                        double num = _numOfSpaces / 2.0;
                                         _numOfSpaces = (int)Math.Ceiling(num);
                                         for (_index = 0; _index < _numOfSpaces; _index++)
                                             _txt = " " + _txt;
@@ -334,7 +334,7 @@ namespace ECR.Containers
                                     if (_txt.Length < 18)
                                     {
                                         _numOfSpaces = 18 - _txt.Length;
-                                        double num = _numOfSpaces / 2;
+                                        double num = _numOfSpaces / 2.0;
                                         _numOfSpaces = (int)Math.Ceiling(num);
                                         for (_index = 0; _index < _numOfSpaces; _index++)
                                             _txt = " " + _txt;
@@ -366,7 +366,7 @@ namespace ECR.Containers
                         if (Module.Instance.CommunicationObject.SendReadSP(new[] { (byte)10 }, CommandType.Cliche_Write) != Status.ECRBusy)
                         {
                             Module.Instance.LastLabelText = ECR.Properties.Resources.sKlisei;
-                            label1.Text = ECR.Properties.Resources.sKlisei + " -> " + ECR.Properties.Resources.sBrisanje;
+                            label1.Text = ECR.Properties.Resources.sKlisei + " -> " + ECR.Properties.Resources.sUpis;
                             button9.Visible = true;
                         }
                     }

@@ -427,7 +427,7 @@ namespace ECR.Containers
                             if (Module.Instance.CommunicationObject.SendReadSP(new byte[] { 10 }, CommandType.Operators_Write) != Status.ECRBusy)
                             {
                                 Module.Instance.LastLabelText = global::ECR.Properties.Resources.sOperatori;
-                                label1.Text = global::ECR.Properties.Resources.sOperatori + " -> " + global::ECR.Properties.Resources.sBrisanje;
+                                label1.Text = global::ECR.Properties.Resources.sOperatori + " -> " + global::ECR.Properties.Resources.sUpis;
                                 button9.Visible = true;
                             }
                         }

@@ -62,9 +62,9 @@ namespace ECR.Containers
 
         private void button7_Click(object sender, EventArgs e)
         {
-            openFileDialog1.Title = Resources.sOpenPopustiFile;
+            openFileDialog1.Title = Resources.sRecieptFormat;
             openFileDialog1.Filter = "CSV Files (*.csv)|*.csv";
-            openFileDialog1.FileName = Resources.sPopusti;
+            openFileDialog1.FileName = Resources.sFormatIsecka;
             DialogResult result = openFileDialog1.ShowDialog();
             if (result == DialogResult.OK)
             {
@@ -83,7 +83,7 @@ namespace ECR.Containers
             DialogResult result = saveFileDialog1.ShowDialog();
             if (result == DialogResult.OK)
             {
-                if (DataExportImport.ExportToCSV(ref dataGridView1, saveFileDialog1.FileName))
+                if (DataExportImport.ExportToCSVFullGrid(ref dataGridView1, saveFileDialog1.FileName))
                 {
                     MessageBox.Show(Resources.sExportToCSVOK, Resources.sObavestenje, MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }

@@ -893,7 +893,7 @@ namespace ECR.Containers
 
         /// <summary>
         /// Deletes by PLU range rather than by grid content. PluSize 0, 1 and 2 give PLUs 1–2100,
-        /// 1–5000 and 1–9999. The numbers are added to CustomList as it stands.
+        /// 1–5000 and 1–9999. CustomList is emptied before the numbers are added.
         /// </summary>
         protected override void DeleteAllNo()
         {
@@ -909,6 +909,7 @@ namespace ECR.Containers
                     this.Cursor = System.Windows.Forms.Cursors.WaitCursor;
                     try
                     {
+                        Module.Instance.CustomList.Clear();
                         if (Module.Instance.PluSize == 0)
                         {
                             for (int loop = 1; loop < 2101; loop++)
