@@ -176,6 +176,7 @@ namespace ECR
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
+            this.KeyUp += new System.Windows.Forms.KeyEventHandler(this.MaskedTextBox_KeyUp);
         }
     }
 }
