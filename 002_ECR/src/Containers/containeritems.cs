@@ -262,8 +262,8 @@ namespace ECR.Containers
             {
                 try
                 {
-                    numberFormat = new CultureInfo("sr-Latn-CS").NumberFormat;
-                    ci = new CultureInfo("sr-Latn-CS");
+                    numberFormat = new CultureInfo("sr-Latn-RS").NumberFormat;
+                    ci = new CultureInfo("sr-Latn-RS");
                 }
                 catch (Exception ex)
                 {
