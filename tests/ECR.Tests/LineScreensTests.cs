@@ -95,19 +95,30 @@ namespace ECR.Tests
             Grid(screen).Rows[row].Cells[column].Value = text;
         }
 
-        /// <summary>Answers the save dialog of the screen's export (button8's handler) with the test's file.</summary>
+        /// <summary>Clicks the button; ContainerCliches hides its import/export buttons, so there
+        /// their handlers are called as the click would.</summary>
+        private static void Press(Control screen, string button)
+        {
+            Button control = Ui.Get<Button>(screen, button);
+            if (control.Visible)
+                control.PerformClick();
+            else
+                Ui.Call(screen, button + "_Click", control, EventArgs.Empty);
+        }
+
+        /// <summary>Exports (button8), answering the save dialog with the test's file; its lines.</summary>
         private string[] Export(Control screen)
         {
-            FileDialogs.Answer(file, () => Ui.Call(screen, "button8_Click", null, EventArgs.Empty));
+            FileDialogs.Answer(file, () => Press(screen, "button8"));
             WaitFor(Shown("sExportToCSVOK"), "export");
             return File.ReadAllLines(file, System.Text.Encoding.GetEncoding(1250));
         }
 
-        /// <summary>Writes <paramref name="lines"/> to the test's file and imports it (button7's handler).</summary>
+        /// <summary>Writes <paramref name="lines"/> to the test's file and imports it (button7).</summary>
         private void Import(Control screen, params string[] lines)
         {
             File.WriteAllLines(file, lines, System.Text.Encoding.GetEncoding(1250));
-            FileDialogs.Answer(file, () => Ui.Call(screen, "button7_Click", null, EventArgs.Empty));
+            FileDialogs.Answer(file, () => Press(screen, "button7"));
             WaitFor(Shown("sImportFromCSVOK"), "import");
         }
 
@@ -186,7 +197,7 @@ namespace ECR.Tests
         {
             ContainerItems screen = Show(new ContainerItems());
             Module.Instance.PluSize = 0;
-            Module.Instance.ReadLoopWaitPeriod = 2;
+            Module.Instance.ReadLoopWaitPeriod = 3;
             Module.Instance.CustomList.Add("5"); // left from an earlier command
             Click(screen, "splitButton3", Shown("sBrisanjeArtikala"));
             Assert.Equal(R("sArtikli") + " -> " + R("sBrojIzbrisanih") + " 2100. " + R("sBrisanjeUspesano"), Ui.Get<Label>(screen, "label1").Text);
