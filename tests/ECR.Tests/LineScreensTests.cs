@@ -365,6 +365,7 @@ namespace ECR.Tests
             Import(screen, lines);
             Assert.Equal(new[] { "2", "7", "1", "0", "1", "0", "0", "0" }, Column(screen, 1));
             Assert.Equal(R("sKvalitetStampe"), Column(screen, 0)[0]);
+            Assert.StartsWith(R("sRecieptFormat") + " -> ", Ui.Get<Label>(screen, "label1").Text);
         }
 
         // ---- operator registers and register totals

@@ -70,7 +70,7 @@ namespace ECR.Containers
             {
                 // The import writes straight into the grid and label1. The success box is shown
                 // only when ImportFromCSV returns true, and a failed import shows nothing here.
-                if (DataExportImport.ImportFromCSV(ref dataGridView1, ref label1, Resources.sItemsReport, FileType.ReceiptFormat, openFileDialog1.FileName))
+                if (DataExportImport.ImportFromCSV(ref dataGridView1, ref label1, Resources.sRecieptFormat, FileType.ReceiptFormat, openFileDialog1.FileName))
                     MessageBox.Show(Resources.sImportFromCSVOK, Resources.sObavestenje, MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
         }
