@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using ECR.Containers;
@@ -10,6 +9,7 @@ using EleCasRegCom;
 using Shared;
 using Xunit;
 using Module = EleCasRegCom.Module;
+using R = ECR.Properties.Resources;
 
 namespace ECR.Tests
 {
@@ -36,12 +36,6 @@ namespace ECR.Tests
             register.Dispose();
             File.Delete(file);
             Thread.CurrentThread.CurrentCulture = culture; // ContainerItems sets its own
-        }
-
-        private static string R(string name)
-        {
-            return (string)typeof(ContainerBase).Assembly.GetType("ECR.Properties.Resources")
-                .GetProperty(name, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null);
         }
 
         private T Show<T>(T screen) where T : ContainerBase
@@ -85,9 +79,9 @@ namespace ECR.Tests
             return () => !Ui.Get<Button>(screen, "button9").Visible;
         }
 
-        private static Func<bool> Shown(string resource)
+        private static Func<bool> Shown(string text)
         {
-            return () => MessageBoxes.Shown.Contains(R(resource));
+            return () => MessageBoxes.Shown.Contains(text);
         }
 
         private static void Edit(Control screen, int row, int column, string text)
@@ -110,7 +104,7 @@ namespace ECR.Tests
         private string[] Export(Control screen)
         {
             FileDialogs.Answer(file, () => Press(screen, "button8"));
-            WaitFor(Shown("sExportToCSVOK"), "export");
+            WaitFor(Shown(R.sExportToCSVOK), "export");
             return File.ReadAllLines(file, System.Text.Encoding.GetEncoding(1250));
         }
 
@@ -119,7 +113,7 @@ namespace ECR.Tests
         {
             File.WriteAllLines(file, lines, System.Text.Encoding.GetEncoding(1250));
             FileDialogs.Answer(file, () => Press(screen, "button7"));
-            WaitFor(Shown("sImportFromCSVOK"), "import");
+            WaitFor(Shown(R.sImportFromCSVOK), "import");
         }
 
         private static void Select(Control screen, params int[] rows)
@@ -160,13 +154,13 @@ namespace ECR.Tests
             ReadArticles(screen);
             Edit(screen, 0, 1, "HLEB BELI");
             Grid(screen).Rows.Add("7", "VODA", "1", "", "30.00", "0", "1", "1");
-            Click(screen, "witeAllToolStripMenuItem", Shown("sUpisArtikala"));
+            Click(screen, "witeAllToolStripMenuItem", Shown(R.sUpisArtikala));
 
             Edit(screen, 3, 4, "260.00");
             Edit(screen, 2, 4, "1.00");
             Select(screen, 3);
             MessageBoxes.Clear();
-            Click(screen, "writeSelToolStripMenuItem", Shown("sUpisArtikala"));
+            Click(screen, "writeSelToolStripMenuItem", Shown(R.sUpisArtikala));
 
             ReadArticles(screen);
             Assert.Equal(new[] { "1", "2", "5", "7", "12" }, Column(screen, 0));
@@ -180,14 +174,14 @@ namespace ECR.Tests
             ContainerItems screen = Show(new ContainerItems());
             ReadArticles(screen);
             Select(screen, 1);
-            Click(screen, "delSelToolStripMenuItem", Shown("sBrisanjeArtikala"));
+            Click(screen, "delSelToolStripMenuItem", Shown(R.sBrisanjeArtikala));
             Assert.Equal(new[] { "1", "5", "12" }, Column(screen, 0));
             ReadArticles(screen);
             Assert.Equal(new[] { "1", "5", "12" }, Column(screen, 0));
 
             Grid(screen).Rows.RemoveAt(0);
             MessageBoxes.Clear();
-            Click(screen, "delAllToolStripMenuItem", Shown("sBrisanjeArtikala"));
+            Click(screen, "delAllToolStripMenuItem", Shown(R.sBrisanjeArtikala));
             ReadArticles(screen);
             Assert.Equal(new[] { "1" }, Column(screen, 0));
         }
@@ -199,8 +193,8 @@ namespace ECR.Tests
             Module.Instance.PluSize = 0;
             Module.Instance.ReadLoopWaitPeriod = 3;
             Module.Instance.CustomList.Add("5"); // left from an earlier command
-            Click(screen, "splitButton3", Shown("sBrisanjeArtikala"));
-            Assert.Equal(R("sArtikli") + " -> " + R("sBrojIzbrisanih") + " 2100. " + R("sBrisanjeUspesano"), Ui.Get<Label>(screen, "label1").Text);
+            Click(screen, "splitButton3", Shown(R.sBrisanjeArtikala));
+            Assert.Equal(R.sArtikli + " -> " + R.sBrojIzbrisanih + " 2100. " + R.sBrisanjeUspesano, Ui.Get<Label>(screen, "label1").Text);
             ReadArticles(screen);
             Assert.Empty(Column(screen, 0));
         }
@@ -244,8 +238,8 @@ namespace ECR.Tests
             Edit(screen, 3, 1, "ana");
             Edit(screen, 3, 2, "4444");
             Ui.Get<ToolStripMenuItem>(screen, "writeArticlesToolStripMenuItem").PerformClick();
-            Assert.Equal(R("sOperatori") + " -> " + R("sUpis"), Ui.Get<Label>(screen, "label1").Text);
-            WaitFor(Shown("sUpisOperatera"), "write");
+            Assert.Equal(R.sOperatori + " -> " + R.sUpis, Ui.Get<Label>(screen, "label1").Text);
+            WaitFor(Shown(R.sUpisOperatera), "write");
             Assert.Equal("ANA", Column(screen, 1)[3]);
 
             Grid(screen).Rows.Clear();
@@ -291,8 +285,8 @@ namespace ECR.Tests
                 Ui.Get<Button>(screen, align[row]).PerformClick();
             }
             Ui.Get<ToolStripMenuItem>(screen, "writeArticlesToolStripMenuItem").PerformClick();
-            Assert.Equal(R("sKlisei") + " -> " + R("sUpis"), Ui.Get<Label>(screen, "label1").Text);
-            WaitFor(Shown("sUpisKlisea"), "write");
+            Assert.Equal(R.sKlisei + " -> " + R.sUpis, Ui.Get<Label>(screen, "label1").Text);
+            WaitFor(Shown(R.sUpisKlisea), "write");
 
             Grid(screen).Rows.Clear();
             Click(screen, "readArticlesToolStripMenuItem", Idle(screen));
@@ -326,7 +320,7 @@ namespace ECR.Tests
                 Assert.False(grid.EndEdit());
                 grid.CancelEdit();
             }
-            Assert.Equal(new[] { string.Format(R("sGreskaDupliranIndeks"), "1", R("sRed")), R("sGreskaDuzinaKlisea") }, MessageBoxes.Shown);
+            Assert.Equal(new[] { string.Format(R.sGreskaDupliranIndeks, "1", R.sRed), R.sGreskaDuzinaKlisea }, MessageBoxes.Shown);
             Assert.Equal(new[] { "1", "2" }, Column(screen, 0).Take(2));
         }
 
@@ -346,7 +340,7 @@ namespace ECR.Tests
             Assert.Equal(new[] { "2", "3", "1", "0", "1", "0", "0", "0" }, Column(screen, 1));
 
             Edit(screen, 1, 1, "5");
-            Click(screen, "writeArticlesToolStripMenuItem", Shown("sInsertOKConfig"));
+            Click(screen, "writeArticlesToolStripMenuItem", Shown(R.sInsertOKConfig));
             ReadFormat(screen);
             Assert.Equal(new[] { "2", "5", "1", "0", "1", "0", "0", "0" }, Column(screen, 1));
         }
@@ -364,8 +358,8 @@ namespace ECR.Tests
             lines[2] = lines[2].Replace(";3", ";7");
             Import(screen, lines);
             Assert.Equal(new[] { "2", "7", "1", "0", "1", "0", "0", "0" }, Column(screen, 1));
-            Assert.Equal(R("sKvalitetStampe"), Column(screen, 0)[0]);
-            Assert.StartsWith(R("sRecieptFormat") + " -> ", Ui.Get<Label>(screen, "label1").Text);
+            Assert.Equal(R.sKvalitetStampe, Column(screen, 0)[0]);
+            Assert.StartsWith(R.sRecieptFormat + " -> ", Ui.Get<Label>(screen, "label1").Text);
         }
 
         // ---- operator registers and register totals
@@ -405,7 +399,7 @@ namespace ECR.Tests
             foreach (Control screen in form.Controls.Cast<Control>().Skip(4).ToArray())
                 Ui.Get<Button>(screen, "button1").PerformClick();
             WaitFor(() => MessageBoxes.Shown.Length == 6, "six refusals");
-            Assert.All(MessageBoxes.Shown, text => Assert.Equal(R("sSerijskiPortZatvoren"), text));
+            Assert.All(MessageBoxes.Shown, text => Assert.Equal(R.sSerijskiPortZatvoren, text));
         }
 
         [Fact]
