@@ -391,13 +391,10 @@ namespace ECR.Tests
         public void CommandsWhileThePortIsClosedAreRefused()
         {
             Module.Instance.SerialPort.Close();
-            ContainerBase[] screens = { new ContainerItems(), new ContainerOperators(), new ContainerCliches(), new ContainerReceiptFormat() };
-            foreach (ContainerBase screen in screens)
+            foreach (ContainerBase screen in new ContainerBase[] { new ContainerItems(), new ContainerOperators(), new ContainerCliches(), new ContainerReceiptFormat() })
                 Ui.Get<ToolStripMenuItem>(Show(screen), "readArticlesToolStripMenuItem").PerformClick();
-            Show(new ContainerOperatorRegisters());
-            Show(new ContainerECRRegisters());
-            foreach (Control screen in form.Controls.Cast<Control>().Skip(4).ToArray())
-                Ui.Get<Button>(screen, "button1").PerformClick();
+            foreach (ContainerBase screen in new ContainerBase[] { new ContainerOperatorRegisters(), new ContainerECRRegisters() })
+                Ui.Get<Button>(Show(screen), "button1").PerformClick(); // their read button
             WaitFor(() => MessageBoxes.Shown.Length == 6, "six refusals");
             Assert.All(MessageBoxes.Shown, text => Assert.Equal(R.sSerijskiPortZatvoren, text));
         }
