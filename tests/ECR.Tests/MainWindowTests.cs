@@ -118,6 +118,7 @@ namespace ECR.Tests
             {
                 Store("MP55", register.PortName);
                 Start();
+                Module.Instance.PluSize = -1;
                 Click("toolStripButton1");
                 Assert.Equal("v2.8 Model: DP500 IBFM: АД012345 PIB: 101234567 Port: " + register.PortName + " BaudRate: 38400", form.Text);
                 Assert.Equal(ECRModel.DP500, Module.Instance.ECRModel);
