@@ -30,6 +30,9 @@ namespace ECR.Tests
             RegisterPort.Close();
             if (form != null)
                 form.Dispose();
+            // A second click drops the new screen without disposing it (AddContainer), so it stays
+            // subscribed; the next tests' screens get a Communication object of their own.
+            Module.Instance.CommunicationObject = new Communication();
         }
 
         private static void Store(string model, string port, string number = "1", string lang = "SerCyr")
