@@ -9,6 +9,7 @@ namespace ECR.Containers
 {
     /// <summary>
     /// Screen that reads the totals of the ten groups ("R10;1;" to "R10;10;"), one grid row each.
+    /// ContainerStandsReport is the same screen over the stand totals.
     /// </summary>
     public class ContainerGroupsReport : ContainerBase
     {
@@ -18,25 +19,40 @@ namespace ECR.Containers
         private DataGridViewTextBoxColumn Quantity;
         private DataGridViewTextBoxColumn Amount;
         private System.ComponentModel.IContainer components = null;
+        private readonly CommandType reportType;
+        private readonly string caption;
+        private readonly string saveTitle;
+        private readonly string readError;
 
         public ContainerGroupsReport()
+            : this(CommandType.GroupsReport, "Group", ECR.Properties.Resources.sGrupniIzvestaj, ECR.Properties.Resources.sGrupa,
+                   ECR.Properties.Resources.sProcitajIzvestaj, ECR.Properties.Resources.sSaveGroupRepFile, ECR.Properties.Resources.sGreskaGroupRepRead)
         {
-            InitializeComponent();
-            label1.Text += ECR.Properties.Resources.sGrupniIzvestaj;
-            Localization();
-            CustomizeButtons();
         }
 
-        private void Localization()
+        protected ContainerGroupsReport(CommandType reportType, string rowName, string caption, string rowHeader, string readText, string saveTitle, string readError)
         {
-            dataGridView1.Columns[0].HeaderText = ECR.Properties.Resources.sGrupa;
+            this.reportType = reportType;
+            this.caption = caption;
+            this.saveTitle = saveTitle;
+            this.readError = readError;
+            InitializeComponent();
+            Group.Name = rowName;
+            label1.Text += caption;
+            Localization(rowHeader);
+            CustomizeButtons(readText);
+        }
+
+        private void Localization(string rowHeader)
+        {
+            dataGridView1.Columns[0].HeaderText = rowHeader;
             dataGridView1.Columns[1].HeaderText = ECR.Properties.Resources.sQuantity;
             dataGridView1.Columns[2].HeaderText = ECR.Properties.Resources.sPromet;
         }
 
-        private void CustomizeButtons()
+        private void CustomizeButtons(string readText)
         {
-            button1.Text = ECR.Properties.Resources.sProcitajIzvestaj;
+            button1.Text = readText;
             button1.Visible = true;
             button7.Visible = false;
             splitButton1.Visible = false;
@@ -46,8 +62,8 @@ namespace ECR.Containers
 
         private void button8_Click(object sender, EventArgs e)
         {
-            saveFileDialog1.Title = ECR.Properties.Resources.sSaveGroupRepFile;
-            saveFileDialog1.FileName = ECR.Properties.Resources.sGrupniIzvestaj;
+            saveFileDialog1.Title = saveTitle;
+            saveFileDialog1.FileName = caption;
             saveFileDialog1.Filter = "CSV Files (*.csv)|*.csv";
 
             DialogResult dr = saveFileDialog1.ShowDialog();
@@ -70,17 +86,17 @@ namespace ECR.Containers
                     try
                     {
                         // The library builds every request itself; the bytes given here are not sent.
-                        if (Module.Instance.CommunicationObject.SendReadSP(new byte[] { 10 }, CommandType.GroupsReport) != Status.ECRBusy)
+                        if (Module.Instance.CommunicationObject.SendReadSP(new byte[] { 10 }, reportType) != Status.ECRBusy)
                         {
                             dataGridView1.Rows.Clear();
-                            Module.Instance.LastLabelText = ECR.Properties.Resources.sGrupniIzvestaj;
+                            Module.Instance.LastLabelText = caption;
                             button9.Visible = true;
                         }
                     }
                     catch (Exception ex)
                     {
                         Cursor = Cursors.Default;
-                        MessageBox.Show(ECR.Properties.Resources.sGreskaGroupRepRead + ex.Message, ECR.Properties.Resources.sGreska, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        MessageBox.Show(readError + ex.Message, ECR.Properties.Resources.sGreska, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     }
                     Cursor = Cursors.Default;
                 }
@@ -93,13 +109,13 @@ namespace ECR.Containers
 
         protected override void CommunicationObject_ResponseCommandExecuted(object sender, CommExeEventArgs e)
         {
-            if (e.CommandType == CommandType.GroupsReport)
+            if (e.CommandType == reportType)
             {
                 try
                 {
                     label1.Invoke(new MethodInvoker(delegate ()
                     {
-                        label1.Text = ECR.Properties.Resources.sGrupniIzvestaj + " -> " + ECR.Properties.Resources.sBrojProcitanih + " " + e.Number.ToString();
+                        label1.Text = caption + " -> " + ECR.Properties.Resources.sBrojProcitanih + " " + e.Number.ToString();
                     }));
                 }
                 catch (InvalidOperationException)
@@ -110,7 +126,7 @@ namespace ECR.Containers
 
         protected override void CommunicationObject_ResponseListRecived(object sender, RRListEventArgs e)
         {
-            if (e.CommandType == CommandType.GroupsReport)
+            if (e.CommandType == reportType)
             {
                 try
                 {
@@ -119,7 +135,7 @@ namespace ECR.Containers
                         button9.Visible = false;
                         if (e.CommandStatus == Status.Success)
                         {
-                            // Each record is "R10;group;quantity;amount;"; a shorter one ends the
+                            // Each record is "R10;group;quantity;amount;" ("R3;stand;…"); a shorter one ends the
                             // list after one error message.
                             foreach (byte[] b in e.RecievedBytes)
                             {
