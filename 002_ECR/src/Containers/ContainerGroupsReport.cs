@@ -9,7 +9,8 @@ namespace ECR.Containers
 {
     /// <summary>
     /// Screen that reads the totals of the ten groups ("R10;1;" to "R10;10;"), one grid row each.
-    /// ContainerStandsReport is the same screen over the stand totals.
+    /// ContainerStandsReport and ContainerItemsReport are the same screen over the stand totals and
+    /// the items (PLU) sales report.
     /// </summary>
     public class ContainerGroupsReport : ContainerBase
     {
@@ -135,13 +136,13 @@ namespace ECR.Containers
                         button9.Visible = false;
                         if (e.CommandStatus == Status.Success)
                         {
-                            // Each record is "R10;group;quantity;amount;" ("R3;stand;…"); a shorter one ends the
-                            // list after one error message.
+                            // A record that ReportRow can't read ends the list after one error
+                            // message.
                             foreach (byte[] b in e.RecievedBytes)
                             {
-                                string[] odg = Encoding.ASCII.GetString(b).Split(';');
-                                if (odg.Length > 4)
-                                    dataGridView1.Rows.Add(odg[1], odg[2], odg[3]);
+                                object[] row = ReportRow(Encoding.ASCII.GetString(b).Split(';'));
+                                if (row != null)
+                                    dataGridView1.Rows.Add(row);
                                 else
                                 {
                                     MessageBox.Show(ECR.Properties.Resources.sGreskaProcitaniString, ECR.Properties.Resources.sGreska, MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -156,6 +157,17 @@ namespace ECR.Containers
                 {
                 }
             }
+        }
+
+        /// <summary>
+        /// The grid row of one record, "R10;group;quantity;amount;" ("R3;stand;…"), or null when
+        /// the record is too short.
+        /// </summary>
+        protected virtual object[] ReportRow(string[] odg)
+        {
+            if (odg.Length > 4)
+                return new object[] { odg[1], odg[2], odg[3] };
+            return null;
         }
 
         protected override void Dispose(bool disposing)
