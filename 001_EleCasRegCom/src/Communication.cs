@@ -172,6 +172,9 @@ namespace EleCasRegCom
         private void ReadListNewSP()
         {
             portStatus = true;
+            // Only the line protocol's reads set lastStatus; a GP100 reply reaches its event only
+            // after its check, so an earlier line-protocol failure must not be reported with it.
+            lastStatus = Status.Success;
             // Leftover bytes from an earlier exchange would be read as the start of this reply, so
             // both buffers are emptied first.
             Module.Instance.SerialPort.DiscardInBuffer();
@@ -993,8 +996,7 @@ namespace EleCasRegCom
                                 break;
                             }
                         }
-                        // lastStatus is reported here, but this routine never sets it. It holds
-                        // whatever the previous exchange left.
+                        // lastStatus is still the Success set at the start of this routine.
                         OnResponseListRecived(new RRListEventArgs(response, lastStatus, type));
                         DestroyWorker();
                         break;
@@ -1081,6 +1083,7 @@ namespace EleCasRegCom
         /// </summary>
         private void ReadSingleNewSP()
         {
+            lastStatus = Status.Success;
             try
             {
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using EleCasRegCom.GP100;
@@ -34,6 +35,7 @@ namespace EleCasRegCom.Tests
             if (result == null)
                 return null;
             Assert.Equal(CommandType.Department_Read, result.CommandType);
+            Assert.Equal(Status.Success, result.CommandStatus);
             return result.RecievedStrings;
         }
 
@@ -64,6 +66,26 @@ namespace EleCasRegCom.Tests
                 Assert.Equal(8, departments.Count);
                 Assert.Equal("HRANA;1000", departments[0]);
                 Assert.Equal("OSTALO;8000", departments[7]);
+            }
+        }
+
+        /// <summary>A line-protocol command left unanswered earlier on the same Communication object
+        /// (the program keeps one across reconnects) does not make the GP100 reads report failure.</summary>
+        [Fact]
+        public void ReadsAfterAnUnansweredLineProtocolCommand()
+        {
+            using (SimulatedRegister line = new SimulatedRegister("DP500"))
+            {
+                RegisterPort.OpenConnected(line);
+                Module.Instance.ReadLoopWaitPeriod = 1;
+                byte[] frame = Module.Instance.InitECR.Concat(Commands.ibfmChar).ToArray();
+                frame[frame.Length - 1] ^= 1;   // the register leaves a wrong check unanswered
+                Assert.Equal("NO ANSWER", Module.Instance.CommunicationObject.SendBasicSP(frame));
+            }
+            using (SimulatedRegister register = new SimulatedRegister("GP100"))
+            {
+                RegisterPort.OpenConnected(register);
+                Assert.Equal(8, ReadDepartments().Count);
             }
         }
 
