@@ -20,7 +20,8 @@ namespace Shared
         }
 
         /// <summary>Sets Module.Instance up for the register's model and opens the port on its link.
-        /// Read loop wait period 20 ms; ECR number as the "ECR number" setting.</summary>
+        /// Read loop wait period 50 ms, the settings dialog's default; ECR number as the "ECR number"
+        /// setting.</summary>
         public static void Open(SimulatedRegister register, string ecrNumber = "1", CodeType encoding = CodeType.SerbianLatin)
         {
             Close();
@@ -29,7 +30,7 @@ namespace Shared
             m.DefaultVAT = "0";
             m.ECRNumber = ecrNumber;
             m.SleepPeriod = 10;
-            m.ReadLoopWaitPeriod = 20;
+            m.ReadLoopWaitPeriod = 50;
             m.PortName = register.PortName;
             m.EncodingType = encoding;
             m.LoggingEnabled = false;
