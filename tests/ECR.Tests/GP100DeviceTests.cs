@@ -51,6 +51,7 @@ namespace ECR.Tests
 
         private static string[] Column(ContainerBase screen, string grid, int column)
         {
+            Ui.Draw(screen);
             return Ui.Get<DataGridView>(screen, grid).Rows.Cast<DataGridViewRow>().Select(r => Convert.ToString(r.Cells[column].Value)).ToArray();
         }
 

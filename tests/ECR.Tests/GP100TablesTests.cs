@@ -47,6 +47,7 @@ namespace ECR.Tests
 
         private static string Cells(DataGridViewRow row)
         {
+            Ui.Draw(row.DataGridView);
             string[] s = new string[row.Cells.Count];
             for (int i = 0; i < s.Length; i++)
                 s[i] = Convert.ToString(row.Cells[i].Value);

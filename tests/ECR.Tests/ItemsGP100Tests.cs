@@ -69,6 +69,7 @@ namespace ECR.Tests
 
         private string[] Row(int i)
         {
+            Ui.Draw(screen);
             return grid.Rows[i].Cells.Cast<DataGridViewCell>().Select(c => Convert.ToString(c.Value)).ToArray();
         }
 

@@ -43,12 +43,13 @@ namespace ECR.Tests
             return string.Join(";", Grid(screen).Rows.Cast<DataGridViewRow>().Select(row => Convert.ToString(row.Cells[1].Value)));
         }
 
-        /// <summary>Clicks the report's read button and waits for the caption to tell its end.</summary>
+        /// <summary>Clicks the report's read button, waits for the caption to tell its end and draws the rows.</summary>
         private static string[] Read(ContainerBase screen)
         {
             Label label = Ui.Get<Label>(screen, "label1");
             Ui.Get<Button>(screen, "button1").PerformClick();
             Assert.True(Wait.Until(() => label.Text.EndsWith(R.sCitanjeUspesno)), label.Text);
+            Ui.Draw(screen);
             return Rows(screen);
         }
 

@@ -50,9 +50,10 @@ namespace ECR.Tests
             return Ui.Get<DataGridView>(screen, "dataGridView1");
         }
 
-        /// <summary>Column <paramref name="column"/> of the grid's rows (the new-row line left out).</summary>
+        /// <summary>Column <paramref name="column"/> of the grid's rows (the new-row line left out), drawn first.</summary>
         private static string[] Column(Control screen, int column)
         {
+            Ui.Draw(screen);
             return Grid(screen).Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow)
                 .Select(r => Convert.ToString(r.Cells[column].Value)).ToArray();
         }

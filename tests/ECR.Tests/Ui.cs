@@ -1,5 +1,7 @@
 using System;
+using System.Drawing;
 using System.Reflection;
+using System.Windows.Forms;
 
 namespace ECR.Tests
 {
@@ -19,6 +21,18 @@ namespace ECR.Tests
                     return (T)f.GetValue(target);
             }
             throw new MissingFieldException(target.GetType().Name, field);
+        }
+
+        /// <summary>
+        /// Paints the screen and each control on it as the window would (Mono's DrawToBitmap paints one
+        /// control alone): a grid that can't draw its rows throws here.
+        /// </summary>
+        public static void Draw(Control screen)
+        {
+            using (Bitmap bitmap = new Bitmap(Math.Max(screen.Width, 1), Math.Max(screen.Height, 1)))
+                screen.DrawToBitmap(bitmap, new Rectangle(Point.Empty, bitmap.Size));
+            foreach (Control control in screen.Controls)
+                Draw(control);
         }
 
         public static object Call(object target, string method, params object[] args)

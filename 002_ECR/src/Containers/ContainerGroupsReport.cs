@@ -182,7 +182,6 @@ namespace ECR.Containers
         private void InitializeComponent()
         {
             DataGridViewCellStyle dataGridViewCellStyle1 = new DataGridViewCellStyle();
-            DataGridViewCellStyle dataGridViewCellStyle2 = new DataGridViewCellStyle();
             this.dataGridView1 = new DataGridView();
             this.saveFileDialog1 = new SaveFileDialog();
             this.Group = new DataGridViewTextBoxColumn();
@@ -217,8 +216,6 @@ namespace ECR.Containers
             this.dataGridView1.SelectionMode = DataGridViewSelectionMode.CellSelect;
             this.dataGridView1.Size = new Size(730, 370);
             this.dataGridView1.TabIndex = 9;
-            dataGridViewCellStyle2.Alignment = DataGridViewContentAlignment.MiddleRight;
-            this.dataGridView1.DefaultCellStyle = dataGridViewCellStyle2;
             // 
             // Group
             // 

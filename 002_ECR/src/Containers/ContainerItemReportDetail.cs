@@ -172,7 +172,6 @@ namespace ECR.Containers
         private void InitializeComponent()
         {
             DataGridViewCellStyle dataGridViewCellStyle1 = new DataGridViewCellStyle();
-            DataGridViewCellStyle dataGridViewCellStyle2 = new DataGridViewCellStyle();
             this.dataGridView1 = new DataGridView();
             this.saveFileDialog1 = new SaveFileDialog();
             this.PLU = new DataGridViewTextBoxColumn();
@@ -221,8 +220,6 @@ namespace ECR.Containers
             this.dataGridView1.SelectionMode = DataGridViewSelectionMode.CellSelect;
             this.dataGridView1.Size = new Size(730, 370);
             this.dataGridView1.TabIndex = 9;
-            dataGridViewCellStyle2.Alignment = DataGridViewContentAlignment.MiddleRight;
-            this.dataGridView1.DefaultCellStyle = dataGridViewCellStyle2;
             // 
             // PLU
             // 
