@@ -363,6 +363,19 @@ namespace ECR.Tests
             Assert.StartsWith(R.sRecieptFormat + " -> ", Ui.Get<Label>(screen, "label1").Text);
         }
 
+        /// <summary>A line with no ';' is refused; the screen keeps its eight rows for the next read.</summary>
+        [Fact]
+        public void ReceiptFormatReadAfterARefusedImport()
+        {
+            ContainerReceiptFormat screen = Show(new ContainerReceiptFormat());
+            File.WriteAllLines(file, new[] { "Description;Value", R.sKvalitetStampe + ";2", "3" }, System.Text.Encoding.GetEncoding(1250));
+            FileDialogs.Answer(file, () => Press(screen, "button7"));
+            WaitFor(() => MessageBoxes.Shown.Length > 0, "refused import");   // the library's wrong-format warning
+            Assert.DoesNotContain(R.sImportFromCSVOK, MessageBoxes.Shown);
+            ReadFormat(screen);
+            Assert.Equal(new[] { "2", "3", "1", "0", "1", "0", "0", "0" }, Column(screen, 1));
+        }
+
         // ---- operator registers and register totals
 
         [Fact]
