@@ -2046,11 +2046,14 @@ namespace EleCasRegCom
             Module.Instance.SerialPort.DiscardOutBuffer();
 
             List<byte[]> response = new List<byte[]>();
+            // The worker walks its own copy of the list: a screen that refills CustomList for a
+            // command given while this one runs (that command gets ECRBusy) changes nothing here.
+            string[] customList = Module.Instance.CustomList.ToArray();
 
             switch (type)
             {
                 case CommandType.Items_Read_Selected:
-                    foreach (string item in Module.Instance.CustomList)
+                    foreach (string item in customList)
                     {
                         string counter = item;
                         // The number is sent one digit per byte. Only lengths 1–4 are handled
@@ -2200,7 +2203,7 @@ namespace EleCasRegCom
                     break;
 
                 case CommandType.Items_Write_Selected:
-                    foreach (string item in Module.Instance.CustomList)
+                    foreach (string item in customList)
                     {
                         string tmpItem = item;
                         // Length is the item text plus 6 framing bytes: LF, 2 command bytes, ';'
@@ -2284,7 +2287,7 @@ namespace EleCasRegCom
                     break;
 
                 case CommandType.Items_Delete_Selected:
-                    foreach (string item in Module.Instance.CustomList)
+                    foreach (string item in customList)
                     {
                         string counter = item;
                         if (counter.Length == 1)
@@ -2421,7 +2424,7 @@ namespace EleCasRegCom
                     break;
 
                 case CommandType.Operators_Write:
-                    foreach (string item in Module.Instance.CustomList)
+                    foreach (string item in customList)
                     {
                         string tmpItem = item;
                         toSend = new byte[(Encoding.ASCII.GetByteCount(tmpItem) + 6)];
@@ -2500,9 +2503,9 @@ namespace EleCasRegCom
 
                     break;
                 case CommandType.Cliche_Write:
-                    for (int i = 0; i < Module.Instance.CustomList.Count; i++)
+                    for (int i = 0; i < customList.Length; i++)
                     {
-                        string tmpItem = Module.Instance.CustomList[i].ToString();
+                        string tmpItem = customList[i];
                         toSend = new byte[(Encoding.ASCII.GetByteCount(tmpItem) + 6)];
                         toSend[0] = 10;
                         toSend[1] = 87;

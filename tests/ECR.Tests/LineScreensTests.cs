@@ -187,6 +187,7 @@ namespace ECR.Tests
             Assert.Equal(new[] { "1" }, Column(screen, 0));
         }
 
+        /// <summary>A second click while the delete runs gets the busy answer; the first ends with its count.</summary>
         [Fact]
         public void ItemsDeleteOneToPluSize()
         {
@@ -194,6 +195,7 @@ namespace ECR.Tests
             Module.Instance.PluSize = 0;
             Module.Instance.ReadLoopWaitPeriod = 3;
             Module.Instance.CustomList.Add("5"); // left from an earlier command
+            Click(screen, "splitButton3", () => Ui.Get<Label>(screen, "label1").Text.Contains(R.sBrojIzbrisanih));
             Click(screen, "splitButton3", Shown(R.sBrisanjeArtikala));
             Assert.Equal(R.sArtikli + " -> " + R.sBrojIzbrisanih + " 2100. " + R.sBrisanjeUspesano, Ui.Get<Label>(screen, "label1").Text);
             ReadArticles(screen);
