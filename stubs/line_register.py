@@ -14,7 +14,8 @@ Replies (text between 0A and 0D; "r" is a reserved field whose value - "0", "00"
 chosen so that neither check byte is ';' or LF):
   I0;n;             I0;plu;name;vat;barcode;price;price type;stand;group;r;  (first PLU >= n) or E
   W0;plu;name;vat;barcode;price;price type;stand;group;...   D (E: PLU not a number, or empty
-                    name, VAT or price)
+                    name, VAT or price, or a price that is not a number); the price is kept as
+                    an amount with two decimals
   C0;plu;           D (deleted, or there was none; the PLU's sales row goes too)
   T0;n;             T0;plu;0;0;0;0;0;0;0;r;quantity;amount;  (first PLU >= n with sales) or D
   R2;i; W2;i;name;password;      operators 1..30: R2;i;name;password;r;
@@ -183,6 +184,7 @@ class LineRegister:
         if len(fields) < 8 or not fields[0].isdigit() or '' in (fields[1], fields[2], fields[4]):
             return refused()
         fields[0] = str(int(fields[0]))
+        fields[4] = '%.2f' % float(fields[4])
         self.articles[int(fields[0])] = fields
         return accepted()
 

@@ -248,32 +248,28 @@ namespace ECR.Tests
 
             Assert.False(Edit(0, 1, new string('A', tooLong)));
             Assert.Equal(statusWord >= 0x1B0 ? R.sGreskaOperatorDuzinaNazivaItema32 : R.sGreskaOperatorDuzinaNazivaItema28, MessageBoxes.Shown.Single());
-            // A new article: its name, then a price the grid checks as typed (in a filled row it
-            // checks the committed price).
+            // A new article: its name, then a price the grid checks as typed.
             Assert.True(Edit(12, 1, "BUREK"));
             Assert.False(Edit(12, 3, "12a"));
             Assert.Equal(string.Format(R.sGreskaPrice, "12a", R.sCena), MessageBoxes.Shown.Single());
             grid.CancelEdit();
             Assert.Equal("HLEB", grid.Rows[0].Cells[1].Value);
+
+            // A filled row: the typed price is checked, and "410,5" is kept as "410.5" and written.
+            Assert.False(Edit(1, 3, "12a"));
+            Assert.Equal(string.Format(R.sGreskaPrice, "12a", R.sCena), MessageBoxes.Shown.Single());
+            Assert.True(Edit(1, 3, "410,5"));
+            Assert.Equal("410.5", grid.Rows[1].Cells[3].Value);
+            grid.Rows.RemoveAt(12);
+            Select(1);
+            Click("writeSelToolStripMenuItem");
+            Click("readArticlesToolStripMenuItem");
+            Assert.Equal("410.50", Row(1)[3]);
         }
 
-        /// <summary>Types text into a cell and leaves it; false when the grid keeps the user there.</summary>
         private bool Edit(int row, int column, string text)
         {
-            grid.CancelEdit();
-            grid.CurrentCell = grid.Rows[row].Cells[column];
-            grid.BeginEdit(true);
-            grid.EditingControl.Text = text;
-            grid.NotifyCurrentCellDirty(true);
-            MessageBoxes.Clear();
-            try
-            {
-                grid.CurrentCell = grid.Rows[row].Cells[2];
-            }
-            catch (InvalidOperationException)
-            {
-            }
-            return grid.CurrentCell.ColumnIndex == 2;
+            return Ui.Type(grid, row, column, text);
         }
 
         [Fact]

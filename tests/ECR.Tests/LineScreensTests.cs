@@ -148,6 +148,22 @@ namespace ECR.Tests
             Assert.Equal(new[] { "MLEKO", "99.90" }, new[] { Column(screen, 1)[1], Column(screen, 4)[1] });
         }
 
+        /// <summary>A price typed over a filled row's price is the one checked, kept ("77,5" as 77.5) and written.</summary>
+        [Fact]
+        public void ItemsPriceTypedIntoAFilledRow()
+        {
+            ContainerItems screen = Show(new ContainerItems());
+            ReadArticles(screen);
+            Assert.False(Ui.Type(Grid(screen), 0, 4, "12a"));
+            Assert.Equal(string.Format(R.sGreskaPrice, "12a", R.sCena), MessageBoxes.Shown.Single());
+            Assert.True(Ui.Type(Grid(screen), 0, 4, "77,5"));
+            Assert.Equal("77.5", Column(screen, 4)[0]);
+            Select(screen, 0);
+            Click(screen, "writeSelToolStripMenuItem", Shown(R.sUpisArtikala));
+            ReadArticles(screen);
+            Assert.Equal("77.50", Column(screen, 4)[0]);
+        }
+
         [Fact]
         public void ItemsWriteAllAndSelected()
         {

@@ -35,6 +35,26 @@ namespace ECR.Tests
                 Draw(control);
         }
 
+        /// <summary>Types text into a cell and leaves it for column 2; false when the grid keeps the user there.</summary>
+        public static bool Type(DataGridView grid, int row, int column, string text)
+        {
+            grid.CancelEdit();
+            grid.CurrentCell = grid.Rows[row].Cells[column];
+            grid.BeginEdit(true);
+            grid.EditingControl.Text = text;
+            grid.NotifyCurrentCellDirty(true);
+            Shared.MessageBoxes.Clear();
+            try
+            {
+                grid.CurrentCell = grid.Rows[row].Cells[2];
+            }
+            catch (InvalidOperationException)
+            {
+            }
+            Application.DoEvents();     // what the screen queued for after the edit
+            return grid.CurrentCell.ColumnIndex == 2;
+        }
+
         public static object Call(object target, string method, params object[] args)
         {
             for (Type t = target.GetType(); t != null; t = t.BaseType)

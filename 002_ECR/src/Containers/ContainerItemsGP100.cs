@@ -445,14 +445,9 @@ namespace ECR.Containers
                                 // and write code later read this text and pass it to
                                 // FormatPriceGridToEcr.
                                 string value = "";
-                                DataGridViewCell cell = dataGridView1.Rows[e.RowIndex].Cells[e.ColumnIndex];
 
-                                // The cell's committed formatted value is read first. The edited
-                                // text is used only when the committed value is empty, which is
-                                // the case for a new price cell.
-                                value = cell.FormattedValue.ToString();
-                                if (value == "")
-                                    value = cell.EditedFormattedValue.ToString();
+                                // The text being validated, as typed.
+                                value = e.FormattedValue.ToString();
 
 
                                 // Both comma and dot are accepted as the decimal mark. A comma is
@@ -495,8 +490,10 @@ namespace ECR.Containers
                                     }
 
                                     // The normalised text replaces the cell value, so the grid
-                                    // holds the cleaned price and not the one the user typed.
-                                    dataGridView1.Rows[e.RowIndex].Cells[e.ColumnIndex].Value = value;
+                                    // holds the cleaned price and not the one the user typed. An
+                                    // edit commits the typed text after this event, so it is put
+                                    // into the cell once the edit has.
+                                    BeginInvoke(new MethodInvoker(delegate () { dataGridView1.Rows[e.RowIndex].Cells[e.ColumnIndex].Value = value; }));
                                 }
 
 
@@ -560,11 +557,8 @@ namespace ECR.Containers
 
                                 #region Format
                                 string value = "";
-                                DataGridViewCell cell = dataGridView1.Rows[e.RowIndex].Cells[e.ColumnIndex];
 
-                                value = cell.FormattedValue.ToString();
-                                if (value == "")
-                                    value = cell.EditedFormattedValue.ToString();
+                                value = e.FormattedValue.ToString();
 
 
                                 if (value.Contains(","))
@@ -594,7 +588,7 @@ namespace ECR.Containers
                                         value = sPom + sPom2;
                                     }
 
-                                    dataGridView1.Rows[e.RowIndex].Cells[e.ColumnIndex].Value = value;
+                                    BeginInvoke(new MethodInvoker(delegate () { dataGridView1.Rows[e.RowIndex].Cells[e.ColumnIndex].Value = value; }));
                                 }
 
 

@@ -427,22 +427,16 @@ namespace ECR.Containers
                             MessageBox.Show(ECR.Properties.Resources.sGreskaBarcode, ECR.Properties.Resources.sGreska, MessageBoxButtons.OK, MessageBoxIcon.Error);
                         }
                         break;
-                    // The price accepts either "," or "." as the decimal point. It is parsed only
-                    // to check the range, and the normalised text is then written back into the
-                    // cell.
+                    // The price accepts either "," or "." as the decimal point. The typed text is
+                    // parsed only to check the range, and the normalised text is then what the
+                    // cell keeps.
                     case "Price":
                         try
                         {
                             double val;
-                            DataGridViewCell curCell;
                             string input;
 
-                            curCell = dataGridView1.Rows[e.RowIndex].Cells[e.ColumnIndex];
-                            input = curCell.FormattedValue.ToString();
-                            // FormattedValue can be empty while the edit is still pending. The
-                            // text being edited is used in that case.
-                            if (input == "")
-                                input = curCell.EditedFormattedValue.ToString();
+                            input = e.FormattedValue.ToString();
 
                             if (input.Contains(","))
                             {
@@ -469,7 +463,9 @@ namespace ECR.Containers
                                     first = first.Replace(".", "");
                                     input = first + second;
                                 }
-                                dataGridView1.Rows[e.RowIndex].Cells[e.ColumnIndex].Value = input;
+                                // An edit commits the typed text after this event, so the
+                                // normalised text is put into the cell once it has.
+                                BeginInvoke(new MethodInvoker(delegate () { dataGridView1.Rows[e.RowIndex].Cells[e.ColumnIndex].Value = input; }));
                             }
                         }
                         catch (Exception ex)
