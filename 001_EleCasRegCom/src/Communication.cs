@@ -983,7 +983,11 @@ namespace EleCasRegCom
                                     string operNum = operPos.ToString();
                                     if (operNum == "16777215")
                                         operNum = "NN";
-                                    oper = Encoding.ASCII.GetString(operatorBytes, 4, 12).Trim() + ";" + operNum + ";" + operatorBytes[0];
+                                    // The name is decoded with the GP100 character table, as its
+                                    // write encodes it.
+                                    byte[] nameBytes = new byte[12];
+                                    Array.Copy(operatorBytes, 4, nameBytes, 0, 12);
+                                    oper = HARCodeTable.EncodeGp100Bytes(nameBytes).Trim() + ";" + operNum + ";" + operatorBytes[0];
                                     response.Add(oper);
                                     position++;
                                 }
@@ -1024,7 +1028,7 @@ namespace EleCasRegCom
                                     {
                                         byte[] descriptionBytes = new byte[18];
                                         Array.Copy(data, position * 18 - 18, descriptionBytes, 0, 18);
-                                        oper = Encoding.ASCII.GetString(descriptionBytes).Trim();
+                                        oper = HARCodeTable.EncodeGp100Bytes(descriptionBytes).Trim();
                                         response.Add(oper);
                                         position++;
                                         if (i == 8)

@@ -76,12 +76,12 @@ namespace ECR.Tests
             using (ContainerCashiers screen = Open<ContainerCashiers>(register))
             {
                 Run(screen, "readArticlesToolStripMenuItem", R.sCitanjeUspesno);
-                Grid(screen).Rows[1].Cells[1].Value = "JOVA";
+                Grid(screen).Rows[1].Cells[1].Value = "MIŠA ČEDA";    // the GP100 character table's letters
                 Grid(screen).Rows[1].Cells[2].Value = "4";
                 Run(screen, "writeArticlesToolStripMenuItem", R.sUpisUspesan);
                 Assert.Contains(R.sUpisOperatera, MessageBoxes.Shown);
                 Run(screen, "readArticlesToolStripMenuItem", R.sCitanjeUspesno);
-                Assert.Equal("2;JOVA;4", Cells(Grid(screen).Rows[1]));
+                Assert.Equal("2;MIŠA ČEDA;4", Cells(Grid(screen).Rows[1]));
                 Assert.Equal("NN;;0", Cells(Grid(screen).Rows[9]));
             }
         }
@@ -136,7 +136,7 @@ namespace ECR.Tests
             using (ContainerDepartments screen = Open<ContainerDepartments>(register))
             {
                 Run(screen, "readArticlesToolStripMenuItem", R.sCitanjeUspesno);
-                Grid(screen).Rows[0].Cells[1].Value = "PECIVO";
+                Grid(screen).Rows[0].Cells[1].Value = "PEČENJE";
                 Grid(screen).Rows[7].Cells[1].Value = "SLATKISI I GRICKALICE";
                 Click(screen, "writeArticlesToolStripMenuItem");
                 Assert.Equal(new[] { R.sGreskaDuzinaOdeljenja }, MessageBoxes.Shown);
@@ -145,7 +145,7 @@ namespace ECR.Tests
                 Run(screen, "writeArticlesToolStripMenuItem", R.sUpisUspesan);
                 Assert.Contains(R.sUpisOdeljenja, MessageBoxes.Shown);
                 Run(screen, "readArticlesToolStripMenuItem", R.sCitanjeUspesno);
-                Assert.Equal("1;PECIVO;10.00", Cells(Grid(screen).Rows[0]));
+                Assert.Equal("1;PEČENJE;10.00", Cells(Grid(screen).Rows[0]));
                 Assert.Equal("2;PICE;20.00", Cells(Grid(screen).Rows[1]));
                 Assert.Equal("8;SLATKISI;80.00", Cells(Grid(screen).Rows[7]));
             }
