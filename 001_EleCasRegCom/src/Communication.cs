@@ -1257,16 +1257,16 @@ namespace EleCasRegCom
 										byte levelKasier = singleOperation[18];
 
 										string mask = Module.Instance.GetBitString(singleOperation[18]);
-										// The bits are reversed so that index 0 is the least
-										// significant bit. Bits 0–4 give the cashier number, bits
-										// 5–6 the level, and bit 7 sets IsLog.
+										// Bits 0–4 give the cashier number and bits 5–6 the level,
+										// both kept as numbers. The bit string is reversed so that
+										// index 0 is the least significant bit; bit 7 sets IsLog.
 										string tmp = Convert.ToString(levelKasier, 2).PadLeft(8, '0');
 										char[] charArray = tmp.ToCharArray();
 										Array.Reverse(charArray);
 										tmp = new string(charArray);
 
-										string kasierNum = tmp.Substring(0, 5);
-										string logKasier = tmp.Substring(5, 2);
+										string kasierNum = (levelKasier & 0x1F).ToString();
+										string logKasier = ((levelKasier >> 5) & 0x03).ToString();
 										bool isStornoDel = false;
 										if (tmp[7] == '1')
 											isStornoDel = true;

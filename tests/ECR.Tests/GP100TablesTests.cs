@@ -202,6 +202,7 @@ namespace ECR.Tests
                     DataGridView grid = Grid(screen);
                     Assert.Equal(30, grid.Rows.Count);
                     Assert.StartsWith("PRIJAVA", Convert.ToString(grid.Rows[0].Cells[3].Value));
+                    Assert.Equal("1", Convert.ToString(grid.Rows[0].Cells[2].Value));     // the cashier who logged in
                     Assert.Equal("101;;;8600000000001;1;11.50;11.50;А", Cells(grid.Rows[1]));
                     Assert.Equal("101;;;8600000000002;2.5;24.01;60.02;А", Cells(grid.Rows[2]));
                     Assert.EndsWith(";;Kartica;;;71.52;", Cells(grid.Rows[3]));
