@@ -688,6 +688,13 @@ namespace EleCasRegCom
                     //close the file
                     sr.Close();
                     sr.Dispose();
+                    // A receipt format is the eight fixed rows of its screen, so a file with any
+                    // other number of value lines is in the wrong format.
+                    if (type == FileType.ReceiptFormat && i != 8)
+                    {
+                        MessageBox.Show(Properties.Resources.sFilePogresanFormat, Properties.Resources.sUpozorenje, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
+                        return false;
+                    }
                 }
                 catch (System.IndexOutOfRangeException)
                 {

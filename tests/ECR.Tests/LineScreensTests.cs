@@ -378,15 +378,18 @@ namespace ECR.Tests
             Import(screen, lines);
             Assert.Equal(new[] { "2", "7", "1", "0", "1", "0", "0", "0" }, Column(screen, 1));
             Assert.Equal(R.sKvalitetStampe, Column(screen, 0)[0]);
+            Assert.True(Grid(screen).Rows[6].Cells[1].ReadOnly);
             Assert.StartsWith(R.sRecieptFormat + " -> ", Ui.Get<Label>(screen, "label1").Text);
         }
 
-        /// <summary>A line with no ';' is refused; the screen keeps its eight rows for the next read.</summary>
-        [Fact]
-        public void ReceiptFormatReadAfterARefusedImport()
+        /// <summary>A line with no ';', or a file that is not the eight rows, is refused; the screen keeps its eight rows for the next read.</summary>
+        [Theory]
+        [InlineData("3")]
+        [InlineData("Broj redova teksta;3")]
+        public void ReceiptFormatReadAfterARefusedImport(string line)
         {
             ContainerReceiptFormat screen = Show(new ContainerReceiptFormat());
-            File.WriteAllLines(file, new[] { "Description;Value", R.sKvalitetStampe + ";2", "3" }, System.Text.Encoding.GetEncoding(1250));
+            File.WriteAllLines(file, new[] { "Description;Value", R.sKvalitetStampe + ";2", line }, System.Text.Encoding.GetEncoding(1250));
             FileDialogs.Answer(file, () => Press(screen, "button7"));
             WaitFor(() => MessageBoxes.Shown.Length > 0, "refused import");   // the library's wrong-format warning
             Assert.DoesNotContain(R.sImportFromCSVOK, MessageBoxes.Shown);

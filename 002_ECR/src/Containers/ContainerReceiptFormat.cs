@@ -69,10 +69,13 @@ namespace ECR.Containers
             if (result == DialogResult.OK)
             {
                 // The import writes straight into the grid and label1. The success box is shown
-                // only when ImportFromCSV returns true; a failed import shows nothing here and
-                // puts back the eight fixed rows that the read fills.
+                // only when ImportFromCSV returns true, and row 6 is fixed again; a failed import
+                // shows nothing here and puts back the eight fixed rows that the read fills.
                 if (DataExportImport.ImportFromCSV(ref dataGridView1, ref label1, Resources.sRecieptFormat, FileType.ReceiptFormat, openFileDialog1.FileName))
+                {
+                    dataGridView1.Rows[6].Cells[1].ReadOnly = true;
                     MessageBox.Show(Resources.sImportFromCSVOK, Resources.sObavestenje, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                }
                 else
                 {
                     dataGridView1.Rows.Clear();
