@@ -322,9 +322,10 @@ namespace EleCasRegCom
                 // A missing file is only logged and returns false, without a message box.
                 if (File.Exists(filePath))
                 {
+                    // The reader is closed in the finally below, whichever way the method leaves.
+                    StreamReader sr = null;
                     try
                     {
-                        StreamReader sr;
                         // The encoding choice mirrors the CSV exports, so a file written there
                         // reads back with the same code page.
                         if (Module.Instance.EncodingType == CodeType.SerbianCyrillic)
@@ -371,7 +372,7 @@ namespace EleCasRegCom
                                         // check further down, is set only when StatusErrorsVisible
                                         // is on. With it off a bad field is only logged and the
                                         // row is still added. The same holds for every field check
-                                        // in this switch.
+                                        // in this switch but the item price (see there).
                                         if (Module.Instance.StatusErrorsVisible)
                                         {
                                             result = String.Format(Properties.Resources.sGreskaFormatPLC, arrItem[0], Properties.Resources.sPLU);
@@ -427,7 +428,9 @@ namespace EleCasRegCom
                                     {
                                         double tempD = Convert.ToDouble(arrItem[4]);
                                         // The price is parsed under the current culture and must
-                                        // stay below 1,000,000.
+                                        // stay below 1,000,000. With StatusErrorsVisible off a
+                                        // price that is not a number reaches the row's formatting
+                                        // below, and the import ends with the wrong-format warning.
                                         if (tempD >= 1000000)
                                         {
                                             if (Module.Instance.StatusErrorsVisible)
@@ -696,9 +699,10 @@ namespace EleCasRegCom
                         return false;
                     }
                 }
-                catch (System.IndexOutOfRangeException)
+                catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException)
                 {
-                    // Reached when a line has fewer fields than its FileType needs.
+                    // Reached when a line has fewer fields than its FileType needs, or when an
+                    // item's price is not a number.
                     MessageBox.Show(Properties.Resources.sFilePogresanFormat, Properties.Resources.sUpozorenje, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
                     return false;
                 }
@@ -707,6 +711,11 @@ namespace EleCasRegCom
                     // I/O failures, such as a file held open elsewhere, get their own warning.
                     MessageBox.Show(Properties.Resources.sFileZauzet, Properties.Resources.sUpozorenje, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
                     return false;
+                }
+                finally
+                {
+                    if (sr != null)
+                        sr.Close();
                 }
                     return true;
                   

@@ -1,8 +1,10 @@
 using System.Globalization;
 using System.IO;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
+using Shared;
 using Xunit;
 
 namespace EleCasRegCom.Tests
@@ -36,6 +38,15 @@ namespace EleCasRegCom.Tests
             Assert.Equal("45.50", back.Rows[0].Cells[4].Value);
             Assert.Equal("12345670", back.Rows[1].Cells[3].Value);
             Assert.Equal("60.00", back.Rows[1].Cells[4].Value);
+
+            // A price that is not a number, with the error display off: the wrong-format warning.
+            File.WriteAllLines(path, new[] { "PLU;Naziv;PDV;Barkod;Cena;TipCene;Stopa;Grupa", "3;Sir;1;;abc;0;1;3" }, Encoding.GetEncoding(1250));
+            Module.Instance.StatusErrorsVisible = false;
+            MessageBoxes.Clear();
+            Assert.False(DataExportImport.ImportFromCSV(ref back, ref label, "Artikli", FileType.Items, path));
+            Module.Instance.StatusErrorsVisible = true;
+            Assert.Equal(new[] { (string)typeof(Module).Assembly.GetType("EleCasRegCom.Properties.Resources")
+                .GetProperty("sFilePogresanFormat", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null) }, MessageBoxes.Shown);
             File.Delete(path);
         }
     }
