@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Threading;
 using EleCasRegCom.GP100;
 using Shared;
 using Xunit;
@@ -53,6 +54,13 @@ namespace EleCasRegCom.Tests
                 System.Array.Copy(reply, 20, ibfm, 0, 8);
                 Assert.Equal("AB123456", HARCodeTable.EncodeGp100Bytes(ibfm).Trim());
                 Assert.Equal("101234567", Encoding.ASCII.GetString(reply, 28, 16).Trim().Substring(0, 9));
+
+                // Five replies waiting, more than ReadData's 1024-byte buffer: read to the end
+                // (they are not one frame, so the check refuses them).
+                Module.Instance.SerialPort.Write(Enumerable.Repeat(CommandBytes.READ_DEPARTMENTS, 5).SelectMany(b => b).ToArray());
+                Thread.Sleep(500);
+                Assert.Empty(CommandHandler.ReadECRData());
+                Assert.Equal(0, Module.Instance.SerialPort.BytesToRead);
             }
         }
 

@@ -239,9 +239,9 @@ namespace EleCasRegCom.GP100
                         readBuffer[realCounterOfBytes++] = (byte)readedByte;
                         EventLogger.WriteInfoToFile("**** ByteReaded -> " + readedByte.ToString(), true);
 
-                        // ReadByte returns a single byte value or -1, so it never equals 1023 and
-                        // this break never runs.
-                        if (readedByte == 1023)
+                        // A full buffer ends this read; the rest stays in the port buffer for
+                        // the next call.
+                        if (realCounterOfBytes == readBuffer.Length)
                         {
                             break;
                         }
