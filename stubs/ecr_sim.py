@@ -7,11 +7,12 @@ the line protocol (models DP500, DP50D, MP55LD, MP55, DP50; line_register.py) or
 (gp100_register.py). Its tables live in memory, seeded with a few records.
 
     python3 stubs/ecr_sim.py [--link /dev/ttyS90] [--model DP500|DP50D|MP55LD|MP55|DP50|GP100]
-                             [--status-word 0x1B0] [--bad-check R2]
+                             [--status-word 0x1B0] [--bad-check R2] [--init-reply ECR;01;]
 
 --bad-check answers one command (line protocol: its letters, e.g. R2) with a wrong check, for the
-tests of the host's check. SIGTERM ends the program like Ctrl+C, and so does the end of the process
-that started it: the link is removed.
+tests of the host's check. --init-reply (line protocol) is the text of the reply to the connect
+request, default ECR;01; (tests: a reply whose check holds the byte 0A). SIGTERM ends the program
+like Ctrl+C, and so does the end of the process that started it: the link is removed.
 """
 import argparse
 import os
@@ -28,6 +29,7 @@ def main():
     parser.add_argument('--model', default='DP500')
     parser.add_argument('--status-word', default='0x1B0', help='GP100 device status word (>= 0x1B0: printer mode)')
     parser.add_argument('--bad-check', help='answer this command with a wrong check (tests)')
+    parser.add_argument('--init-reply', help='line protocol: text of the connect reply (tests)')
     args = parser.parse_args()
     signal.signal(signal.SIGTERM, signal.default_int_handler)
 
@@ -37,6 +39,7 @@ def main():
     else:
         from line_register import LineRegister
         register = LineRegister(args.model.upper())
+        register.init_reply = args.init_reply or register.init_reply
     register.bad_check = args.bad_check
 
     master, slave = os.openpty()

@@ -6,9 +6,9 @@ received on the pseudo-terminal and writes back what it returns. Its tables live
 with a few records; reads answer from them and writes and deletes change them, so a write reads back.
 
 Requests: 13 13 11 11 c1 c2 + 20 bytes (the InitECR prefix), then 0A text 0D crcHi crcLo. A bare
-prefix is the connect request: it gets the init reply 0A "ECR;01;" 0D crc. Requests with a wrong
-check get no answer; the host's ack 06 13 13 13 is skipped. Every copy of a repeated request gets
-the same answer. Check: CRC-16, polynomial 0x8001, initial value 0, over text + 0D, high byte first.
+prefix is the connect request: it gets the init reply 0A "ECR;01;" 0D crc (init_reply; ecr_sim.py's
+--init-reply gives another text). Requests with a wrong check get no answer; the host's ack
+06 13 13 13 is skipped. Every copy of a repeated request gets the same answer. Check: CRC-16, polynomial 0x8001, initial value 0, over text + 0D, high byte first.
 
 Replies (text between 0A and 0D; "r" is a reserved field whose value - "0", "00", "", ... - is
 chosen so that neither check byte is ';' or LF):
@@ -100,6 +100,7 @@ class LineRegister:
             raise SystemExit('unknown model ' + model)
         self.model = model
         self.bad_check = None
+        self.init_reply = 'ECR;01;'
         self.buf = bytearray()
         self.articles = {
             1: ['1', 'HLEB', '1', '8600001000010', '45.00', '0', '1', '1'],
@@ -146,7 +147,7 @@ class LineRegister:
                 return out
             if not rest or rest[0] != 0x0A:
                 del self.buf[:PREFIX_LEN]
-                out += frame('ECR;01;')
+                out += frame(self.init_reply)
                 continue
             cr = rest.find(b'\r')
             if cr < 0 or len(rest) < cr + 3:

@@ -141,8 +141,9 @@ namespace EleCasRegCom
                         }
                         resultIndex++;
 
-                        // Each 0x0A restarts frame detection and drops any trailer seen so far.
-                        if (byteRead == 0xa)
+                        // A 0x0A restarts frame detection and drops any trailer seen so far,
+                        // except as one of the two checksum bytes after the 0x0D.
+                        if (byteRead == 0xa && !CR1)
                         {
                             a = resultIndex;
                             found = true;
@@ -157,7 +158,7 @@ namespace EleCasRegCom
                         else
                         {
                             // Only bytes after the first 0x0D of a started frame count as checksum
-                            // bytes, including a further 0x0D.
+                            // bytes, including a further 0x0D or a 0x0A.
                             if (found == true && CR1 == true)
                             {
                                 if (first == false)

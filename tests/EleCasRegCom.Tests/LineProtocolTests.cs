@@ -43,14 +43,21 @@ namespace EleCasRegCom.Tests
             return result;
         }
 
-        [Fact]
-        public void ConnectsAndReadsTheIdentity()
+        /// <summary>The connect reply's check bytes are kept, also when one of them is 0A.</summary>
+        [Theory]
+        [InlineData("ECR;01;")]
+        [InlineData("ECR;01;11;")]
+        [InlineData("ECR;01;59;")]
+        public void ConnectsAndReadsTheIdentity(string initReply)
         {
-            using (SimulatedRegister register = new SimulatedRegister("DP500"))
+            using (SimulatedRegister register = new SimulatedRegister("DP500", "--init-reply", initReply))
             {
                 RegisterPort.Open(register);
                 Assert.Equal(Status.Success, Module.Instance.SerialPort.Write(Module.Instance.InitECR));
                 Assert.True(Commands.InitializeECR());
+                byte[] frame = new CRCalculator(CRCalculator.CRCType.CRC_16).BuildCRC(Encoding.ASCII.GetBytes("\n" + initReply + "\r"));
+                Assert.Equal(frame[frame.Length - 2], Module.Instance.CRC1);
+                Assert.Equal(frame[frame.Length - 1], Module.Instance.CRC2);
                 Assert.Equal("`d", Field(Send(Commands.ibfmChar), 2));
                 Assert.Equal("101234567", Field(Send(Commands.pib), 2));
             }
