@@ -84,8 +84,9 @@ namespace EleCasRegCom
 
         /// <summary>
         /// Synchronous variant: the read routine runs on the caller's thread and no worker is
-        /// created. allowThreadAccess is never read. Cliche_Write and Operators_Write both go to
-        /// the list routine with no body.
+        /// created. allowThreadAccess is never read. Types go where the threaded overload sends
+        /// them: Cliche_Write to the list routine with no body, Operators_Write to ReadSingleNewSP.
+        /// While a worker runs, the call returns ECRBusy.
         /// </summary>
         public Status SendReadNewSP(byte[] bytes, CommandType comType, bool allowThreadAccess)
         {
@@ -100,23 +101,15 @@ namespace EleCasRegCom
                         type == CommandType.Operators_Read || type == CommandType.Department_Read || type == CommandType.Cliche_Read || type == CommandType.ItemsReport ||
                          type == CommandType.DetailItemsReport || type == CommandType.GroupsReport || type == CommandType.StandReport || type == CommandType.OperatorRegister)
                         ReadListNewSP();
-                    else if (type == CommandType.Cliche_Write || type == CommandType.Operators_Write)
+                    else if (type == CommandType.Cliche_Write)
                         ReadCustomListNewSP();
                     else
                         ReadSingleNewSP();
 
                     return Status.Success;
                 }
-                // If a worker is still running, the request goes through ReadSingleNewSP anyway.
-                // It shares toSend and type with the running worker, and the call still reports
-                // Success.
-                if (tWorker != null && tWorker.IsAlive)
-                {
-                    toSend = bytes;
-                    type = comType;
-                    ReadSingleNewSP();
-                    return Status.Success;
-                }
+                // A running worker owns the port and the shared toSend and type, so the request
+                // is refused, as in the threaded overload.
                 else
                     return Status.ECRBusy;
             }

@@ -15,8 +15,9 @@ namespace EleCasRegCom.Tests
     /// </summary>
     public class Gp100Tests
     {
-        /// <summary>Department_Read with its list event; null when a message box came instead.</summary>
-        private static List<string> ReadDepartments()
+        /// <summary>A list read (Department_Read, Operators_Read) with its list event; null when a
+        /// message box came instead.</summary>
+        private static List<string> ReadList(byte[] command, CommandType type)
         {
             RRListEventArgs result = null;
             ResponseListRecievedHandler handler = (sender, e) => result = e;
@@ -25,7 +26,7 @@ namespace EleCasRegCom.Tests
             MessageBoxes.Clear();
             try
             {
-                Assert.Equal(Status.Success, communication.SendReadNewSP(CommandBytes.READ_DEPARTMENTS, CommandType.Department_Read));
+                Assert.Equal(Status.Success, communication.SendReadNewSP(command, type));
                 Assert.True(Wait.Until(() => result != null || MessageBoxes.Shown.Length > 0));
                 Wait.Until(() => result != null, 300);
             }
@@ -35,7 +36,7 @@ namespace EleCasRegCom.Tests
             }
             if (result == null)
                 return null;
-            Assert.Equal(CommandType.Department_Read, result.CommandType);
+            Assert.Equal(type, result.CommandType);
             Assert.Equal(Status.Success, result.CommandStatus);
             return result.RecievedStrings;
         }
@@ -70,10 +71,32 @@ namespace EleCasRegCom.Tests
             using (SimulatedRegister register = new SimulatedRegister("GP100"))
             {
                 RegisterPort.OpenConnected(register);
-                List<string> departments = ReadDepartments();
+                List<string> departments = ReadList(CommandBytes.READ_DEPARTMENTS, CommandType.Department_Read);
                 Assert.Equal(8, departments.Count);
                 Assert.Equal("HRANA;1000", departments[0]);
                 Assert.Equal("OSTALO;8000", departments[7]);
+            }
+        }
+
+        /// <summary>The synchronous send: refused while a worker talks to the register; it writes
+        /// the cashiers.</summary>
+        [Fact]
+        public void SynchronousSend()
+        {
+            using (SimulatedRegister register = new SimulatedRegister("GP100"))
+            {
+                RegisterPort.OpenConnected(register);
+                Communication communication = Module.Instance.CommunicationObject;
+                byte[] unanswered = (byte[])CommandBytes.TIME_READ.Clone();
+                unanswered[unanswered.Length - 1] ^= 1;   // the register leaves a wrong check unanswered
+                Assert.Equal(Status.Success, communication.SendReadNewSP(unanswered, CommandType.TimeRead));
+                Assert.Equal(Status.ECRBusy, communication.SendReadNewSP(CommandBytes.TIME_READ, CommandType.TimeRead, true));
+                Assert.True(((Thread)typeof(Communication).GetField("tWorker", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(communication)).Join(5000));
+
+                Module.Instance.CustomList.Clear();
+                Module.Instance.CustomList.Add("ANA;7;2");
+                Assert.Equal(Status.Success, communication.SendReadNewSP(new byte[] { 10 }, CommandType.Operators_Write, true));
+                Assert.Equal("ANA;7;2", ReadList(CommandBytes.READ_CASHIERS, CommandType.Operators_Read)[0]);
             }
         }
 
@@ -93,7 +116,7 @@ namespace EleCasRegCom.Tests
             using (SimulatedRegister register = new SimulatedRegister("GP100"))
             {
                 RegisterPort.OpenConnected(register);
-                Assert.Equal(8, ReadDepartments().Count);
+                Assert.Equal(8, ReadList(CommandBytes.READ_DEPARTMENTS, CommandType.Department_Read).Count);
             }
         }
 
@@ -103,7 +126,7 @@ namespace EleCasRegCom.Tests
             using (SimulatedRegister register = new SimulatedRegister("GP100", "--bad-check", "24"))
             {
                 RegisterPort.OpenConnected(register);
-                Assert.Null(ReadDepartments());
+                Assert.Null(ReadList(CommandBytes.READ_DEPARTMENTS, CommandType.Department_Read));
                 string badCheck = (string)typeof(Communication).Assembly.GetType("EleCasRegCom.Properties.Resources")
                     .GetProperty("sGreskaCRC", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
                 Assert.Equal(new[] { badCheck }, MessageBoxes.Shown);
