@@ -756,9 +756,9 @@ namespace EleCasRegCom
                     printString = "<PLU Bar=\"{0}\" Des=\"{1}\" Pr=\"{2}\" V=\"{3}\" M=\"{4}\" D=\"{5}\" IK=\"{6}\" >0</PLU>";
                     for (int i = 0; i < dgw.Rows.Count - 1; i++)
                     {
-                        // '<' and '>' are removed from the name before it is formatted into the
-                        // Des attribute.
-                        sw.Write(String.Format(printString, EANChecker.BarcodeConversion(dgw.Rows[i].Cells[2].Value.ToString()), dgw.Rows[i].Cells[1].Value.ToString().Replace("<", "").Replace(">", ""), Module.Instance.FormatPriceGridToEcr(dgw.Rows[i].Cells[3].Value.ToString(), null), dgw.Rows[i].Cells[4].Value.ToString(), dgw.Rows[i].Cells[5].Value.ToString(), dgw.Rows[i].Cells[6].Value.ToString(), dgw.Rows[i].Cells[0].Value.ToString()));
+                        // '<' and '>' are removed from the name, and the rest escaped, before it
+                        // is formatted into the Des attribute, so & and " read back as written.
+                        sw.Write(String.Format(printString, EANChecker.BarcodeConversion(dgw.Rows[i].Cells[2].Value.ToString()), System.Security.SecurityElement.Escape(dgw.Rows[i].Cells[1].Value.ToString().Replace("<", "").Replace(">", "")), Module.Instance.FormatPriceGridToEcr(dgw.Rows[i].Cells[3].Value.ToString(), null), dgw.Rows[i].Cells[4].Value.ToString(), dgw.Rows[i].Cells[5].Value.ToString(), dgw.Rows[i].Cells[6].Value.ToString(), dgw.Rows[i].Cells[0].Value.ToString()));
                         sw.Write(sw.NewLine);
                     }
                 }
@@ -767,7 +767,7 @@ namespace EleCasRegCom
                     printString = "<PLU Bar=\"{0}\" Des=\"{1}\" Pr=\"{2}\" V=\"{3}\" M=\"{4}\" D=\"{5}\" >0</PLU>";
                     for (int i = 0; i < dgw.Rows.Count - 1; i++)
                     {
-                        sw.Write(String.Format(printString, EANChecker.BarcodeConversion(dgw.Rows[i].Cells[2].Value.ToString()), dgw.Rows[i].Cells[1].Value.ToString().Replace("<", "").Replace(">", ""), Module.Instance.FormatPriceGridToEcr(dgw.Rows[i].Cells[3].Value.ToString(), null), dgw.Rows[i].Cells[4].Value.ToString(), dgw.Rows[i].Cells[5].Value.ToString(), dgw.Rows[i].Cells[6].Value.ToString()));
+                        sw.Write(String.Format(printString, EANChecker.BarcodeConversion(dgw.Rows[i].Cells[2].Value.ToString()), System.Security.SecurityElement.Escape(dgw.Rows[i].Cells[1].Value.ToString().Replace("<", "").Replace(">", "")), Module.Instance.FormatPriceGridToEcr(dgw.Rows[i].Cells[3].Value.ToString(), null), dgw.Rows[i].Cells[4].Value.ToString(), dgw.Rows[i].Cells[5].Value.ToString(), dgw.Rows[i].Cells[6].Value.ToString()));
                         sw.Write(sw.NewLine);
                     }
                 }
@@ -820,13 +820,14 @@ namespace EleCasRegCom
                                 // A missing attribute yields null from Attributes[...], and the
                                 // InnerText access throws. The catch turns that into a
                                 // wrong-format result for this node only. IK is optional and is
-                                // read only in PrinterMode.
+                                // read only in PrinterMode; a PLU without it has none.
                                 sBarcode = node.Attributes["Bar"].InnerText;
                                 sName = node.Attributes["Des"].InnerText;
                                 sPrice = node.Attributes["Pr"].InnerText;
                                 sVAT = node.Attributes["V"].InnerText;
                                 sMeasure = node.Attributes["M"].InnerText;
                                 sDepartment = node.Attributes["D"].InnerText;
+                                sInternNO = "";
                                 if (Module.Instance.GPMode == GPMode.PrinterMode && node.Attributes["IK"] != null)
                                     sInternNO = node.Attributes["IK"].InnerText;
                             }

@@ -1,5 +1,6 @@
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Threading;
@@ -47,6 +48,35 @@ namespace EleCasRegCom.Tests
             Module.Instance.StatusErrorsVisible = true;
             Assert.Equal(new[] { (string)typeof(Module).Assembly.GetType("EleCasRegCom.Properties.Resources")
                 .GetProperty("sFilePogresanFormat", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null) }, MessageBoxes.Shown);
+            File.Delete(path);
+        }
+
+        /// <summary>GP100 printer mode: a name with &amp; and " reads back, and an article without IK
+        /// (as the other mode writes it) keeps none.</summary>
+        [Fact]
+        public void Gp100XmlExportAndImportBack()
+        {
+            Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+            Module.Instance.GPMode = GPMode.PrinterMode;
+            Module.Instance.CurrentArticleList.Clear();
+            Module.Instance.CurrentArticleInternList.Clear();
+            string path = Path.GetTempFileName();
+            var grid = new DataGridView();
+            foreach (var name in new[] { "IK", "Naziv", "Barkod", "Cena", "PDV", "Mera", "Odeljenje" })
+                grid.Columns.Add(name, name);
+            string[] sir = { "5", "SIR & \"MLEKO\"", "8600000000017", "12.50", "1", "0", "2" };
+            grid.Rows.Add(sir);
+            grid.Rows.Add("", "HLEB", "8600000000024", "45.00", "1", "0", "1");
+            Assert.True(DataExportImport.ExportToXMLGP100(ref grid, path));
+            File.WriteAllText(path, File.ReadAllText(path).Replace(" IK=\"\"", ""));
+
+            grid.Rows.Clear();
+            var label = new Label();
+            MessageBoxes.Clear();
+            Assert.True(DataExportImport.ImportFromXMLGP100(ref grid, ref label, "Artikli", FileType.Items, path, CultureInfo.InvariantCulture.NumberFormat));
+            Assert.Equal(sir, grid.Rows[0].Cells.Cast<DataGridViewCell>().Select(c => c.Value));
+            Assert.Equal("", grid.Rows[1].Cells[0].Value);
+            Assert.Equal(sir[1], Module.Instance.CurrentArticleInternList["5"].Description);
             File.Delete(path);
         }
     }
