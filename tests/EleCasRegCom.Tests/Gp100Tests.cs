@@ -130,6 +130,7 @@ namespace EleCasRegCom.Tests
                 string badCheck = (string)typeof(Communication).Assembly.GetType("EleCasRegCom.Properties.Resources")
                     .GetProperty("sGreskaCRC", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
                 Assert.Equal(new[] { badCheck }, MessageBoxes.Shown);
+                Assert.Null(CommandHandler.SendDataAndReadResponseGP100(CommandBytes.READ_DEPARTMENTS));
             }
         }
     }

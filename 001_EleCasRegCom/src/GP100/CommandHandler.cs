@@ -265,8 +265,9 @@ namespace EleCasRegCom.GP100
         }
 
         /// <summary>
-        /// Returns null if the write does not succeed. Otherwise it returns the received frame
-        /// whatever the CRC result, and the confirmation is sent before the CRC is checked.
+        /// Returns the received frame, or null if the write does not succeed or the frame fails
+        /// the CRC check. The confirmation is sent before the CRC is checked, as after every
+        /// reply.
         /// </summary>
         public static byte[] SendDataAndReadResponseGP100(byte[] bytes)
         {
@@ -284,6 +285,8 @@ namespace EleCasRegCom.GP100
 
                 CommandFrame.SendGP100ConfirmationMessage();
                 var crcOk = CRCalculator.CheckGp100CRC(parseData);
+                if (!crcOk)
+                    parseData = null;
             }
 
             return parseData;
