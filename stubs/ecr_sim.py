@@ -8,11 +8,15 @@ the line protocol (models DP500, DP50D, MP55LD, MP55, DP50; line_register.py) or
 
     python3 stubs/ecr_sim.py [--link /dev/ttyS90] [--model DP500|DP50D|MP55LD|MP55|DP50|GP100]
                              [--status-word 0x1B0] [--bad-check R2] [--init-reply ECR;01;]
+                             [--pib 101234567] [--short-reply 24]
 
 --bad-check answers one command (line protocol: its letters, e.g. R2) with a wrong check, for the
 tests of the host's check. --init-reply (line protocol) is the text of the reply to the connect
-request, default ECR;01; (tests: a reply whose check holds the byte 0A). SIGTERM ends the program
-like Ctrl+C, and so does the end of the process that started it: the link is removed.
+request, default ECR;01; (tests: a reply whose check holds the byte 0A). GP100: --pib is the PIB the
+fiscal memory status gives (tests: one shorter than nine characters); --short-reply answers one
+command (its byte in hex) with the bare RESPONSE_OK (tests: a reply too short for the host's
+parser). SIGTERM ends the program like Ctrl+C, and so does the end of the process that started it:
+the link is removed.
 """
 import argparse
 import os
@@ -30,12 +34,16 @@ def main():
     parser.add_argument('--status-word', default='0x1B0', help='GP100 device status word (>= 0x1B0: printer mode)')
     parser.add_argument('--bad-check', help='answer this command with a wrong check (tests)')
     parser.add_argument('--init-reply', help='line protocol: text of the connect reply (tests)')
+    parser.add_argument('--pib', help='GP100: the PIB (tests)')
+    parser.add_argument('--short-reply', help='GP100: answer this command with RESPONSE_OK only (tests)')
     args = parser.parse_args()
     signal.signal(signal.SIGTERM, signal.default_int_handler)
 
     if args.model.upper() == 'GP100':
-        from gp100_register import GP100Register
+        from gp100_register import GP100Register, text
         register = GP100Register(int(args.status_word, 0))
+        register.pib = text(args.pib, 16) if args.pib is not None else register.pib
+        register.short_reply = args.short_reply
     else:
         from line_register import LineRegister
         register = LineRegister(args.model.upper())

@@ -5,7 +5,8 @@ command byte + data, ck = 16-bit sum of N and the body. Replies echo the request
 replies are 7F xx (RESPONSE_OK 7F 00, BARCODE_NOT_VALID 7F 11, ADVERTISEMENT_NOT_DEFINED 7F 18). The host's
 lone 06 acknowledgements, bytes outside a frame and frames with a wrong sum are ignored; a partial frame is
 dropped after ~30 ms of silence. Integers are little-endian, text is ASCII padded with spaces.
-ecr_sim.py's --bad-check takes a command byte in hex (e.g. 24): its replies then carry a wrong sum.
+ecr_sim.py's --bad-check takes a command byte in hex (e.g. 24): its replies then carry a wrong sum;
+--short-reply (short_reply) one whose replies are then RESPONSE_OK alone; --pib sets pib.
 
 Tables in memory (seeded below): articles by slot (42-byte records when the status word is below 0x1B0,
 48-byte printer-mode records from 0x1B0 on), cashiers, departments, journal, header and advertisement lines,
@@ -47,6 +48,7 @@ class GP100Register:
         self.status_word = status_word
         self.printer = status_word >= 0x1B0
         self.bad_check = None
+        self.short_reply = None
         self.buf = b''
         # articles: slot -> [key, name bytes, price, group, tax byte (taxA << 4 | taxV), price type]
         names = ['HLEB', 'MLEKO 1L', 'JOGURT', 'SIR 500G', 'JAJA 10', 'KAFA 200G', 'CAJ', 'SECER 1KG',
@@ -111,6 +113,8 @@ class GP100Register:
             if n == 0 or req[-2:] != bytes([s >> 8, s & 0xFF]):
                 continue
             reply = self.answer(req[2:n + 2])
+            if self.short_reply is not None and req[2] == int(self.short_reply, 16):
+                reply = OK
             if self.bad_check is not None and req[2] == int(self.bad_check, 16):
                 reply = reply[:-1] + bytes([reply[-1] ^ 0x01])
             out += reply

@@ -1561,10 +1561,10 @@ namespace EleCasRegCom
                                 fiscalMemoryStatus += ";" + HARCodeTable.EncodeGp100Bytes(charValue).Trim();
                                 charValue = new byte[16];
                                 Array.Copy(data, 25, charValue, 0, 16);
-                                // Only the first 9 characters of the trimmed text are kept.
-                                // Shorter text makes Substring throw, and the exception is
-                                // swallowed.
-                                fiscalMemoryStatus += ";" + Encoding.ASCII.GetString(charValue).Trim().Substring(0, 9);
+                                // Only the first 9 characters of the trimmed text are kept; a
+                                // shorter PIB is kept whole.
+                                string pib = Encoding.ASCII.GetString(charValue).Trim();
+                                fiscalMemoryStatus += ";" + pib.Substring(0, Math.Min(9, pib.Length));
                                 OnResponseRecived(new RREventArgs(fiscalMemoryStatus, lastStatus, type));
                                 DestroyWorker();
                             }

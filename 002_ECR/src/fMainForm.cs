@@ -312,9 +312,10 @@ namespace ECR
                 byte[] pib_bytes = new byte[16];
                 Array.Copy(ibfmpib, 28, pib_bytes, 0, 16);
 
-                // Only the first 9 characters of the trimmed PIB field are kept. If the trimmed
-                // text is shorter than 9 characters, Substring throws.
-                ibfmpib_str = ibfmpib_str + " PIB: " + Encoding.ASCII.GetString(pib_bytes).Trim().Substring(0, 9);
+                // Only the first 9 characters of the trimmed PIB field are kept; a shorter PIB is
+                // kept whole.
+                string pib = Encoding.ASCII.GetString(pib_bytes).Trim();
+                ibfmpib_str = ibfmpib_str + " PIB: " + pib.Substring(0, Math.Min(9, pib.Length));
 
                 this.Text = this.Text + " v" + version + " Model: " + Module.Instance.ECRModel.ToString() + " " + ibfmpib_str + " Port: " + Module.Instance.PortName + " BaudRate: " + Module.Instance.BaudRate.ToString();
 

@@ -100,6 +100,23 @@ namespace EleCasRegCom.Tests
             }
         }
 
+        /// <summary>A PIB shorter than nine characters is reported whole.</summary>
+        [Fact]
+        public void FiscalMemoryStatusWithAShortPib()
+        {
+            using (SimulatedRegister register = new SimulatedRegister("GP100", "--pib", "1234"))
+            {
+                RegisterPort.OpenConnected(register);
+                RREventArgs result = null;
+                ResponseRecievedHandler handler = (sender, e) => result = e;
+                Module.Instance.CommunicationObject.ResponseRecived += handler;
+                Module.Instance.CommunicationObject.SendReadNewSP(CommandBytes.FISCAL_MEMORY_STATUS, CommandType.FiscalMemoryStatus, true);
+                Module.Instance.CommunicationObject.ResponseRecived -= handler;
+                Assert.NotNull(result);
+                Assert.EndsWith(";AB123456;1234", result.RecievedString);
+            }
+        }
+
         /// <summary>A line-protocol command left unanswered earlier on the same Communication object
         /// (the program keeps one across reconnects) does not make the GP100 reads report failure.</summary>
         [Fact]
