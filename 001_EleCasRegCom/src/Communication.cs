@@ -160,7 +160,8 @@ namespace EleCasRegCom
         /// <summary>
         /// Handles the GP100 list commands. Each request and reply goes through CommandFrame, and
         /// every reply is acknowledged with SendGP100ConfirmationMessage before its CRC is checked.
-        /// Any exception ends the whole operation and is only logged.
+        /// Any exception ends the whole operation without its event; it is logged and told as an
+        /// unknown reply.
         /// </summary>
         private void ReadListNewSP()
         {
@@ -1060,9 +1061,17 @@ namespace EleCasRegCom
                         break;
                 }
             }
+            catch (ThreadAbortException)
+            {
+                // The user's cancel (DestroyWorker(true)) is not an error.
+            }
             catch (Exception ex)
             {
                 EventLogger.WriteInfoToFile("Greska [" + type + "] >" + ex.Message, true);
+                // A reply that does not fit its command, such as one too short, is told as an
+                // unknown reply, as the line protocol tells one.
+                MessageBox.Show(Resources.sGreskaProcitaniString, Resources.sGreska, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                DestroyWorker();
             }
         }
 
@@ -1075,8 +1084,8 @@ namespace EleCasRegCom
         }
 
         /// <summary>
-        /// Handles the GP100 single-frame commands and the multi-frame journal read. Exceptions are
-        /// swallowed, so a failure raises no event and leaves the worker to end on its own.
+        /// Handles the GP100 single-frame commands and the multi-frame journal read. An exception
+        /// ends the command without its event and is told as an unknown reply.
         /// </summary>
         private void ReadSingleNewSP()
         {
@@ -1939,8 +1948,16 @@ namespace EleCasRegCom
                     }
                 }
             }
+            catch (ThreadAbortException)
+            {
+                // The user's cancel (DestroyWorker(true)) is not an error.
+            }
             catch (Exception)
             {
+                // A reply that does not fit its command, such as one too short, is told as an
+                // unknown reply, as the line protocol tells one.
+                MessageBox.Show(Resources.sGreskaProcitaniString, Resources.sGreska, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                DestroyWorker();
             }
         }
 

@@ -15,6 +15,13 @@ namespace EleCasRegCom.Tests
     /// </summary>
     public class Gp100Tests
     {
+        /// <summary>The library's resource string.</summary>
+        private static string Resource(string name)
+        {
+            return (string)typeof(Communication).Assembly.GetType("EleCasRegCom.Properties.Resources")
+                .GetProperty(name, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+        }
+
         /// <summary>A list read (Department_Read, Operators_Read) with its list event; null when a
         /// message box came instead.</summary>
         private static List<string> ReadList(byte[] command, CommandType type)
@@ -91,12 +98,33 @@ namespace EleCasRegCom.Tests
                 unanswered[unanswered.Length - 1] ^= 1;   // the register leaves a wrong check unanswered
                 Assert.Equal(Status.Success, communication.SendReadNewSP(unanswered, CommandType.TimeRead));
                 Assert.Equal(Status.ECRBusy, communication.SendReadNewSP(CommandBytes.TIME_READ, CommandType.TimeRead, true));
-                Assert.True(((Thread)typeof(Communication).GetField("tWorker", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(communication)).Join(5000));
+                Thread worker = (Thread)typeof(Communication).GetField("tWorker", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(communication);
+                MessageBoxes.Clear();
+                communication.DestroyWorker(true);   // the user's cancel shows no error
+                Assert.True(worker.Join(5000));
+                Assert.Empty(MessageBoxes.Shown);
 
                 Module.Instance.CustomList.Clear();
                 Module.Instance.CustomList.Add("ANA;7;2");
                 Assert.Equal(Status.Success, communication.SendReadNewSP(new byte[] { 10 }, CommandType.Operators_Write, true));
                 Assert.Equal("ANA;7;2", ReadList(CommandBytes.READ_CASHIERS, CommandType.Operators_Read)[0]);
+            }
+        }
+
+        /// <summary>A reply too short for its command (a bare status frame) is told as an unknown
+        /// reply, in the list and the single-frame routines.</summary>
+        [Theory]
+        [InlineData("24", CommandType.Department_Read)]
+        [InlineData("01", CommandType.TimeRead)]
+        public void AShortReplyIsToldAsUnknown(string command, CommandType type)
+        {
+            using (SimulatedRegister register = new SimulatedRegister("GP100", "--short-reply", command))
+            {
+                RegisterPort.OpenConnected(register);
+                MessageBoxes.Clear();
+                Assert.Equal(Status.Success, Module.Instance.CommunicationObject.SendReadNewSP(type == CommandType.TimeRead ? CommandBytes.TIME_READ : CommandBytes.READ_DEPARTMENTS, type));
+                Wait.Until(() => MessageBoxes.Shown.Length > 0, 3000);
+                Assert.Equal(new[] { Resource("sGreskaProcitaniString") }, MessageBoxes.Shown);
             }
         }
 
@@ -144,9 +172,7 @@ namespace EleCasRegCom.Tests
             {
                 RegisterPort.OpenConnected(register);
                 Assert.Null(ReadList(CommandBytes.READ_DEPARTMENTS, CommandType.Department_Read));
-                string badCheck = (string)typeof(Communication).Assembly.GetType("EleCasRegCom.Properties.Resources")
-                    .GetProperty("sGreskaCRC", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-                Assert.Equal(new[] { badCheck }, MessageBoxes.Shown);
+                Assert.Equal(new[] { Resource("sGreskaCRC") }, MessageBoxes.Shown);
                 Assert.Null(CommandHandler.SendDataAndReadResponseGP100(CommandBytes.READ_DEPARTMENTS));
             }
         }
