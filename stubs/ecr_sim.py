@@ -8,15 +8,16 @@ the line protocol (models DP500, DP50D, MP55LD, MP55, DP50; line_register.py) or
 
     python3 stubs/ecr_sim.py [--link /dev/ttyS90] [--model DP500|DP50D|MP55LD|MP55|DP50|GP100]
                              [--status-word 0x1B0] [--bad-check R2] [--init-reply ECR;01;]
-                             [--pib 101234567] [--short-reply 24]
+                             [--pib 101234567] [--short-reply 24] [--refuse-item 2]
 
 --bad-check answers one command (line protocol: its letters, e.g. R2) with a wrong check, for the
 tests of the host's check. --init-reply (line protocol) is the text of the reply to the connect
-request, default ECR;01; (tests: a reply whose check holds the byte 0A). GP100: --pib is the PIB the
-fiscal memory status gives (tests: one shorter than nine characters); --short-reply answers one
-command (its byte in hex) with the bare RESPONSE_OK (tests: a reply too short for the host's
-parser). SIGTERM ends the program like Ctrl+C, and so does the end of the process that started it:
-the link is removed.
+request, default ECR;01; (tests: a reply whose check holds the byte 0A); --refuse-item answers the
+article lookup (I0) of one PLU with E, its sales staying (tests: the detail items report). GP100:
+--pib is the PIB the fiscal memory status gives (tests: one shorter than nine characters);
+--short-reply answers one command (its byte in hex) with the bare RESPONSE_OK (tests: a reply too
+short for the host's parser). SIGTERM ends the program like Ctrl+C, and so does the end of the
+process that started it: the link is removed.
 """
 import argparse
 import os
@@ -34,6 +35,7 @@ def main():
     parser.add_argument('--status-word', default='0x1B0', help='GP100 device status word (>= 0x1B0: printer mode)')
     parser.add_argument('--bad-check', help='answer this command with a wrong check (tests)')
     parser.add_argument('--init-reply', help='line protocol: text of the connect reply (tests)')
+    parser.add_argument('--refuse-item', type=int, help='line protocol: answer I0 of this PLU with E (tests)')
     parser.add_argument('--pib', help='GP100: the PIB (tests)')
     parser.add_argument('--short-reply', help='GP100: answer this command with RESPONSE_OK only (tests)')
     args = parser.parse_args()
@@ -48,6 +50,7 @@ def main():
         from line_register import LineRegister
         register = LineRegister(args.model.upper())
         register.init_reply = args.init_reply or register.init_reply
+        register.refused_item = args.refuse_item
     register.bad_check = args.bad_check
 
     master, slave = os.openpty()

@@ -12,7 +12,8 @@ prefix is the connect request: it gets the init reply 0A "ECR;01;" 0D crc (init_
 
 Replies (text between 0A and 0D; "r" is a reserved field whose value - "0", "00", "", ... - is
 chosen so that neither check byte is ';' or LF):
-  I0;n;             I0;plu;name;vat;barcode;price;price type;stand;group;r;  (first PLU >= n) or E
+  I0;n;             I0;plu;name;vat;barcode;price;price type;stand;group;r;  (first PLU >= n) or E;
+                    E also for n = refused_item (ecr_sim.py's --refuse-item)
   W0;plu;name;vat;barcode;price;price type;stand;group;...   D (E: PLU not a number, or empty
                     name, VAT or price, or a price that is not a number); the price is kept as
                     an amount with two decimals
@@ -101,6 +102,7 @@ class LineRegister:
         self.model = model
         self.bad_check = None
         self.init_reply = 'ECR;01;'
+        self.refused_item = None
         self.buf = bytearray()
         self.articles = {
             1: ['1', 'HLEB', '1', '8600001000010', '45.00', '0', '1', '1'],
@@ -176,7 +178,7 @@ class LineRegister:
     def cmd_I0(self, f):
         n = int(f[1])
         for plu in sorted(self.articles):
-            if plu >= n:
+            if plu >= n and n != self.refused_item:
                 return record('I0', *self.articles[plu], RESERVED)
         return refused()
 

@@ -3274,10 +3274,12 @@ namespace EleCasRegCom
                                                     {
                                                         if (crc.CheckCRC(recieved))
                                                         {
+                                                            // An article the register does not
+                                                            // give is left out; the report goes
+                                                            // on with the next item.
                                                             if (recieved[1] == 68 || recieved[1] == 69)
                                                             {
                                                                 madeDetailPosition = false;
-                                                                break;
                                                             }
                                                             else
                                                             {

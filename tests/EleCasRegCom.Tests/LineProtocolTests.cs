@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using Shared;
@@ -24,7 +25,8 @@ namespace EleCasRegCom.Tests
             return Module.Instance.CommunicationObject.SendBasicSP(request);
         }
 
-        private static RRListEventArgs ReadOperators()
+        /// <summary>A list command (Operators_Read, DetailItemsReport) with its list event.</summary>
+        private static RRListEventArgs ReadList(CommandType type)
         {
             RRListEventArgs result = null;
             ResponseListRecievedHandler handler = (sender, e) => result = e;
@@ -32,14 +34,14 @@ namespace EleCasRegCom.Tests
             communication.ResponseListRecived += handler;
             try
             {
-                Assert.Equal(Status.Success, communication.SendReadSP(new byte[] { 10 }, CommandType.Operators_Read));
+                Assert.Equal(Status.Success, communication.SendReadSP(new byte[] { 10 }, type));
                 Assert.True(Wait.Until(() => result != null));
             }
             finally
             {
                 communication.ResponseListRecived -= handler;
             }
-            Assert.Equal(CommandType.Operators_Read, result.CommandType);
+            Assert.Equal(type, result.CommandType);
             return result;
         }
 
@@ -69,10 +71,22 @@ namespace EleCasRegCom.Tests
             using (SimulatedRegister register = new SimulatedRegister("DP50D"))
             {
                 RegisterPort.OpenConnected(register);
-                RRListEventArgs result = ReadOperators();
+                RRListEventArgs result = ReadList(CommandType.Operators_Read);
                 Assert.Equal(Status.Success, result.CommandStatus);
                 Assert.Equal(30, result.RecievedBytes.Count);
                 Assert.Equal("JELENA", Field(Encoding.ASCII.GetString(result.RecievedBytes[1]), 2));
+            }
+        }
+
+        /// <summary>The detail items report goes on past a sold item whose article the register
+        /// refuses.</summary>
+        [Fact]
+        public void DetailItemsReportSkipsARefusedArticle()
+        {
+            using (SimulatedRegister register = new SimulatedRegister("DP500", "--refuse-item", "2"))
+            {
+                RegisterPort.OpenConnected(register);
+                Assert.Equal(new[] { "1", "5" }, ReadList(CommandType.DetailItemsReport).RecievedBytes.Select(b => Field(Encoding.ASCII.GetString(b), 0)));
             }
         }
 
@@ -83,7 +97,7 @@ namespace EleCasRegCom.Tests
             {
                 RegisterPort.OpenConnected(register);
                 MessageBoxes.Clear();
-                Assert.Empty(ReadOperators().RecievedBytes);
+                Assert.Empty(ReadList(CommandType.Operators_Read).RecievedBytes);
                 string badCheck = (string)typeof(Communication).Assembly.GetType("EleCasRegCom.Properties.Resources")
                     .GetProperty("sGreskaCRC", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
                 Assert.Equal(new[] { badCheck }, MessageBoxes.Shown);
