@@ -35,9 +35,11 @@ namespace EleCasRegCom
                 for (int i = 0; i < drawPoints.Length; i++)
                 {
                 
-                    // When width is under 2, width/2 is 0 and points 0 and 6 sit on center. The
-                    // distance is then 0 and the division below yields NaN.
+                    // When width is under 2, width/2 is 0 and points 0 and 6 sit on center. Such a
+                    // point stays where it is; the division below would yield NaN.
                     double distanceFromCenter=Math.Sqrt(Math.Pow((drawPoints[i].X-center.X),2)+Math.Pow((drawPoints[i].Y-center.Y),2));
+                    if (distanceFromCenter == 0)
+                        continue;
 
                     double temp = Math.Acos((drawPoints[i].X - center.X) / distanceFromCenter);
                     double temp2 = uPerDegree-temp;
@@ -92,6 +94,9 @@ namespace EleCasRegCom
                 {
 
                     double distanceFromCenter = Math.Sqrt(Math.Pow((drawPoints[i].X - center.X), 2) + Math.Pow((drawPoints[i].Y - center.Y), 2));
+                    // A point on center (body width under 2) stays there.
+                    if (distanceFromCenter == 0)
+                        continue;
 
                     double temp = Math.Acos((drawPoints[i].X - center.X) / distanceFromCenter);
                     double temp2 = uPerDegree - temp;
@@ -108,7 +113,7 @@ namespace EleCasRegCom
         public static void GradientBackgroundPaint(Graphics g, System.Drawing.Rectangle rectangle, Color lightColor, Color darkColor, LinearGradientMode linearGradientMode)
         {
             
-            Brush grayBrush = new LinearGradientBrush(rectangle, lightColor, darkColor,linearGradientMode);
+            using (Brush grayBrush = new LinearGradientBrush(rectangle, lightColor, darkColor,linearGradientMode))
                 g.FillRectangle(grayBrush, rectangle); 
         }
 
@@ -119,7 +124,7 @@ namespace EleCasRegCom
         public static void GradientBackgroundPaint(Graphics g, System.Drawing.Rectangle rectangle, Color lightColor, Color darkColor, float angle)
         {
             
-            Brush grayBrush = new LinearGradientBrush(rectangle, lightColor, darkColor,angle);
+            using (Brush grayBrush = new LinearGradientBrush(rectangle, lightColor, darkColor,angle))
                 g.FillRectangle(grayBrush, rectangle); 
         }
     }
