@@ -144,6 +144,8 @@ namespace EleCasRegCom
         /// <param name="filePath">Putanja do .csv fajla koja se kreira.</param>
         public static bool ExportGP100Journal(string filePath, System.Globalization.NumberFormatInfo numberFormat)
         {
+            // Declared here so that the catch can close the file.
+            StreamWriter sw = null;
             try
             {
                 List<string> lsLat = new List<string>();
@@ -172,7 +174,7 @@ namespace EleCasRegCom
 
                 // The journal is written with the StreamWriter default of UTF-8 whatever
                 // EncodingType is, unlike the CSV exports.
-                StreamWriter sw = new StreamWriter(filePath);
+                sw = new StreamWriter(filePath);
 
                 // Receipts are ordered by ReceiptDT before writing.
                 Dictionary<int, Receipt> d = Module.Instance.JournalReceiptsList.OrderBy(r => r.Value.ReceiptDT).ToDictionary(r => r.Key, r => r.Value);
@@ -296,6 +298,8 @@ namespace EleCasRegCom
             catch (Exception e)
             {
                 EventLogger.WriteInfoToFile("Doslo je do greske prilikom kreiranja csv fajla. " + e.Message, true);
+                if (sw != null)
+                    sw.Close();
                 return false;
             }
         }
@@ -524,7 +528,9 @@ namespace EleCasRegCom
                                                 dgw.Rows.Clear();
                                                 return false;
                                             }
-                                            if (dgw.Rows[j].Cells[1].Value.ToString() == arrItem[1])
+                                            // Names are stored upper-cased, so the new one is
+                                            // compared upper-cased too.
+                                            if (dgw.Rows[j].Cells[1].Value.ToString() == arrItem[1].ToUpper())
                                             {
                                                 if (Module.Instance.StatusErrorsVisible)
                                                     lab.Text = labVal + " -> " + String.Format(Properties.Resources.sGreskaDupliranIndeks, arrItem[1], Properties.Resources.sItem);
@@ -736,13 +742,15 @@ namespace EleCasRegCom
         /// </summary>
         public static bool ExportToXMLGP100(ref DataGridView dgw, string filePath)
         {
+            // Declared here so that the catch can close the file.
+            StreamWriter sw = null;
             try
             {
                 string printString = "";
                 // A StreamWriter given no encoding writes UTF-8 without a byte order mark, which
                 // agrees with the declaration written next. The file is overwritten, not appended
                 // to.
-                StreamWriter sw = new StreamWriter(filePath, false);
+                sw = new StreamWriter(filePath, false);
                 sw.Write(@"<?xml version=""1.0"" encoding=""utf-8"" standalone=""yes""?>");
                 sw.Write(sw.NewLine);
                 sw.Write("<OBJ>");
@@ -779,6 +787,8 @@ namespace EleCasRegCom
             catch (Exception e)
             {
                 EventLogger.WriteInfoToFile("Doslo je do greske prilikom kreiranja csv fajla. " + e.Message, true);
+                if (sw != null)
+                    sw.Close();
                 return false;
             }
         }
@@ -1126,12 +1136,13 @@ namespace EleCasRegCom
                                 }
                                 try
                                 {
-                                    tempInt = Convert.ToInt32(arrItem[2]);
                                     // VAT is 1-based in this format and stored 0-based, so "3"
                                     // becomes "2". The range check uses the file value, so file
-                                    // values up to 8 are accepted and stored as at most 7.
-                                    arrItem[2] = (tempInt - 1).ToString();
-                                    if (tempInt >= 9)
+                                    // values 1 to 8 are accepted and stored as 0 to 7. It has its
+                                    // own variable, as tempInt keeps the PLU flag.
+                                    int vat = Convert.ToInt32(arrItem[2]);
+                                    arrItem[2] = (vat - 1).ToString();
+                                    if (vat >= 9 || vat < 1)
                                     {
                                         if (Module.Instance.StatusErrorsVisible)
                                         {
