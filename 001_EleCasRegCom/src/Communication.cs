@@ -1397,8 +1397,8 @@ namespace EleCasRegCom
                         else
                             idNum = Convert.ToInt32(operParam[1]);
                         numberBytes = BitConverter.GetBytes(idNum);
-                        // The level field is parsed as an octal string (base 8).
-                        toSend[index] = Convert.ToByte(operParam[2], 8);
+                        // The level is a decimal number, as Operators_Read gives it.
+                        toSend[index] = Convert.ToByte(operParam[2]);
                         index++;
                         Array.Copy(numberBytes, 0, toSend, index, 3);
                         index+=3;
