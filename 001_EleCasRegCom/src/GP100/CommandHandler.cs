@@ -48,8 +48,11 @@ namespace EleCasRegCom.GP100
                     }
                     else
                     {
-                        // The buffer holds 1024 bytes; a longer reply would overrun it.
+                        // The buffer holds 1024 bytes; a full one ends the read, as such a reply
+                        // cannot be RESPONSE_OK.
                         readBuffer[readedByteCounter++] = (byte)readedByte;
+                        if (readedByteCounter == readBuffer.Length)
+                            break;
                     }
                 }
                 catch (TimeoutException exception)
