@@ -434,6 +434,33 @@ namespace ECR.Tests
             Assert.All(MessageBoxes.Shown, text => Assert.Equal(R.sSerijskiPortZatvoren, text));
         }
 
+        /// <summary>Escape on the first of several rows clears the grid only once the user says yes.</summary>
+        [Theory]
+        [InlineData(typeof(ContainerItems), "7;VODA;1;8600007000072;30.00;0;1;1")]
+        [InlineData(typeof(ContainerOperators), "4;ANA;4444")]
+        [InlineData(typeof(ContainerCliches), "4;HVALA")]
+        [InlineData(typeof(ContainerItemsGP100), "7;BUREK;8600000000101;250.00;3;0;2")]
+        public void EscapeOnTheFirstRowAsksBeforeClearing(Type type, string row)
+        {
+            ContainerBase screen = Show((ContainerBase)Activator.CreateInstance(type));
+            DataGridView grid = Grid(screen);
+            for (int i = 0; i < 3; i++)
+                grid.Rows.Add(row.Split(';'));
+            MessageBoxes.Reply = DialogResult.No;
+            Escape(grid, 0);
+            Assert.Equal(new[] { R.sPotvrdaSvihBrisanja }, MessageBoxes.Shown);
+            Assert.Equal(3, Column(screen, 1).Length);
+            MessageBoxes.Clear();
+            Escape(grid, 0);
+            Assert.Empty(Column(screen, 1));
+        }
+
+        private static void Escape(DataGridView grid, int row)
+        {
+            grid.CurrentCell = grid.Rows[row].Cells[1];
+            Ui.Call(grid, "OnKeyDown", new KeyEventArgs(Keys.Escape));
+        }
+
         [Fact]
         public void MaskedTextBoxFormatsTheAmountAsTyped()
         {

@@ -204,7 +204,7 @@ namespace ECR.Containers
                         dataGridView1.Rows.RemoveAt(dataGridView1.CurrentRow.Index);
                     }
                 }
-                else if (dataGridView1.CurrentRow.Index == 0)
+                else if (dataGridView1.CurrentRow.Index == 0 && MessageBox.Show(ECR.Properties.Resources.sPotvrdaSvihBrisanja, ECR.Properties.Resources.sPitanje, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                     dataGridView1.Rows.Clear();
             }
         }

@@ -616,7 +616,7 @@ namespace ECR.Containers
         /// <summary>
         /// Delete or Backspace removes the current row after the user confirms; the new row can
         /// never be removed. Escape removes a half-filled last row, or clears the whole grid when
-        /// the current row is the first one.
+        /// the current row is the first one and the user confirms it.
         /// </summary>
         private void dataGridView1_KeyDown(object sender, KeyEventArgs e)
         {
@@ -657,8 +657,8 @@ namespace ECR.Containers
                     else
                     {
                         // Escape on row 0, when row 0 is not the last real row, clears every row,
-                        // including ones that were already filled.
-                        if (dataGridView1.CurrentRow.Index == 0)
+                        // including ones that were already filled, once the user confirms it.
+                        if (dataGridView1.CurrentRow.Index == 0 && MessageBox.Show(ECR.Properties.Resources.sPotvrdaSvihBrisanja, ECR.Properties.Resources.sPitanje, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                         {
                             dataGridView1.Rows.Clear();
                         }

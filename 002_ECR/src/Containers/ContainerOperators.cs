@@ -311,7 +311,7 @@ namespace ECR.Containers
                     if (!empty_row)
                     { dataGridView1.Rows.RemoveAt(dataGridView1.CurrentRow.Index); }
                 }
-                else if (dataGridView1.CurrentRow.Index == 0) { dataGridView1.Rows.Clear(); }
+                else if (dataGridView1.CurrentRow.Index == 0 && MessageBox.Show(global::ECR.Properties.Resources.sPotvrdaSvihBrisanja, global::ECR.Properties.Resources.sPitanje, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes) { dataGridView1.Rows.Clear(); }
             }
         }
 
