@@ -434,18 +434,21 @@ namespace ECR.Tests
             Assert.All(MessageBoxes.Shown, text => Assert.Equal(R.sSerijskiPortZatvoren, text));
         }
 
-        /// <summary>Escape on the first of several rows clears the grid only once the user says yes.</summary>
+        /// <summary>Escape keeps a last row filled but for its optional cells (barcode, password,
+        /// internal code), and clears the grid from the first row only once the user says yes.</summary>
         [Theory]
-        [InlineData(typeof(ContainerItems), "7;VODA;1;8600007000072;30.00;0;1;1")]
-        [InlineData(typeof(ContainerOperators), "4;ANA;4444")]
+        [InlineData(typeof(ContainerItems), "7;VODA;1;;30.00;0;1;1")]
+        [InlineData(typeof(ContainerOperators), "4;ANA;")]
         [InlineData(typeof(ContainerCliches), "4;HVALA")]
-        [InlineData(typeof(ContainerItemsGP100), "7;BUREK;8600000000101;250.00;3;0;2")]
-        public void EscapeOnTheFirstRowAsksBeforeClearing(Type type, string row)
+        [InlineData(typeof(ContainerItemsGP100), ";BUREK;;250.00;3;0;2")]
+        public void EscapeKeepsFilledRowsAndAsksBeforeClearing(Type type, string row)
         {
             ContainerBase screen = Show((ContainerBase)Activator.CreateInstance(type));
             DataGridView grid = Grid(screen);
             for (int i = 0; i < 3; i++)
-                grid.Rows.Add(row.Split(';'));
+                grid.Rows.Add(row.Split(';').Select(v => v == "" ? null : v).ToArray());
+            Escape(grid, 2);
+            Assert.Equal(3, Column(screen, 1).Length);
             MessageBoxes.Reply = DialogResult.No;
             Escape(grid, 0);
             Assert.Equal(new[] { R.sPotvrdaSvihBrisanja }, MessageBoxes.Shown);

@@ -636,13 +636,14 @@ namespace ECR.Containers
                 {
                     // CurrentRow.Index + 2 == Rows.Count means the current row is the last real
                     // row, just above the new row. That row is removed only if at least one of its
-                    // cells is still null, so a fully filled row stays.
+                    // cells but the optional internal code and barcode is still null, so a filled
+                    // row stays.
                     if ((dataGridView1.CurrentRow.Index + 2) == dataGridView1.Rows.Count)
                     {
                         bool red_za_brisanje = false;
                         for (int i = 0; i < dataGridView1.Columns.Count; i++)
                         {
-                            if (dataGridView1.Rows[dataGridView1.CurrentRow.Index].Cells[i].Value == null)
+                            if (i != 0 && i != 2 && dataGridView1.Rows[dataGridView1.CurrentRow.Index].Cells[i].Value == null)
                             {
                                 red_za_brisanje = true;
                                 break;

@@ -301,11 +301,12 @@ namespace ECR.Containers
                 if (dataGridView1.CurrentRow.Index + 2 == dataGridView1.Rows.Count)
                 {
                     bool empty_row = true;
-                    // The flag ends up false as soon as any cell is null. The row is then removed
-                    // only when it is incomplete, so a fully filled last row stays.
+                    // The flag ends up false as soon as any cell but the optional password is
+                    // null. The row is then removed only when it is incomplete, so a filled last
+                    // row stays, with or without a password.
                     for (int i = 0; i < dataGridView1.Columns.Count; i++)
                     {
-                        if (dataGridView1.Rows[dataGridView1.CurrentRow.Index].Cells[i].Value == null)
+                        if (i != 2 && dataGridView1.Rows[dataGridView1.CurrentRow.Index].Cells[i].Value == null)
                         { empty_row = false; break; }
                     }
                     if (!empty_row)

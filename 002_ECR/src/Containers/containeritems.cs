@@ -569,7 +569,8 @@ namespace ECR.Containers
                         bool del = true;
                         for (int loop = 0; loop < dataGridView1.Columns.Count; loop++)
                         {
-                            if (dataGridView1.Rows[dataGridView1.CurrentRow.Index].Cells[loop].Value == null)
+                            // The barcode (index 3) may stay empty, as in RowValidating.
+                            if (loop != 3 && dataGridView1.Rows[dataGridView1.CurrentRow.Index].Cells[loop].Value == null)
                             {
                                 del = false;
                                 break;
