@@ -73,7 +73,8 @@ namespace ECR
                     }
                 }
                 else
-                    this.Text = string.Format("{0:n}", Convert.ToDouble(this.Text));
+                    // An empty box reads as zero, as TextValue has it.
+                    this.Text = string.Format("{0:n}", Convert.ToDouble(this.Text == "" ? "0" : this.Text));
 
                 // For "-0.00" the caret goes to 1, just after the sign.
                 if (this.Text == "0.00")
@@ -129,7 +130,7 @@ namespace ECR
                             }
                         }
                     }
-                    else if (pom[1].Length == 3 && prevIndex == this.Text.Length - 1)
+                    else if (pom.Length > 1 && pom[1].Length == 3 && prevIndex == this.Text.Length - 1)
                     {
                         this.SelectionStart = prevIndex;
                     }

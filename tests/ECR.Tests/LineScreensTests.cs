@@ -478,6 +478,16 @@ namespace ECR.Tests
             box.Text = "12a";
             Ui.Call(box, "OnKeyUp", new KeyEventArgs(Keys.A));
             Assert.Equal("1,234.50", box.Text);
+            Assert.Single(MessageBoxes.Shown);
+            // The decimals deleted from "1,234.00", then the whole amount: no error, an empty box is 0.
+            foreach (string typed in new[] { "1234", "1,234", "" })
+            {
+                box.Text = typed;
+                box.SelectionStart = typed.Length;
+                Ui.Call(box, "OnKeyUp", new KeyEventArgs(Keys.Back));
+            }
+            Assert.Equal("0.00", box.Text);
+            Assert.Single(MessageBoxes.Shown);
         }
     }
 }
