@@ -7,11 +7,12 @@ the line protocol (models DP500, DP50D, MP55LD, MP55, DP50; line_register.py) or
 (gp100_register.py). Its tables live in memory, seeded with a few records.
 
     python3 stubs/ecr_sim.py [--link /dev/ttyS90] [--model DP500|DP50D|MP55LD|MP55|DP50|GP100]
-                             [--status-word 0x1B0] [--bad-check R2]
+                             [--status-word 0x1B0] [--bad-check R2] [--silent R5]
 
 --bad-check answers one command (line protocol: its letters, e.g. R2) with a wrong check, for the
-tests of the host's check. SIGTERM ends the program like Ctrl+C, and so does the end of the process
-that started it: the link is removed.
+tests of the host's check; --silent leaves one line-protocol command (e.g. R5) unanswered, for the
+tests of a register that does not answer it. SIGTERM ends the program like Ctrl+C, and so does the
+end of the process that started it: the link is removed.
 """
 import argparse
 import os
@@ -28,6 +29,7 @@ def main():
     parser.add_argument('--model', default='DP500')
     parser.add_argument('--status-word', default='0x1B0', help='GP100 device status word (>= 0x1B0: printer mode)')
     parser.add_argument('--bad-check', help='answer this command with a wrong check (tests)')
+    parser.add_argument('--silent', help='leave this line-protocol command unanswered (tests)')
     args = parser.parse_args()
     signal.signal(signal.SIGTERM, signal.default_int_handler)
 
@@ -38,6 +40,7 @@ def main():
         from line_register import LineRegister
         register = LineRegister(args.model.upper())
     register.bad_check = args.bad_check
+    register.silent = args.silent
 
     master, slave = os.openpty()
     tty.setraw(slave)

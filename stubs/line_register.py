@@ -100,6 +100,7 @@ class LineRegister:
             raise SystemExit('unknown model ' + model)
         self.model = model
         self.bad_check = None
+        self.silent = None
         self.buf = bytearray()
         self.articles = {
             1: ['1', 'HLEB', '1', '8600001000010', '45.00', '0', '1', '1'],
@@ -161,6 +162,8 @@ class LineRegister:
 
     def answer(self, text):
         f = text.split(';')
+        if f[0] == self.silent:
+            return b''
         handler = getattr(self, 'cmd_' + f[0], None)
         try:
             reply = handler(f) if handler else refused()

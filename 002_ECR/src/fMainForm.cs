@@ -139,7 +139,8 @@ namespace ECR
             Module.Instance.SerialPort.Parity = Module.Instance.Parity;
             Module.Instance.SerialPort.Handshake = Module.Instance.Handshake;
             Module.Instance.SerialPort.ReadTimeout = Module.Instance.SerialPortReadTimeout;
-            // Open throws if the port is busy or missing, and that exception is not caught here.
+            // Open reports its own error when the port is busy, missing or refused, and leaves it
+            // closed; the check below then says which port could not be opened.
             Module.Instance.SerialPort.Open();
             
 
@@ -376,14 +377,12 @@ namespace ECR
             string[] pibdata = isRead2.Split(';');
             string[] ReadRF = ReadRFs.Split(';');
 
-            // Field 8 of the reply holds the item database size. The Split must yield at least 9
-            // parts, or this index throws before the try below can catch it.
-            string pluSize = ReadRF[8];
-
             try
             {
-                // A value that is not a number falls back to 2, so the connection still completes
-                // with a default database size.
+                // Field 8 of the reply holds the item database size. A value that is not a number,
+                // or a reply without it, falls back to 2, so the connection still completes with a
+                // default database size.
+                string pluSize = ReadRF[8];
                 Module.Instance.PluSize = Convert.ToInt32(pluSize);
             }
             catch (Exception ex)
@@ -392,6 +391,11 @@ namespace ECR
                 Module.Instance.PluSize = 2;
             }
 
+
+            // A reply without field 2 (a short one, or "NO ANSWER") leaves the model and the title
+            // as they are, as SetBasicParGP100 does with a short reply.
+            if (ibfmdata.Length < 3 || ibfmnum.Length < 3 || pibdata.Length < 3)
+                return;
 
             bool isFiscal = false;
             // Field 2 of the reply holds the letter code. It is recoded into the chosen Serbian

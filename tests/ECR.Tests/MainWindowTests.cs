@@ -135,6 +135,26 @@ namespace ECR.Tests
             }
         }
 
+        /// <summary>A register that leaves the receipt-format (database size) or the IBFM letters
+        /// request unanswered: the connect completes, with database size 2, or with the title
+        /// and the stored model as they were.</summary>
+        [Theory]
+        [InlineData("R5", 2, "v2.8 Model: DP500 IBFM: АД012345 PIB: 101234567 Port: ")]
+        [InlineData("R18", 0, null)]
+        public void ConnectsThoughAnIdentityRequestGoesUnanswered(string silent, int pluSize, string title)
+        {
+            using (SimulatedRegister register = new SimulatedRegister("DP500", "--silent", silent))
+            {
+                Store("DP500", register.PortName);
+                Start();
+                Click("toolStripButton1");
+                Assert.Equal(Properties.Resources.sDisconnectECR, Ui.Get<ToolStripButton>(form, "toolStripButton1").Text);
+                Assert.Equal(pluSize, Module.Instance.PluSize);
+                Assert.StartsWith(title ?? Properties.Resources.sERKCOMMANDER, form.Text);
+                Assert.Equal(ECRModel.DP500, Module.Instance.ECRModel);
+            }
+        }
+
         [Fact]
         public void ConnectsGP100AndFollowsItsStatusWord()
         {
