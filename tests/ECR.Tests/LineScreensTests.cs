@@ -362,6 +362,16 @@ namespace ECR.Tests
             Click(screen, "writeArticlesToolStripMenuItem", Shown(R.sInsertOKConfig));
             ReadFormat(screen);
             Assert.Equal(new[] { "2", "5", "1", "0", "1", "0", "0", "0" }, Column(screen, 1));
+
+            // A value the user clears is missing: the write is refused before anything is sent.
+            DataGridView grid = Grid(screen);
+            grid.CurrentCell = grid.Rows[2].Cells[1];
+            grid.BeginEdit(true);
+            grid.EditingControl.Text = "";
+            grid.EndEdit();
+            MessageBoxes.Clear();
+            Ui.Get<ToolStripMenuItem>(screen, "writeArticlesToolStripMenuItem").PerformClick();
+            Assert.Equal(new[] { R.sNisteSveUneliUpozorenje }, MessageBoxes.Shown);
         }
 
         [Fact]

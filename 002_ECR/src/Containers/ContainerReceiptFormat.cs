@@ -153,9 +153,9 @@ namespace ECR.Containers
                         bool valid = true;
                         for (int i = 0; i < dataGridView1.Rows.Count; i++)
                         {
-                            // A value can be null or an empty string depending on how the cell was
-                            // filled, so both count as missing.
-                            if (dataGridView1.Rows[i].Cells[1].Value == "" || dataGridView1.Rows[i].Cells[1].Value == null)
+                            // A value can be null, an empty string or DBNull (a cell the user
+                            // cleared) depending on how the cell was filled, so all count as missing.
+                            if (dataGridView1.Rows[i].Cells[1].Value == null || dataGridView1.Rows[i].Cells[1].Value.ToString() == "")
                                 valid = false;
                         }
                         if (valid)
@@ -298,13 +298,14 @@ namespace ECR.Containers
                             }
                             // The first two kept characters are not setting values, so row n takes
                             // character n+2. For example, a reply of LF "AB;3;;1" CR yields
-                            // A,B,3,0,1, and rows 0..2 become '3','0','1'. A reply with two or
+                            // A,B,3,0,1, and rows 0..2 become "3","0","1" (text, as an import puts
+                            // it, so a cell the user clears reads as empty). A reply with two or
                             // fewer kept characters is treated as a configuration error.
                             if (chr.Count > 2)
                             {
                                 for (int i = 2; i < chr.Count; i++)
                                 {
-                                    dataGridView1.Rows[i - 2].Cells[1].Value = chr[i];
+                                    dataGridView1.Rows[i - 2].Cells[1].Value = chr[i].ToString();
                                 }
                             }
                             else
