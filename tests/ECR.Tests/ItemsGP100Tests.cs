@@ -89,10 +89,23 @@ namespace ECR.Tests
             Assert.Contains(" 12. ", Label);
         }
 
+        /// <summary>Typed rows: an article with an internal code and no barcode above one the
+        /// register holds (JOGURT).</summary>
+        private void TypeTwoArticles()
+        {
+            grid.Rows.Add("7", "BUREK", null, "250.00", "3", "0", "2");
+            grid.Rows.Add(null, "X", "8600000000003", "1.00", "3", "0", "2");
+            Select(1);
+        }
+
         [Theory, InlineData(0x1B0), InlineData(0x1A0)]
         public void ReadSelectedRefreshesTheSelectedRows(int statusWord)
         {
             Open(statusWord);
+            TypeTwoArticles();
+            Click("writeArticlesToolStripMenuItem");
+            Assert.Equal(new[] { "JOGURT", "8600000000003" }, Row(1).Skip(1).Take(2));
+
             Click("readArticlesToolStripMenuItem");
             grid.Rows[2].Cells[1].Value = "X";
             grid.Rows[3].Cells[3].Value = "1.00";
@@ -129,14 +142,23 @@ namespace ECR.Tests
         public void DeleteSelectedThenDeleteAll(int statusWord)
         {
             Open(statusWord);
+            // JOGURT goes; an article the register does not hold stays, and no success is shown.
+            TypeTwoArticles();
+            DeleteSelected();
+            Assert.Equal(new[] { R.sBrisanjeArtikala }, MessageBoxes.Shown);
+            grid.Rows[0].Cells[2].Value = "8600000000099";
+            Select(0);
+            MessageBoxes.Clear();
+            DeleteSelected();
+            Assert.DoesNotContain(R.sBrisanjeArtikala, MessageBoxes.Shown);
+            Assert.Equal(new[] { "BUREK" }, grid.Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow).Select(r => Row(r.Index)[1]));
+
             Click("readArticlesToolStripMenuItem");
-            Select(0, 5);
-            // Its menu item is hidden (CustomizeButtons); the screen offers the job through the handler.
-            Ui.Call(screen, "DeleteSeleted");
-            Assert.True(Wait.Until(() => !Ui.Get<Button>(screen, "button9").Visible), Label);
+            Select(0, 4);
+            DeleteSelected();
             Click("readArticlesToolStripMenuItem");
-            Assert.Equal(11, grid.Rows.Count);
-            Assert.DoesNotContain(grid.Rows.Cast<DataGridViewRow>(), r => (string)r.Cells[1].Value == "HLEB" || (string)r.Cells[1].Value == "KAFA 200G");
+            Assert.Equal(10, grid.Rows.Count);
+            Assert.DoesNotContain(grid.Rows.Cast<DataGridViewRow>(), r => (string)r.Cells[1].Value == "HLEB" || (string)r.Cells[1].Value == "JOGURT" || (string)r.Cells[1].Value == "KAFA 200G");
 
             MessageBoxes.Clear();
             Click("delAllToolStripMenuItem");
@@ -265,6 +287,13 @@ namespace ECR.Tests
             Click("writeSelToolStripMenuItem");
             Click("readArticlesToolStripMenuItem");
             Assert.Equal("410.50", Row(1)[3]);
+        }
+
+        private void DeleteSelected()
+        {
+            // Its menu item is hidden (CustomizeButtons); the screen offers the job through the handler.
+            Ui.Call(screen, "DeleteSeleted");
+            Assert.True(Wait.Until(() => !Ui.Get<Button>(screen, "button9").Visible), Label);
         }
 
         private bool Edit(int row, int column, string text)

@@ -1673,14 +1673,14 @@ namespace ECR.Containers
                                           bool found = false;
                                           // In CAS100EX a record without a barcode is matched on
                                           // the internal code; otherwise it is matched on the raw
-                                          // barcode field. A null key cell in a grid row throws on
-                                          // ToString.
+                                          // barcode field. A grid row whose key cell is empty
+                                          // (null) is no match.
                                           if (barcode == "")
                                           {
-                                              if (dataGridView1.Rows[i].Cells[0].Value.ToString() == interCode)
+                                              if (dataGridView1.Rows[i].Cells[0].Value != null && dataGridView1.Rows[i].Cells[0].Value.ToString() == interCode)
                                                   found = true;
                                           }
-                                          else if (dataGridView1.Rows[i].Cells[2].Value.ToString() == sArr[0])
+                                          else if (dataGridView1.Rows[i].Cells[2].Value != null && dataGridView1.Rows[i].Cells[2].Value.ToString() == sArr[0])
                                               found = true;
 
 
@@ -1740,7 +1740,7 @@ namespace ECR.Containers
                                       {
                                           // Outside CAS100EX the match is made on column 2 against
                                           // the barcode field.
-                                          if (dataGridView1.Rows[i].Cells[2].Value.ToString() == sArr[0])
+                                          if (dataGridView1.Rows[i].Cells[2].Value != null && dataGridView1.Rows[i].Cells[2].Value.ToString() == sArr[0])
                                           {
 
                                               dataGridView1.Rows[i].Cells[0].Value = "";
@@ -1799,16 +1799,17 @@ namespace ECR.Containers
                           {
                               string[] sArr = str.Split(new char[] { ';' });
 
-                              // A delete confirmation has two fields, and field 1 is the barcode.
+                              // A delete confirmation is "OK;barcode"; any other reply (a
+                              // refusal such as "BarcodeNotValid;barcode") is reported below.
                               // Only the first grid row with that barcode is removed. The success
                               // message is shown for every confirmed record.
-                              if (sArr.Length == 2)
+                              if (sArr.Length == 2 && sArr[0] == "OK")
                               {
                                   label1.Text = ECR.Properties.Resources.sArtikli + " -> " + ECR.Properties.Resources.sBrojIzbrisanih + " " + articleCounter.ToString();
 
                                   for (int i = 0; i < dataGridView1.Rows.Count - 1; i++)
                                   {
-                                      if (dataGridView1.Rows[i].Cells[2].Value.ToString() == sArr[1])
+                                      if (dataGridView1.Rows[i].Cells[2].Value != null && dataGridView1.Rows[i].Cells[2].Value.ToString() == sArr[1])
                                       {
                                           dataGridView1.Rows.RemoveAt(i);
                                           break;
