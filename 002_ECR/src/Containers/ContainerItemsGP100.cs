@@ -1487,7 +1487,7 @@ namespace ECR.Containers
                                           else if (Module.Instance.EncodingType == CodeType.SerbianLatin)
                                               itemName = HARCodeTable.EncodeToType(sArr[2], CodeType.SerbianLatin);
 
-                                          dataGridView1.Rows.Add(new object[] { sArr[1], itemName, barcode, sArr[4], price, vat, sArr[7], sArr[8] });
+                                          dataGridView1.Rows.Add(new object[] { sArr[1], itemName, barcode, price, vat, sArr[7], sArr[8] });
                                       }
                                   }
                                   else
@@ -1529,10 +1529,10 @@ namespace ECR.Containers
                               {
                                   string[] sArr = str.Split(new char[] { ';' });
 
-                                  // A valid read record has 6 fields, or 7 in CAS100EX, where
+                                  // A valid read record has 6 fields, and 7 in CAS100EX, where
                                   // field 6 is the internal code. The first record of any other
                                   // length is logged, reported and stops the loop.
-                                  if (sArr.Length == 6 || (sArr.Length == 7 && Module.Instance.GPMode == GPMode.PrinterMode))//restoran
+                                  if ((sArr.Length == 6 && Module.Instance.GPMode != GPMode.PrinterMode) || (sArr.Length == 7 && Module.Instance.GPMode == GPMode.PrinterMode))//restoran
 				  			      {
 
                                       articleCounter++;
@@ -1631,7 +1631,7 @@ namespace ECR.Containers
                               }
                                   else
                                   {
-                                      EventLogger.WriteInfoToFile("String koji je napravio gresku na: " + e.CommandType.ToString() + "  str-> " + e.RecievedStrings.ToArray().ToString(), true);
+                                      EventLogger.WriteInfoToFile("String koji je napravio gresku na: " + e.CommandType.ToString() + "  str-> " + str, true);
                                       MessageBox.Show(ECR.Properties.Resources.sGreskaProcitaniString, ECR.Properties.Resources.sGreska, MessageBoxButtons.OK, MessageBoxIcon.Error);
                                       break;
 
@@ -1654,7 +1654,8 @@ namespace ECR.Containers
                           {
                               string[] sArr = str.Split(new char[] { ';' });
 
-                              if (sArr.Length == 6 || sArr.Length == 7)
+                              // CAS100EX matches on field 6, the internal code, so it needs 7 fields.
+                              if ((sArr.Length == 6 && Module.Instance.GPMode != GPMode.PrinterMode) || sArr.Length == 7)
                               {
 
                                   label1.Text = ECR.Properties.Resources.sArtikli + " -> " + ECR.Properties.Resources.sBrojProcitanih + " " + articleCounter.ToString();
@@ -1779,7 +1780,7 @@ namespace ECR.Containers
                                       break;
                                   }
 
-                                  EventLogger.WriteInfoToFile("String koji je napravio gresku na: " + e.CommandType.ToString() + "  str-> " + e.RecievedStrings.ToArray().ToString(), true);
+                                  EventLogger.WriteInfoToFile("String koji je napravio gresku na: " + e.CommandType.ToString() + "  str-> " + str, true);
                                   MessageBox.Show(ECR.Properties.Resources.sGreskaProcitaniString, ECR.Properties.Resources.sGreska, MessageBoxButtons.OK, MessageBoxIcon.Error);
                                   break;
                               }
@@ -1828,7 +1829,7 @@ namespace ECR.Containers
                                       break;
                                   }
 
-                                  EventLogger.WriteInfoToFile("String koji je napravio gresku na: " + e.CommandType.ToString() + "  str-> " + e.RecievedStrings.ToArray().ToString(), true);
+                                  EventLogger.WriteInfoToFile("String koji je napravio gresku na: " + e.CommandType.ToString() + "  str-> " + str, true);
                                   MessageBox.Show(ECR.Properties.Resources.sGreskaProcitaniString, ECR.Properties.Resources.sGreska, MessageBoxButtons.OK, MessageBoxIcon.Error);
                                   break;
                               }
@@ -1843,6 +1844,7 @@ namespace ECR.Containers
                   // are marshalled. "ERROR" or "FiscalDay" stops the loop after a message.
                   // Otherwise the label shows the count, marked successful only when the count is
                   // above 0.
+                  bool stopped = false;
                   foreach (string str in e.RecievedStrings)
                   {
                       string[] sArr = str.Split(new char[] { ';' });
@@ -1854,6 +1856,7 @@ namespace ECR.Containers
                               label1.Text = ECR.Properties.Resources.sArtikli + " -> Greška prilikom upisa! " + ECR.Properties.Resources.sBarcod + ": " + sArr[1];
                               MessageBox.Show("Operacija prekinuta - Greška prilikom upisa!", "Obaveštenje", MessageBoxButtons.OK, MessageBoxIcon.Information);
                           }));
+                          stopped = true;
                           break;
                       }
 
@@ -1864,6 +1867,7 @@ namespace ECR.Containers
                               label1.Text = ECR.Properties.Resources.sArtikli + " -> Fiskalni dan je započet.";
                               MessageBox.Show("Operacija prekinuta - Fiskalni dan je započet!", "Obaveštenje", MessageBoxButtons.OK, MessageBoxIcon.Information);
                           }));
+                          stopped = true;
                           break;
                       }
 
@@ -1875,15 +1879,16 @@ namespace ECR.Containers
                               label1.Text = ECR.Properties.Resources.sArtikli + " -> " + ECR.Properties.Resources.sBrojUpisanih + " " + articleCounter.ToString() + ". ";
                       }));
                   }
-                  // After the loop the count label is written again, so the label no longer shows
-                  // the ERROR or FiscalDay text.
-                  this.Invoke((MethodInvoker)(() =>
-                  {
-                      if (articleCounter > 0)
-                          label1.Text = ECR.Properties.Resources.sArtikli + " -> " + ECR.Properties.Resources.sBrojUpisanih + " " + articleCounter.ToString() + ". " + ECR.Properties.Resources.sUpisUspesan;
-                      else
-                          label1.Text = ECR.Properties.Resources.sArtikli + " -> " + ECR.Properties.Resources.sBrojUpisanih + " " + articleCounter.ToString() + ". ";
-                  }));
+                  // After the loop the count label is written again, unless an ERROR or FiscalDay
+                  // reply stopped it: the label then keeps that text.
+                  if (!stopped)
+                      this.Invoke((MethodInvoker)(() =>
+                      {
+                          if (articleCounter > 0)
+                              label1.Text = ECR.Properties.Resources.sArtikli + " -> " + ECR.Properties.Resources.sBrojUpisanih + " " + articleCounter.ToString() + ". " + ECR.Properties.Resources.sUpisUspesan;
+                          else
+                              label1.Text = ECR.Properties.Resources.sArtikli + " -> " + ECR.Properties.Resources.sBrojUpisanih + " " + articleCounter.ToString() + ". ";
+                      }));
                   this.Invoke((MethodInvoker)(() =>
                   {
                       button9.Visible = false;
