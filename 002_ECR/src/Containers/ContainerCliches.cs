@@ -487,10 +487,11 @@ namespace ECR.Containers
                             foreach (string s in Module.Instance.CustomList)
                             {
                                 string[] _splitedString = s.Split(';');
-                                // Stops before the last row, the new-row placeholder.
+                                // Stops before the last row, the new-row placeholder. Rows with
+                                // no line number were not sent and are passed over.
                                 for (int i = 0; i < dataGridView1.Rows.Count - 1; i++)
                                 {
-                                    if (dataGridView1.Rows[i].Cells[0].Value.ToString() == _splitedString[0])
+                                    if (dataGridView1.Rows[i].Cells[0].Value != null && dataGridView1.Rows[i].Cells[0].Value.ToString() == _splitedString[0])
                                     {
                                         string _txt = _splitedString[1];
                                         if (Module.Instance.EncodingType == CodeType.SerbianCyrillic)

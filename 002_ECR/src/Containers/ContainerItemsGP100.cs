@@ -908,7 +908,7 @@ namespace ECR.Containers
                                 // Outside CAS100EX a row is sent only when column 1 holds a value
                                 // other than 99999999999. Records then have the six fields
                                 // barcode;name;price;VAT;measure;group, with no code.
-                                if (dataGridView1.Rows[i].Cells[1].Value != null && dataGridView1.Rows[i].Cells[1].Value != ""
+                                if (dataGridView1.Rows[i].Cells[1].Value != null && dataGridView1.Rows[i].Cells[1].Value.ToString() != ""
                                     && dataGridView1.Rows[i].Cells[1].Value.ToString() != "99999999999")
                                 {
 
@@ -1068,7 +1068,7 @@ namespace ECR.Containers
                             {
                             // Same six-field record without internal code as in the WriteAll
                             // branch for other modes.
-                            if (dataGridView1.SelectedRows[i].Cells[1].Value != null && dataGridView1.SelectedRows[i].Cells[1].Value != ""
+                            if (dataGridView1.SelectedRows[i].Cells[1].Value != null && dataGridView1.SelectedRows[i].Cells[1].Value.ToString() != ""
                                 && dataGridView1.SelectedRows[i].Cells[1].Value.ToString() != "99999999999")
                             {
 

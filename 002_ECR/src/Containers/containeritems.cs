@@ -744,7 +744,7 @@ namespace ECR.Containers
                         Module.Instance.CustomList.Clear();
                         for (int loop = 0; loop < dataGridView1.Rows.Count - 1; loop++)
                         {
-                            if (dataGridView1.Rows[loop].Cells[0].Value != null && dataGridView1.Rows[loop].Cells[0].Value != "")
+                            if (dataGridView1.Rows[loop].Cells[0].Value != null && dataGridView1.Rows[loop].Cells[0].Value.ToString() != "")
                             {
                                 String strPLU = "";
                                 String strItem = "";
@@ -826,7 +826,7 @@ namespace ECR.Containers
                         Module.Instance.CustomList.Clear();
                         for (int loop = 0; loop < dataGridView1.SelectedRows.Count; loop++)
                         {
-                            if (dataGridView1.SelectedRows[loop].Cells[0].Value != null && dataGridView1.SelectedRows[loop].Cells[0].Value != "")
+                            if (dataGridView1.SelectedRows[loop].Cells[0].Value != null && dataGridView1.SelectedRows[loop].Cells[0].Value.ToString() != "")
                             {
                                 String strPLU = "";
                                 String strItem = "";
