@@ -7,13 +7,14 @@ the line protocol (models DP500, DP50D, MP55LD, MP55, DP50; line_register.py) or
 (gp100_register.py). Its tables live in memory, seeded with a few records.
 
     python3 stubs/ecr_sim.py [--link /dev/ttyS90] [--model DP500|DP50D|MP55LD|MP55|DP50|GP100]
-                             [--status-word 0x1B0] [--bad-check R2] [--init-reply ECR;01;]
+                             [--status-word 0x1B0] [--bad-check R2] [--silent R5] [--init-reply ECR;01;]
                              [--pib 101234567] [--short-reply 24] [--refuse-item 2]
 
 --bad-check answers one command (line protocol: its letters, e.g. R2) with a wrong check, for the
-tests of the host's check. --init-reply (line protocol) is the text of the reply to the connect
-request, default ECR;01; (tests: a reply whose check holds the byte 0A); --refuse-item answers the
-article lookup (I0) of one PLU with E, its sales staying (tests: the detail items report). GP100:
+tests of the host's check; --silent leaves one line-protocol command (e.g. R5) unanswered, for the
+tests of a register that does not answer it. --init-reply (line protocol) is the text of the reply
+to the connect request, default ECR;01; (tests: a reply whose check holds the byte 0A); --refuse-item
+answers the article lookup (I0) of one PLU with E, its sales staying (tests: the detail items report). GP100:
 --pib is the PIB the fiscal memory status gives (tests: one shorter than nine characters);
 --short-reply answers one command (its byte in hex) with the bare RESPONSE_OK (tests: a reply too
 short for the host's parser). SIGTERM ends the program like Ctrl+C, and so does the end of the
@@ -34,6 +35,7 @@ def main():
     parser.add_argument('--model', default='DP500')
     parser.add_argument('--status-word', default='0x1B0', help='GP100 device status word (>= 0x1B0: printer mode)')
     parser.add_argument('--bad-check', help='answer this command with a wrong check (tests)')
+    parser.add_argument('--silent', help='leave this line-protocol command unanswered (tests)')
     parser.add_argument('--init-reply', help='line protocol: text of the connect reply (tests)')
     parser.add_argument('--refuse-item', type=int, help='line protocol: answer I0 of this PLU with E (tests)')
     parser.add_argument('--pib', help='GP100: the PIB (tests)')
@@ -52,6 +54,7 @@ def main():
         register.init_reply = args.init_reply or register.init_reply
         register.refused_item = args.refuse_item
     register.bad_check = args.bad_check
+    register.silent = args.silent
 
     master, slave = os.openpty()
     tty.setraw(slave)

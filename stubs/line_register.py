@@ -101,6 +101,7 @@ class LineRegister:
             raise SystemExit('unknown model ' + model)
         self.model = model
         self.bad_check = None
+        self.silent = None
         self.init_reply = 'ECR;01;'
         self.refused_item = None
         self.buf = bytearray()
@@ -164,6 +165,8 @@ class LineRegister:
 
     def answer(self, text):
         f = text.split(';')
+        if f[0] == self.silent:
+            return b''
         handler = getattr(self, 'cmd_' + f[0], None)
         try:
             reply = handler(f) if handler else refused()

@@ -362,6 +362,16 @@ namespace ECR.Tests
             Click(screen, "writeArticlesToolStripMenuItem", Shown(R.sInsertOKConfig));
             ReadFormat(screen);
             Assert.Equal(new[] { "2", "5", "1", "0", "1", "0", "0", "0" }, Column(screen, 1));
+
+            // A value the user clears is missing: the write is refused before anything is sent.
+            DataGridView grid = Grid(screen);
+            grid.CurrentCell = grid.Rows[2].Cells[1];
+            grid.BeginEdit(true);
+            grid.EditingControl.Text = "";
+            grid.EndEdit();
+            MessageBoxes.Clear();
+            Ui.Get<ToolStripMenuItem>(screen, "writeArticlesToolStripMenuItem").PerformClick();
+            Assert.Equal(new[] { R.sNisteSveUneliUpozorenje }, MessageBoxes.Shown);
         }
 
         [Fact]
@@ -434,6 +444,36 @@ namespace ECR.Tests
             Assert.All(MessageBoxes.Shown, text => Assert.Equal(R.sSerijskiPortZatvoren, text));
         }
 
+        /// <summary>Escape keeps a last row filled but for its optional cells (barcode, password,
+        /// internal code), and clears the grid from the first row only once the user says yes.</summary>
+        [Theory]
+        [InlineData(typeof(ContainerItems), "7;VODA;1;;30.00;0;1;1")]
+        [InlineData(typeof(ContainerOperators), "4;ANA;")]
+        [InlineData(typeof(ContainerCliches), "4;HVALA")]
+        [InlineData(typeof(ContainerItemsGP100), ";BUREK;;250.00;3;0;2")]
+        public void EscapeKeepsFilledRowsAndAsksBeforeClearing(Type type, string row)
+        {
+            ContainerBase screen = Show((ContainerBase)Activator.CreateInstance(type));
+            DataGridView grid = Grid(screen);
+            for (int i = 0; i < 3; i++)
+                grid.Rows.Add(row.Split(';').Select(v => v == "" ? null : v).ToArray());
+            Escape(grid, 2);
+            Assert.Equal(3, Column(screen, 1).Length);
+            MessageBoxes.Reply = DialogResult.No;
+            Escape(grid, 0);
+            Assert.Equal(new[] { R.sPotvrdaSvihBrisanja }, MessageBoxes.Shown);
+            Assert.Equal(3, Column(screen, 1).Length);
+            MessageBoxes.Clear();
+            Escape(grid, 0);
+            Assert.Empty(Column(screen, 1));
+        }
+
+        private static void Escape(DataGridView grid, int row)
+        {
+            grid.CurrentCell = grid.Rows[row].Cells[1];
+            Ui.Call(grid, "OnKeyDown", new KeyEventArgs(Keys.Escape));
+        }
+
         [Fact]
         public void MaskedTextBoxFormatsTheAmountAsTyped()
         {
@@ -448,6 +488,16 @@ namespace ECR.Tests
             box.Text = "12a";
             Ui.Call(box, "OnKeyUp", new KeyEventArgs(Keys.A));
             Assert.Equal("1,234.50", box.Text);
+            Assert.Single(MessageBoxes.Shown);
+            // The decimals deleted from "1,234.00", then the whole amount: no error, an empty box is 0.
+            foreach (string typed in new[] { "1234", "1,234", "" })
+            {
+                box.Text = typed;
+                box.SelectionStart = typed.Length;
+                Ui.Call(box, "OnKeyUp", new KeyEventArgs(Keys.Back));
+            }
+            Assert.Equal("0.00", box.Text);
+            Assert.Single(MessageBoxes.Shown);
         }
     }
 }

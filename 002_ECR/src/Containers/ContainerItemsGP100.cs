@@ -616,7 +616,7 @@ namespace ECR.Containers
         /// <summary>
         /// Delete or Backspace removes the current row after the user confirms; the new row can
         /// never be removed. Escape removes a half-filled last row, or clears the whole grid when
-        /// the current row is the first one.
+        /// the current row is the first one and the user confirms it.
         /// </summary>
         private void dataGridView1_KeyDown(object sender, KeyEventArgs e)
         {
@@ -636,13 +636,14 @@ namespace ECR.Containers
                 {
                     // CurrentRow.Index + 2 == Rows.Count means the current row is the last real
                     // row, just above the new row. That row is removed only if at least one of its
-                    // cells is still null, so a fully filled row stays.
+                    // cells but the optional internal code and barcode is still null, so a filled
+                    // row stays.
                     if ((dataGridView1.CurrentRow.Index + 2) == dataGridView1.Rows.Count)
                     {
                         bool red_za_brisanje = false;
                         for (int i = 0; i < dataGridView1.Columns.Count; i++)
                         {
-                            if (dataGridView1.Rows[dataGridView1.CurrentRow.Index].Cells[i].Value == null)
+                            if (i != 0 && i != 2 && dataGridView1.Rows[dataGridView1.CurrentRow.Index].Cells[i].Value == null)
                             {
                                 red_za_brisanje = true;
                                 break;
@@ -657,8 +658,8 @@ namespace ECR.Containers
                     else
                     {
                         // Escape on row 0, when row 0 is not the last real row, clears every row,
-                        // including ones that were already filled.
-                        if (dataGridView1.CurrentRow.Index == 0)
+                        // including ones that were already filled, once the user confirms it.
+                        if (dataGridView1.CurrentRow.Index == 0 && MessageBox.Show(ECR.Properties.Resources.sPotvrdaSvihBrisanja, ECR.Properties.Resources.sPitanje, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                         {
                             dataGridView1.Rows.Clear();
                         }
@@ -907,7 +908,7 @@ namespace ECR.Containers
                                 // Outside CAS100EX a row is sent only when column 1 holds a value
                                 // other than 99999999999. Records then have the six fields
                                 // barcode;name;price;VAT;measure;group, with no code.
-                                if (dataGridView1.Rows[i].Cells[1].Value != null && dataGridView1.Rows[i].Cells[1].Value != ""
+                                if (dataGridView1.Rows[i].Cells[1].Value != null && dataGridView1.Rows[i].Cells[1].Value.ToString() != ""
                                     && dataGridView1.Rows[i].Cells[1].Value.ToString() != "99999999999")
                                 {
 
@@ -1067,7 +1068,7 @@ namespace ECR.Containers
                             {
                             // Same six-field record without internal code as in the WriteAll
                             // branch for other modes.
-                            if (dataGridView1.SelectedRows[i].Cells[1].Value != null && dataGridView1.SelectedRows[i].Cells[1].Value != ""
+                            if (dataGridView1.SelectedRows[i].Cells[1].Value != null && dataGridView1.SelectedRows[i].Cells[1].Value.ToString() != ""
                                 && dataGridView1.SelectedRows[i].Cells[1].Value.ToString() != "99999999999")
                             {
 
@@ -1486,7 +1487,7 @@ namespace ECR.Containers
                                           else if (Module.Instance.EncodingType == CodeType.SerbianLatin)
                                               itemName = HARCodeTable.EncodeToType(sArr[2], CodeType.SerbianLatin);
 
-                                          dataGridView1.Rows.Add(new object[] { sArr[1], itemName, barcode, sArr[4], price, vat, sArr[7], sArr[8] });
+                                          dataGridView1.Rows.Add(new object[] { sArr[1], itemName, barcode, price, vat, sArr[7], sArr[8] });
                                       }
                                   }
                                   else
@@ -1528,10 +1529,10 @@ namespace ECR.Containers
                               {
                                   string[] sArr = str.Split(new char[] { ';' });
 
-                                  // A valid read record has 6 fields, or 7 in CAS100EX, where
+                                  // A valid read record has 6 fields, and 7 in CAS100EX, where
                                   // field 6 is the internal code. The first record of any other
                                   // length is logged, reported and stops the loop.
-                                  if (sArr.Length == 6 || (sArr.Length == 7 && Module.Instance.GPMode == GPMode.PrinterMode))//restoran
+                                  if ((sArr.Length == 6 && Module.Instance.GPMode != GPMode.PrinterMode) || (sArr.Length == 7 && Module.Instance.GPMode == GPMode.PrinterMode))//restoran
 				  			      {
 
                                       articleCounter++;
@@ -1630,7 +1631,7 @@ namespace ECR.Containers
                               }
                                   else
                                   {
-                                      EventLogger.WriteInfoToFile("String koji je napravio gresku na: " + e.CommandType.ToString() + "  str-> " + e.RecievedStrings.ToArray().ToString(), true);
+                                      EventLogger.WriteInfoToFile("String koji je napravio gresku na: " + e.CommandType.ToString() + "  str-> " + str, true);
                                       MessageBox.Show(ECR.Properties.Resources.sGreskaProcitaniString, ECR.Properties.Resources.sGreska, MessageBoxButtons.OK, MessageBoxIcon.Error);
                                       break;
 
@@ -1653,7 +1654,8 @@ namespace ECR.Containers
                           {
                               string[] sArr = str.Split(new char[] { ';' });
 
-                              if (sArr.Length == 6 || sArr.Length == 7)
+                              // CAS100EX matches on field 6, the internal code, so it needs 7 fields.
+                              if ((sArr.Length == 6 && Module.Instance.GPMode != GPMode.PrinterMode) || sArr.Length == 7)
                               {
 
                                   label1.Text = ECR.Properties.Resources.sArtikli + " -> " + ECR.Properties.Resources.sBrojProcitanih + " " + articleCounter.ToString();
@@ -1672,14 +1674,14 @@ namespace ECR.Containers
                                           bool found = false;
                                           // In CAS100EX a record without a barcode is matched on
                                           // the internal code; otherwise it is matched on the raw
-                                          // barcode field. A null key cell in a grid row throws on
-                                          // ToString.
+                                          // barcode field. A grid row whose key cell is empty
+                                          // (null) is no match.
                                           if (barcode == "")
                                           {
-                                              if (dataGridView1.Rows[i].Cells[0].Value.ToString() == interCode)
+                                              if (dataGridView1.Rows[i].Cells[0].Value != null && dataGridView1.Rows[i].Cells[0].Value.ToString() == interCode)
                                                   found = true;
                                           }
-                                          else if (dataGridView1.Rows[i].Cells[2].Value.ToString() == sArr[0])
+                                          else if (dataGridView1.Rows[i].Cells[2].Value != null && dataGridView1.Rows[i].Cells[2].Value.ToString() == sArr[0])
                                               found = true;
 
 
@@ -1739,7 +1741,7 @@ namespace ECR.Containers
                                       {
                                           // Outside CAS100EX the match is made on column 2 against
                                           // the barcode field.
-                                          if (dataGridView1.Rows[i].Cells[2].Value.ToString() == sArr[0])
+                                          if (dataGridView1.Rows[i].Cells[2].Value != null && dataGridView1.Rows[i].Cells[2].Value.ToString() == sArr[0])
                                           {
 
                                               dataGridView1.Rows[i].Cells[0].Value = "";
@@ -1778,7 +1780,7 @@ namespace ECR.Containers
                                       break;
                                   }
 
-                                  EventLogger.WriteInfoToFile("String koji je napravio gresku na: " + e.CommandType.ToString() + "  str-> " + e.RecievedStrings.ToArray().ToString(), true);
+                                  EventLogger.WriteInfoToFile("String koji je napravio gresku na: " + e.CommandType.ToString() + "  str-> " + str, true);
                                   MessageBox.Show(ECR.Properties.Resources.sGreskaProcitaniString, ECR.Properties.Resources.sGreska, MessageBoxButtons.OK, MessageBoxIcon.Error);
                                   break;
                               }
@@ -1798,16 +1800,17 @@ namespace ECR.Containers
                           {
                               string[] sArr = str.Split(new char[] { ';' });
 
-                              // A delete confirmation has two fields, and field 1 is the barcode.
+                              // A delete confirmation is "OK;barcode"; any other reply (a
+                              // refusal such as "BarcodeNotValid;barcode") is reported below.
                               // Only the first grid row with that barcode is removed. The success
                               // message is shown for every confirmed record.
-                              if (sArr.Length == 2)
+                              if (sArr.Length == 2 && sArr[0] == "OK")
                               {
                                   label1.Text = ECR.Properties.Resources.sArtikli + " -> " + ECR.Properties.Resources.sBrojIzbrisanih + " " + articleCounter.ToString();
 
                                   for (int i = 0; i < dataGridView1.Rows.Count - 1; i++)
                                   {
-                                      if (dataGridView1.Rows[i].Cells[2].Value.ToString() == sArr[1])
+                                      if (dataGridView1.Rows[i].Cells[2].Value != null && dataGridView1.Rows[i].Cells[2].Value.ToString() == sArr[1])
                                       {
                                           dataGridView1.Rows.RemoveAt(i);
                                           break;
@@ -1826,7 +1829,7 @@ namespace ECR.Containers
                                       break;
                                   }
 
-                                  EventLogger.WriteInfoToFile("String koji je napravio gresku na: " + e.CommandType.ToString() + "  str-> " + e.RecievedStrings.ToArray().ToString(), true);
+                                  EventLogger.WriteInfoToFile("String koji je napravio gresku na: " + e.CommandType.ToString() + "  str-> " + str, true);
                                   MessageBox.Show(ECR.Properties.Resources.sGreskaProcitaniString, ECR.Properties.Resources.sGreska, MessageBoxButtons.OK, MessageBoxIcon.Error);
                                   break;
                               }
@@ -1841,6 +1844,7 @@ namespace ECR.Containers
                   // are marshalled. "ERROR" or "FiscalDay" stops the loop after a message.
                   // Otherwise the label shows the count, marked successful only when the count is
                   // above 0.
+                  bool stopped = false;
                   foreach (string str in e.RecievedStrings)
                   {
                       string[] sArr = str.Split(new char[] { ';' });
@@ -1852,6 +1856,7 @@ namespace ECR.Containers
                               label1.Text = ECR.Properties.Resources.sArtikli + " -> Greška prilikom upisa! " + ECR.Properties.Resources.sBarcod + ": " + sArr[1];
                               MessageBox.Show("Operacija prekinuta - Greška prilikom upisa!", "Obaveštenje", MessageBoxButtons.OK, MessageBoxIcon.Information);
                           }));
+                          stopped = true;
                           break;
                       }
 
@@ -1862,6 +1867,7 @@ namespace ECR.Containers
                               label1.Text = ECR.Properties.Resources.sArtikli + " -> Fiskalni dan je započet.";
                               MessageBox.Show("Operacija prekinuta - Fiskalni dan je započet!", "Obaveštenje", MessageBoxButtons.OK, MessageBoxIcon.Information);
                           }));
+                          stopped = true;
                           break;
                       }
 
@@ -1873,15 +1879,16 @@ namespace ECR.Containers
                               label1.Text = ECR.Properties.Resources.sArtikli + " -> " + ECR.Properties.Resources.sBrojUpisanih + " " + articleCounter.ToString() + ". ";
                       }));
                   }
-                  // After the loop the count label is written again, so the label no longer shows
-                  // the ERROR or FiscalDay text.
-                  this.Invoke((MethodInvoker)(() =>
-                  {
-                      if (articleCounter > 0)
-                          label1.Text = ECR.Properties.Resources.sArtikli + " -> " + ECR.Properties.Resources.sBrojUpisanih + " " + articleCounter.ToString() + ". " + ECR.Properties.Resources.sUpisUspesan;
-                      else
-                          label1.Text = ECR.Properties.Resources.sArtikli + " -> " + ECR.Properties.Resources.sBrojUpisanih + " " + articleCounter.ToString() + ". ";
-                  }));
+                  // After the loop the count label is written again, unless an ERROR or FiscalDay
+                  // reply stopped it: the label then keeps that text.
+                  if (!stopped)
+                      this.Invoke((MethodInvoker)(() =>
+                      {
+                          if (articleCounter > 0)
+                              label1.Text = ECR.Properties.Resources.sArtikli + " -> " + ECR.Properties.Resources.sBrojUpisanih + " " + articleCounter.ToString() + ". " + ECR.Properties.Resources.sUpisUspesan;
+                          else
+                              label1.Text = ECR.Properties.Resources.sArtikli + " -> " + ECR.Properties.Resources.sBrojUpisanih + " " + articleCounter.ToString() + ". ";
+                      }));
                   this.Invoke((MethodInvoker)(() =>
                   {
                       button9.Visible = false;

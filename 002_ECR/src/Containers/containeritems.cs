@@ -569,7 +569,8 @@ namespace ECR.Containers
                         bool del = true;
                         for (int loop = 0; loop < dataGridView1.Columns.Count; loop++)
                         {
-                            if (dataGridView1.Rows[dataGridView1.CurrentRow.Index].Cells[loop].Value == null)
+                            // The barcode (index 3) may stay empty, as in RowValidating.
+                            if (loop != 3 && dataGridView1.Rows[dataGridView1.CurrentRow.Index].Cells[loop].Value == null)
                             {
                                 del = false;
                                 break;
@@ -580,7 +581,7 @@ namespace ECR.Containers
                             dataGridView1.Rows.RemoveAt(dataGridView1.CurrentRow.Index);
                         }
                     }
-                    else if (dataGridView1.CurrentRow.Index == 0)
+                    else if (dataGridView1.CurrentRow.Index == 0 && MessageBox.Show(ECR.Properties.Resources.sPotvrdaSvihBrisanja, ECR.Properties.Resources.sPitanje, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == System.Windows.Forms.DialogResult.Yes)
                     {
                         dataGridView1.Rows.Clear();
                     }
@@ -743,7 +744,7 @@ namespace ECR.Containers
                         Module.Instance.CustomList.Clear();
                         for (int loop = 0; loop < dataGridView1.Rows.Count - 1; loop++)
                         {
-                            if (dataGridView1.Rows[loop].Cells[0].Value != null && dataGridView1.Rows[loop].Cells[0].Value != "")
+                            if (dataGridView1.Rows[loop].Cells[0].Value != null && dataGridView1.Rows[loop].Cells[0].Value.ToString() != "")
                             {
                                 String strPLU = "";
                                 String strItem = "";
@@ -825,7 +826,7 @@ namespace ECR.Containers
                         Module.Instance.CustomList.Clear();
                         for (int loop = 0; loop < dataGridView1.SelectedRows.Count; loop++)
                         {
-                            if (dataGridView1.SelectedRows[loop].Cells[0].Value != null && dataGridView1.SelectedRows[loop].Cells[0].Value != "")
+                            if (dataGridView1.SelectedRows[loop].Cells[0].Value != null && dataGridView1.SelectedRows[loop].Cells[0].Value.ToString() != "")
                             {
                                 String strPLU = "";
                                 String strItem = "";
