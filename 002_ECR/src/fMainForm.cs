@@ -180,6 +180,7 @@ namespace ECR
                     }
                     else
                     {
+                        if (Module.Instance.SerialPort.IsOpen) Module.Instance.SerialPort.Close();
                         MessageBox.Show(ECR.Properties.Resources.sGreskaECRnum, ECR.Properties.Resources.sGreska, MessageBoxButtons.OK, MessageBoxIcon.Error);
                         return false;
                     }
@@ -221,6 +222,7 @@ namespace ECR
                         }
                         else
                         {
+                            if (Module.Instance.SerialPort.IsOpen) Module.Instance.SerialPort.Close();
                             MessageBox.Show(ECR.Properties.Resources.sGreskaInitECR12, ECR.Properties.Resources.sGreska, MessageBoxButtons.OK, MessageBoxIcon.Error);
                             return false;
                         }
@@ -276,6 +278,7 @@ namespace ECR
                         }
                         else
                         {
+                            if (Module.Instance.SerialPort.IsOpen) Module.Instance.SerialPort.Close();
                             MessageBox.Show(ECR.Properties.Resources.sGreskaInitECR14, ECR.Properties.Resources.sGreska, MessageBoxButtons.OK, MessageBoxIcon.Error);
                             return false;
                         }
