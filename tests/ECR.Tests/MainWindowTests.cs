@@ -160,13 +160,15 @@ namespace ECR.Tests
         {
             foreach (KeyValuePair<string, GPMode> mode in new Dictionary<string, GPMode> { { "0x1B0", GPMode.PrinterMode }, { "0x100", GPMode.ECRMode } })
             {
-                using (SimulatedRegister register = new SimulatedRegister("GP100", "--status-word", mode.Key))
+                // A PIB shorter than nine characters is shown whole.
+                string pib = mode.Value == GPMode.PrinterMode ? "101234567" : "1234";
+                using (SimulatedRegister register = new SimulatedRegister("GP100", "--status-word", mode.Key, "--pib", pib))
                 {
                     Store("GP100", register.PortName);
                     Start();
                     Click("toolStripButton1");
                     Assert.Contains("IBFM: ", form.Text);
-                    Assert.Contains(" PIB: ", form.Text);
+                    Assert.Contains(" PIB: " + pib + " Port: ", form.Text);
                     Assert.Equal(mode.Value, Module.Instance.GPMode);
                     Click("toolStripButton1");
                     form.Dispose();
