@@ -26,6 +26,7 @@ import select
 import signal
 import sys
 import termios
+import time
 import tty
 
 
@@ -66,19 +67,28 @@ def main():
     os.symlink(os.ttyname(slave), args.link)
     print('ready ' + args.link, flush=True)
     parent = os.getppid()
+    delay = getattr(register, 'reply_delay', 0)
+    pending = []    # (time due, reply): each reply leaves `delay` seconds after its request came in
+    last = time.monotonic()
     try:
         while os.getppid() == parent:
-            ready, _, _ = select.select([master], [], [], 0.03)
+            wait = min([0.03] + [due - time.monotonic() for due, _ in pending[:1]])
+            ready, _, _ = select.select([master], [], [], max(0, wait))
+            now = time.monotonic()
+            reply = b''
             if ready:
                 try:
                     data = os.read(master, 4096)
                 except OSError:
                     continue
+                last = now
                 reply = register.feed(data)
-            else:
+            elif now - last >= 0.03:
                 reply = register.idle()
             if reply:
-                os.write(master, reply)
+                pending.append((now + delay, reply))
+            while pending and pending[0][0] <= time.monotonic():
+                os.write(master, pending.pop(0)[1])
     except KeyboardInterrupt:
         pass
     finally:
