@@ -82,6 +82,13 @@ def main():
                 except OSError:
                     continue
                 last = now
+                ack = getattr(register, 'ack', None)
+                if ack and ack in data:
+                    # The host has read a reply: the replies to the copies it sent before are
+                    # no longer awaited, and one still going out would be taken for the next.
+                    before, _, data = data.rpartition(ack)
+                    register.feed(before)
+                    pending.clear()
                 reply = register.feed(data)
             elif now - last >= 0.03:
                 reply = register.idle()

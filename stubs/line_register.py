@@ -8,8 +8,9 @@ with a few records; reads answer from them and writes and deletes change them, s
 Requests: 13 13 11 11 c1 c2 + 20 bytes (the InitECR prefix), then 0A text 0D crcHi crcLo. A bare
 prefix is the connect request: it gets the init reply 0A "ECR;01;" 0D crc (init_reply; ecr_sim.py's
 --init-reply gives another text). Requests with a wrong check get no answer; the host's ack
-06 13 13 13 is skipped. Every copy of a repeated request gets the same answer, reply_delay seconds
-after it came in, as a reply takes time on the line: a host that reads at once finds nothing yet. Check: CRC-16, polynomial 0x8001, initial value 0, over text + 0D, high byte first.
+06 13 13 13 (ack) is skipped. Every copy of a repeated request gets the same answer, reply_delay
+seconds after it came in, as a reply takes time on the line: a host that reads at once finds nothing
+yet; replies not yet gone out when the ack comes are dropped. Check: CRC-16, polynomial 0x8001, initial value 0, over text + 0D, high byte first.
 
 Replies (text between 0A and 0D; "r" is a reserved field whose value - "0", "00", "", ... - is
 chosen so that neither check byte is ';' or LF):
@@ -106,6 +107,7 @@ class LineRegister:
         self.init_reply = 'ECR;01;'
         self.refused_item = None
         self.reply_delay = 0.005
+        self.ack = b'\x06\x13\x13\x13'
         self.buf = bytearray()
         self.articles = {
             1: ['1', 'HLEB', '1', '8600001000010', '45.00', '0', '1', '1'],
