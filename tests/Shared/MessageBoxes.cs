@@ -71,6 +71,10 @@ namespace Shared
                     if (answered.Contains(box) || !box.IsHandleCreated || !box.Visible)
                         continue;
                     DialogResult? reply = Reply;
+                    // Recorded before the box is answered: once its Show returns, Shown holds it.
+                    string text = (string)box.GetType().GetField("msgbox_text", Private).GetValue(box);
+                    lock (shown)
+                        shown.Add(text);
                     try
                     {
                         box.BeginInvoke((MethodInvoker)delegate
@@ -83,11 +87,12 @@ namespace Shared
                     }
                     catch (InvalidOperationException)
                     {
+                        lock (shown)
+                            if (shown.LastIndexOf(text) >= 0)
+                                shown.RemoveAt(shown.LastIndexOf(text));
                         continue;
                     }
                     answered.Add(box);
-                    lock (shown)
-                        shown.Add((string)box.GetType().GetField("msgbox_text", Private).GetValue(box));
                 }
             }
         }
