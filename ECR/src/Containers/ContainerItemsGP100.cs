@@ -444,10 +444,8 @@ namespace ECR.Containers
                                 // The price is normalised here and written back as text. Export
                                 // and write code later read this text and pass it to
                                 // FormatPriceGridToEcr.
-                                string value = "";
-
                                 // The text being validated, as typed.
-                                value = e.FormattedValue.ToString();
+                                string value = e.FormattedValue.ToString();
 
 
                                 // Both comma and dot are accepted as the decimal mark. A comma is
@@ -458,11 +456,10 @@ namespace ECR.Containers
                                     value = value.Replace(',', '.');
                                 }
 
-                                double tempPrice = 0;
                                 // A string that cannot be parsed throws here. The catch below then
                                 // cancels the edit and shows the price error, so no unparsable
                                 // price can leave the cell.
-                                tempPrice = double.Parse(value, ci.NumberFormat);
+                                double tempPrice = double.Parse(value, ci.NumberFormat);
 
                                 // Prices of 21000000 or more are refused. 20999999.99 passes.
                                 if (tempPrice >= 21000000d)
@@ -556,9 +553,7 @@ namespace ECR.Containers
                             {
 
                                 #region Format
-                                string value = "";
-
-                                value = e.FormattedValue.ToString();
+                                string value = e.FormattedValue.ToString();
 
 
                                 if (value.Contains(","))
@@ -566,8 +561,7 @@ namespace ECR.Containers
                                     value = value.Replace(',', '.');
                                 }
 
-                                double tempPrice = 0;
-                                tempPrice = double.Parse(value, ci.NumberFormat);
+                                double tempPrice = double.Parse(value, ci.NumberFormat);
 
                                 if (tempPrice >= 21000000d)
                                 {
