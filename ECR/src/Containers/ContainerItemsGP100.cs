@@ -861,7 +861,6 @@ namespace ECR.Containers
                                     string stockText = "";
                                     string groupText = "";
                                     string statusText = "";
-                                    string internCodeText = "";
 
                                     if (dataGridView1.Rows[i].Cells[1].Value != null)
                                         itemText = dataGridView1.Rows[i].Cells[1].Value.ToString();
@@ -920,7 +919,6 @@ namespace ECR.Containers
                                         string vatText = "";
                                         string stockText = "";
                                         string groupText = "";
-                                        string statusText = "";
                                         string internCodeText = "";
 
                                         if (dataGridView1.Rows[i].Cells[0].Value != null)
@@ -1028,7 +1026,6 @@ namespace ECR.Containers
                                     string stockText = "";
                                     string groupText = "";
                                     string statusText = "";
-                                    string internCodeText = "";
 
                                     if (dataGridView1.SelectedRows[i].Cells[1].Value != null)
                                         itemText = dataGridView1.SelectedRows[i].Cells[1].Value.ToString();
@@ -1080,7 +1077,6 @@ namespace ECR.Containers
                                     string vatText = "";
                                     string stockText = "";
                                     string groupText = "";
-                                    string statusText = "";
                                     string internCodeText = "";
 
                                     if (dataGridView1.SelectedRows[i].Cells[0].Value != null)
