@@ -85,7 +85,7 @@ namespace ECR.Containers
         /// </summary>
         private void SetCurrentCulture()
         {
-            bool f = true;
+            bool cultureFound = true;
 
 
             try
@@ -95,9 +95,9 @@ namespace ECR.Containers
             }
             catch (Exception e)
             {
-                f = false;
+                cultureFound = false;
             }
-            if (!f)
+            if (!cultureFound)
             {
                 try
                 {
@@ -361,8 +361,8 @@ namespace ECR.Containers
                             // rows may leave it blank.
                             if (dataGridView1.Rows.Count > 1)
                             {
-                                bool allCharacters1 = e.FormattedValue.ToString() != "";
-                                if (allCharacters1)
+                                bool hasCode = e.FormattedValue.ToString() != "";
+                                if (hasCode)
                                 {
                                     for (int i = 0; i < dataGridView1.Rows.Count - 1; i++)
                                     {
@@ -680,7 +680,7 @@ namespace ECR.Containers
                         dataGridView1.Rows[e.RowIndex].Cells[2].Value = dataGridView1.Rows[e.RowIndex].Cells[2].Value.ToString().ToUpper();
                     }
                 }
-                catch (NullReferenceException a) { }
+                catch (NullReferenceException ex) { }
             }
             else
             {
@@ -691,7 +691,7 @@ namespace ECR.Containers
                         dataGridView1.Rows[e.RowIndex].Cells[1].Value = dataGridView1.Rows[e.RowIndex].Cells[1].Value.ToString().ToUpper();
                     }
                 }
-                catch (NullReferenceException a) { }
+                catch (NullReferenceException ex) { }
             }
         }
 
@@ -858,9 +858,9 @@ namespace ECR.Containers
                                     string barcodeText = "";
                                     string priceText = "";
                                     string vatText = "";
-                                    string stockText = "";
+                                    string measureText = "";
                                     string groupText = "";
-                                    string statusText = "";
+                                    string internCodeText = "";
 
                                     if (dataGridView1.Rows[i].Cells[1].Value != null)
                                         itemText = dataGridView1.Rows[i].Cells[1].Value.ToString();
@@ -871,7 +871,7 @@ namespace ECR.Containers
                                     if (dataGridView1.Rows[i].Cells[4].Value != null)
                                         vatText = dataGridView1.Rows[i].Cells[4].Value.ToString();
                                     if (dataGridView1.Rows[i].Cells[5].Value != null)
-                                        stockText = dataGridView1.Rows[i].Cells[5].Value.ToString();
+                                        measureText = dataGridView1.Rows[i].Cells[5].Value.ToString();
                                     if (dataGridView1.Rows[i].Cells[6].Value != null)
                                         groupText = dataGridView1.Rows[i].Cells[6].Value.ToString();
 
@@ -882,7 +882,7 @@ namespace ECR.Containers
                                     // records are barcode;name;price;VAT;measure;group;code.
                                     // Example: "123;KAFA;120.00;3;0;0;15".
                                     if (dataGridView1.Rows[i].Cells[0].Value != null)
-                                        statusText = dataGridView1.Rows[i].Cells[0].Value.ToString();
+                                        internCodeText = dataGridView1.Rows[i].Cells[0].Value.ToString();
 
                                     // Field order must match what the register side expects. The
                                     // response parser reads the same order back: 0 = barcode, 1 =
@@ -891,9 +891,9 @@ namespace ECR.Containers
                                                                 itemText + ";" +
                                                                 FormatedPrice + ";" +
                                                                 vatText + ";" +
-                                                                stockText + ";" +
+                                                                measureText + ";" +
                                                                 groupText + ";" +
-                                                                statusText);
+                                                                internCodeText);
                                 }
                             }
                             else// obictable artikle
@@ -917,7 +917,7 @@ namespace ECR.Containers
                                         string barcodeText = "";
                                         string priceText = "";
                                         string vatText = "";
-                                        string stockText = "";
+                                        string measureText = "";
                                         string groupText = "";
                                         string internCodeText = "";
 
@@ -932,7 +932,7 @@ namespace ECR.Containers
                                         if (dataGridView1.Rows[i].Cells[4].Value != null)
                                             vatText = dataGridView1.Rows[i].Cells[4].Value.ToString();
                                         if (dataGridView1.Rows[i].Cells[5].Value != null)
-                                            stockText = dataGridView1.Rows[i].Cells[5].Value.ToString();
+                                            measureText = dataGridView1.Rows[i].Cells[5].Value.ToString();
                                         if (dataGridView1.Rows[i].Cells[6].Value != null)
                                             groupText = dataGridView1.Rows[i].Cells[6].Value.ToString();
 
@@ -942,7 +942,7 @@ namespace ECR.Containers
                                                                     itemText + ";" +
                                                                     FormatedPrice + ";" +
                                                                     vatText + ";" +
-                                                                    stockText + ";" +
+                                                                    measureText + ";" +
                                                                     groupText);
                                     }
                                 }
@@ -1023,9 +1023,9 @@ namespace ECR.Containers
                                     string barcodeText = "";
                                     string priceText = "";
                                     string vatText = "";
-                                    string stockText = "";
+                                    string measureText = "";
                                     string groupText = "";
-                                    string statusText = "";
+                                    string internCodeText = "";
 
                                     if (dataGridView1.SelectedRows[i].Cells[1].Value != null)
                                         itemText = dataGridView1.SelectedRows[i].Cells[1].Value.ToString();
@@ -1036,7 +1036,7 @@ namespace ECR.Containers
                                     if (dataGridView1.SelectedRows[i].Cells[4].Value != null)
                                         vatText = dataGridView1.SelectedRows[i].Cells[4].Value.ToString();
                                     if (dataGridView1.SelectedRows[i].Cells[5].Value != null)
-                                        stockText = dataGridView1.SelectedRows[i].Cells[5].Value.ToString();
+                                        measureText = dataGridView1.SelectedRows[i].Cells[5].Value.ToString();
                                     if (dataGridView1.SelectedRows[i].Cells[6].Value != null)
                                         groupText = dataGridView1.SelectedRows[i].Cells[6].Value.ToString();
 
@@ -1044,15 +1044,15 @@ namespace ECR.Containers
 
                                    
                                         if (dataGridView1.SelectedRows[i].Cells[0].Value != null)
-                                            statusText = dataGridView1.SelectedRows[i].Cells[0].Value.ToString();
+                                            internCodeText = dataGridView1.SelectedRows[i].Cells[0].Value.ToString();
 
                                         Module.Instance.CustomList.Add(barcodeText + ";" +
                                                                     itemText + ";" +
                                                                     FormatedPrice + ";" +
                                                                     vatText + ";" +
-                                                                    stockText + ";" +
+                                                                    measureText + ";" +
                                                                     groupText + ";" +
-                                                                    statusText);
+                                                                    internCodeText);
                                 }
                             }
                             else// obictable artikle
@@ -1075,7 +1075,7 @@ namespace ECR.Containers
                                     string barcodeText = "";
                                     string priceText = "";
                                     string vatText = "";
-                                    string stockText = "";
+                                    string measureText = "";
                                     string groupText = "";
                                     string internCodeText = "";
 
@@ -1090,7 +1090,7 @@ namespace ECR.Containers
                                     if (dataGridView1.SelectedRows[i].Cells[4].Value != null)
                                         vatText = dataGridView1.SelectedRows[i].Cells[4].Value.ToString();
                                     if (dataGridView1.SelectedRows[i].Cells[5].Value != null)
-                                        stockText = dataGridView1.SelectedRows[i].Cells[5].Value.ToString();
+                                        measureText = dataGridView1.SelectedRows[i].Cells[5].Value.ToString();
                                     if (dataGridView1.SelectedRows[i].Cells[6].Value != null)
                                         groupText = dataGridView1.SelectedRows[i].Cells[6].Value.ToString();
                                     
@@ -1101,7 +1101,7 @@ namespace ECR.Containers
                                                                 itemText + ";" +
                                                                 FormatedPrice + ";" +
                                                                 vatText + ";" +
-                                                                stockText + ";" +
+                                                                measureText + ";" +
                                                                 groupText);
                                 }
                             }
