@@ -133,12 +133,12 @@ namespace ECR.Containers
 
         protected override void WriteAll()
         {
-            Send(BuildFrame(dataGridView1, 0x16, new byte[] { 0 }), CommandType.WriteAdvertisement, ECR.Properties.Resources.sUpis);
+            Send(BuildFrame(dataGridView1, (byte)GP100.CommandList.ProgramAdvertisementMessage, new byte[] { 0 }), CommandType.WriteAdvertisement, ECR.Properties.Resources.sUpis);
         }
 
         protected override void WriteSelected()
         {
-            Send(BuildFrame(dataGridView2, 0x14, new byte[0]), CommandType.WriteHeader, ECR.Properties.Resources.sUpis);
+            Send(BuildFrame(dataGridView2, (byte)GP100.CommandList.ProgramHeader, new byte[0]), CommandType.WriteHeader, ECR.Properties.Resources.sUpis);
         }
 
         /// <summary>
