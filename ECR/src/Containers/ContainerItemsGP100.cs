@@ -56,7 +56,7 @@ namespace ECR.Containers
             InitializeComponent();
 
             label1.Text += ECR.Properties.Resources.sArtikli;
-            // The internal code column is hidden by default and shown only in the CAS100EX mode.
+            // The internal code column is hidden by default and shown only in printer mode.
             if (Module.Instance.GPMode == GPMode.PrinterMode)//Restoran
                 dataGridView1.Columns[0].Visible = true;
 
@@ -338,7 +338,7 @@ namespace ECR.Containers
 
         /// <summary>
         /// Checks one cell as the user leaves it and cancels the edit, with a message, when it
-        /// breaks a rule. The rules depend on GPMode: in CAS100EX the internal code column is also
+        /// breaks a rule. The rules depend on GPMode: in printer mode the internal code column is also
         /// checked and names may be up to 32 characters; otherwise names may be up to 28. Setting
         /// e.Cancel keeps focus in the cell until the value passes.
         /// </summary>
@@ -508,7 +508,7 @@ namespace ECR.Containers
             }
             else
             {
-                // Same new-row skip as in the restaurant branch. Outside CAS100EX the internal
+                // Same new-row skip as in the restaurant branch. Outside printer mode the internal
                 // code column is not validated at all.
                 if (e.RowIndex + 1 < dataGridView1.Rows.Count) // this is a bit of a hack; when you enter in the last (unusued) row it will ask for validation, but this prevents it
                 {
@@ -516,7 +516,7 @@ namespace ECR.Containers
                     switch (colName)
                     {
                             case "Item":
-                            // The limit here is 28 characters, not the 32 used in CAS100EX, and an
+                            // The limit here is 28 characters, not the 32 used in printer mode, and an
                             // empty name is still rejected.
                             if (e.FormattedValue.ToString().Length > 28 || e.FormattedValue.ToString().Length == 0)
                             {
@@ -525,7 +525,7 @@ namespace ECR.Containers
                             }
                             break;
                         case "Barcode":
-                             // Same barcode duplicate and 15-character checks as in the CAS100EX
+                             // Same barcode duplicate and 15-character checks as in the printer-mode
                              // branch.
                              if(dataGridView1.Rows.Count>1)
                                 for (int i = 0; i < dataGridView1.Rows.Count - 1; i++)
@@ -545,7 +545,7 @@ namespace ECR.Containers
                                  MessageBox.Show("Bar kod ne sme imati više od 15 karaktera.", ECR.Properties.Resources.sGreska, MessageBoxButtons.OK, MessageBoxIcon.Error);
                              }
                             break;
-                        // Same price rules as in the CAS100EX branch: comma becomes dot, the price
+                        // Same price rules as in the printer-mode branch: comma becomes dot, the price
                         // must be below 21000000, and dots before the last five characters are
                         // removed.
                         case "Price":
@@ -665,7 +665,7 @@ namespace ECR.Containers
 
       
         /// <summary>
-        /// Runs after a cell passed validation and turns one column to upper case. In CAS100EX that
+        /// Runs after a cell passed validation and turns one column to upper case. In printer mode that
         /// is the barcode (column 2); otherwise it is the item name (column 1). When the cell value
         /// is null, ToString throws; the exception is caught and the cell is left as it is.
         /// </summary>
@@ -697,7 +697,7 @@ namespace ECR.Containers
 
         /// <summary>
         /// A row whose key column holds 99999999999 becomes read-only. The key column is the
-        /// barcode in CAS100EX and column 1 otherwise. The same value is skipped when articles are
+        /// barcode in printer mode and column 1 otherwise. The same value is skipped when articles are
         /// read, written or deleted, so such a row can never be edited or sent.
         /// </summary>
         private void dataGridView1_RowsAdded(object sender, DataGridViewRowsAddedEventArgs e)
@@ -833,7 +833,7 @@ namespace ECR.Containers
                         Module.Instance.CustomList.Clear();
                         for (int i = 0; i < dataGridView1.Rows.Count - 1; i++)
                         {
-                            // In CAS100EX a row is sent when it has a barcode other than
+                            // In printer mode a row is sent when it has a barcode other than
                             // 99999999999, or when it has no barcode but has an internal code.
                             // "-1" in either cell counts as empty. A row with neither value is
                             // skipped without a message.
@@ -898,7 +898,7 @@ namespace ECR.Containers
                             }
                             else// obictable artikle
                             {
-                                // Outside CAS100EX a row is sent only when column 1 holds a value
+                                // Outside printer mode a row is sent only when column 1 holds a value
                                 // other than 99999999999. Records then have the six fields
                                 // barcode;name;price;VAT;measure;group, with no code.
                                 if (dataGridView1.Rows[i].Cells[1].Value != null && dataGridView1.Rows[i].Cells[1].Value.ToString() != ""
@@ -1519,7 +1519,7 @@ namespace ECR.Containers
                               {
                                   string[] sArr = str.Split(new char[] { ';' });
 
-                                  // A valid read record has 6 fields, and 7 in CAS100EX, where
+                                  // A valid read record has 6 fields, and 7 in printer mode, where
                                   // field 6 is the internal code. The first record of any other
                                   // length is logged, reported and stops the loop.
                                   if ((sArr.Length == 6 && Module.Instance.GPMode != GPMode.PrinterMode) || (sArr.Length == 7 && Module.Instance.GPMode == GPMode.PrinterMode))//restoran
@@ -1606,7 +1606,7 @@ namespace ECR.Containers
                                                   sArr[3],
                                                   sArr[4],
                                                   sArr[5] });
-                                          // Outside CAS100EX every record is cached by barcode,
+                                          // Outside printer mode every record is cached by barcode,
                                           // even an empty one.
                                           if (Module.Instance.CurrentArticleList.ContainsKey(sArr[0]))
                                           {
@@ -1644,7 +1644,7 @@ namespace ECR.Containers
                           {
                               string[] sArr = str.Split(new char[] { ';' });
 
-                              // CAS100EX matches on field 6, the internal code, so it needs 7 fields.
+                              // Printer mode matches on field 6, the internal code, so it needs 7 fields.
                               if ((sArr.Length == 6 && Module.Instance.GPMode != GPMode.PrinterMode) || sArr.Length == 7)
                               {
 
@@ -1662,7 +1662,7 @@ namespace ECR.Containers
                                           barcode = EANChecker.BarcodeConversion(barcode);
 
                                           bool found = false;
-                                          // In CAS100EX a record without a barcode is matched on
+                                          // In printer mode a record without a barcode is matched on
                                           // the internal code; otherwise it is matched on the raw
                                           // barcode field. A grid row whose key cell is empty
                                           // (null) is no match.
@@ -1729,7 +1729,7 @@ namespace ECR.Containers
                                       }
                                       else//obicni
                                       {
-                                          // Outside CAS100EX the match is made on column 2 against
+                                          // Outside printer mode the match is made on column 2 against
                                           // the barcode field.
                                           if (dataGridView1.Rows[i].Cells[2].Value != null && dataGridView1.Rows[i].Cells[2].Value.ToString() == sArr[0])
                                           {
