@@ -190,16 +190,16 @@ namespace ECR.Containers
             {
                 if ((dataGridView1.CurrentRow.Index + 2) == dataGridView1.Rows.Count)
                 {
-                    bool _isRowEmpty = true;
+                    bool _isRowComplete = true;
                     for (int i = 0; i < dataGridView1.Columns.Count; i++)
                     {
                         if (dataGridView1.Rows[dataGridView1.CurrentRow.Index].Cells[i].Value == null)
                         {
-                            _isRowEmpty = false;
+                            _isRowComplete = false;
                             break;
                         }
                     }
-                    if (!_isRowEmpty)
+                    if (!_isRowComplete)
                     {
                         dataGridView1.Rows.RemoveAt(dataGridView1.CurrentRow.Index);
                     }

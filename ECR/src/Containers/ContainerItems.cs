@@ -566,17 +566,17 @@ namespace ECR.Containers
                 {
                     if (dataGridView1.CurrentRow.Index + 2 == dataGridView1.Rows.Count)
                     {
-                        bool del = true;
+                        bool rowComplete = true;
                         for (int loop = 0; loop < dataGridView1.Columns.Count; loop++)
                         {
                             // The barcode (index 3) may stay empty, as in RowValidating.
                             if (loop != 3 && dataGridView1.Rows[dataGridView1.CurrentRow.Index].Cells[loop].Value == null)
                             {
-                                del = false;
+                                rowComplete = false;
                                 break;
                             }
                         }
-                        if (!del)
+                        if (!rowComplete)
                         {
                             dataGridView1.Rows.RemoveAt(dataGridView1.CurrentRow.Index);
                         }

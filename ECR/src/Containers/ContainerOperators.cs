@@ -300,16 +300,16 @@ namespace ECR.Containers
                 // the new-row placeholder.
                 if (dataGridView1.CurrentRow.Index + 2 == dataGridView1.Rows.Count)
                 {
-                    bool empty_row = true;
+                    bool rowComplete = true;
                     // The flag ends up false as soon as any cell but the optional password is
                     // null. The row is then removed only when it is incomplete, so a filled last
                     // row stays, with or without a password.
                     for (int i = 0; i < dataGridView1.Columns.Count; i++)
                     {
                         if (i != 2 && dataGridView1.Rows[dataGridView1.CurrentRow.Index].Cells[i].Value == null)
-                        { empty_row = false; break; }
+                        { rowComplete = false; break; }
                     }
-                    if (!empty_row)
+                    if (!rowComplete)
                     { dataGridView1.Rows.RemoveAt(dataGridView1.CurrentRow.Index); }
                 }
                 else if (dataGridView1.CurrentRow.Index == 0 && MessageBox.Show(global::ECR.Properties.Resources.sPotvrdaSvihBrisanja, global::ECR.Properties.Resources.sPitanje, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes) { dataGridView1.Rows.Clear(); }
