@@ -1119,8 +1119,8 @@ namespace ECR.Containers
                             {
                                 string[] words;
                                 string Price;
+                                string Vat;
                                 string PriceType;
-                                string Stand;
                                 foreach (byte[] response in e.RecievedBytes)
                                 {
                                     words = Encoding.ASCII.GetString(response).Split(new Char[] { ';' });
@@ -1133,22 +1133,22 @@ namespace ECR.Containers
                                         {
                                             // These defaults fill empty fields: "0", "0.00" and
                                             // "0".
-                                            PriceType = "0";
+                                            Vat = "0";
                                             Price = "0.00";
-                                            Stand = "0";
+                                            PriceType = "0";
                                             if (words[3] != "")
-                                                PriceType = words[3];
+                                                Vat = words[3];
                                             if (words[5] != "")
                                                 Price = words[5];
                                             if (words[6] != "")
-                                                Stand = words[6];
+                                                PriceType = words[6];
                                             String ItemNameDecoded = words[2];
                                             if (Module.Instance.EncodingType == CodeType.SerbianCyrillic)
                                                 ItemNameDecoded = HARCodeTable.EncodeToType(words[2], CodeType.SerbianCyrillic);
                                             else if (Module.Instance.EncodingType == CodeType.SerbianLatin)
                                                 ItemNameDecoded = HARCodeTable.EncodeToType(words[2], CodeType.SerbianLatin);
                                             // Fields 3 to 8 go into grid columns 2 to 7 in order.
-                                            dataGridView1.Rows.Add(words[1], ItemNameDecoded, PriceType, words[4], Price, Stand, words[7], words[8]);
+                                            dataGridView1.Rows.Add(words[1], ItemNameDecoded, Vat, words[4], Price, PriceType, words[7], words[8]);
                                         }
                                     }
                                     else
@@ -1198,9 +1198,9 @@ namespace ECR.Containers
                                         {
                                             if (dataGridView1.Rows[loop].Cells[0].Value.ToString() == words[1])
                                             {
-                                                String Stand = "0";
+                                                String PriceType = "0";
                                                 if (words[6] != "")
-                                                    Stand = words[6];
+                                                    PriceType = words[6];
                                                 String ItemNameDecoded = words[2];
                                                 if (Module.Instance.EncodingType == CodeType.SerbianCyrillic)
                                                     ItemNameDecoded = HARCodeTable.EncodeToType(words[2], CodeType.SerbianCyrillic);
@@ -1210,7 +1210,7 @@ namespace ECR.Containers
                                                 dataGridView1.Rows[loop].Cells[2].Value = words[3];
                                                 dataGridView1.Rows[loop].Cells[3].Value = words[4];
                                                 dataGridView1.Rows[loop].Cells[4].Value = words[5];
-                                                dataGridView1.Rows[loop].Cells[5].Value = Stand;
+                                                dataGridView1.Rows[loop].Cells[5].Value = PriceType;
                                                 dataGridView1.Rows[loop].Cells[6].Value = words[7];
                                                 dataGridView1.Rows[loop].Cells[7].Value = words[8];
                                             }
