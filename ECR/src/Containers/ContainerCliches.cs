@@ -323,8 +323,7 @@ namespace ECR.Containers
                                     if (_txt.Length < 24)
                                     {
                                         _numOfSpaces = 24 - _txt.Length;
-                                        double num = _numOfSpaces / 2.0;
-                                        _numOfSpaces = (int)Math.Ceiling(num);
+                                        _numOfSpaces = (int)Math.Ceiling(_numOfSpaces / 2.0);
                                         for (_index = 0; _index < _numOfSpaces; _index++)
                                             _txt = " " + _txt;
                                     }
@@ -334,8 +333,7 @@ namespace ECR.Containers
                                     if (_txt.Length < 18)
                                     {
                                         _numOfSpaces = 18 - _txt.Length;
-                                        double num = _numOfSpaces / 2.0;
-                                        _numOfSpaces = (int)Math.Ceiling(num);
+                                        _numOfSpaces = (int)Math.Ceiling(_numOfSpaces / 2.0);
                                         for (_index = 0; _index < _numOfSpaces; _index++)
                                             _txt = " " + _txt;
                                     }
