@@ -264,34 +264,34 @@ namespace ECR.Containers
                     {
                         if (e.CommandStatus == Status.Success)
                         {
-                            String prior = System.Text.Encoding.ASCII.GetString(e.RecievedBytes);
-                            bool was = false;
+                            String reply = System.Text.Encoding.ASCII.GetString(e.RecievedBytes);
+                            bool afterSemicolon = false;
                             List<char> chr = new List<char>();
-                            bool should = true;
+                            bool keepParsing = true;
                             // Parsing stops after the first CR, and LF and CR themselves are
                             // dropped. Two ';' in a row mean an empty field, which is stored as
                             // '0'. Every other character is kept on its own, so each kept
                             // character fills one row.
-                            foreach (char ch in prior)
+                            foreach (char ch in reply)
                             {
-                                if (should)
+                                if (keepParsing)
                                 {
                                     if (ch == 0x0D)
-                                        should = false;
+                                        keepParsing = false;
 
                                     if (ch == 0x0A || ch == 0x0D)
                                         continue;
 
                                     if (ch == ';')
                                     {
-                                        if (was)
+                                        if (afterSemicolon)
                                             chr.Add('0');
                                         else
-                                            was = true;
+                                            afterSemicolon = true;
                                     }
                                     else
                                     {
-                                        was = false;
+                                        afterSemicolon = false;
                                         chr.Add(ch);
                                     }
                                 }
