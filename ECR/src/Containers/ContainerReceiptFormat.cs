@@ -29,7 +29,7 @@ namespace ECR.Containers
             this.CustomizeButtons();
             // A single CRC calculator built with the default CRC type serves every write from this
             // page.
-            crc = new CRCalculator(default(CRCalculator.CRCType));
+            crc = new CRCalculator(CRCalculator.CRCType.CRC_16);
         }
         private void Localization()
         {
