@@ -64,11 +64,9 @@ namespace EleCasRegCom
 			{
 				if (Module._this == null)
 				{
-					object obj;
 					// Locks on a private object that the static constructor creates before any
 					// access.
-					Monitor.Enter(obj = Module._obj);
-					try
+					lock (Module._obj)
 					{
 						if (Module._this == null)
 						{
@@ -91,10 +89,6 @@ namespace EleCasRegCom
 							Module._currentArticleList = new Dictionary<string, Article>();
 							Module._currentArticleInternList = new Dictionary<string, Article>();
 						}
-					}
-					finally
-					{
-						Monitor.Exit(obj);
 					}
 				}
 				return Module._this;
