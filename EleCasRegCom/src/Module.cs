@@ -496,27 +496,27 @@ namespace EleCasRegCom
 			// handler list in between.
 			add
 			{
-				Module.PortClosedEventHandler portClosedEventHandler = this._portClosed;
-				Module.PortClosedEventHandler portClosedEventHandler2;
+				Module.PortClosedEventHandler current = this._portClosed;
+				Module.PortClosedEventHandler expected;
 				do
 				{
-					portClosedEventHandler2 = portClosedEventHandler;
-					Module.PortClosedEventHandler value2 = (Module.PortClosedEventHandler)Delegate.Combine(portClosedEventHandler2, value);
-					portClosedEventHandler = Interlocked.CompareExchange<Module.PortClosedEventHandler>(ref this._portClosed, value2, portClosedEventHandler2);
+					expected = current;
+					Module.PortClosedEventHandler combined = (Module.PortClosedEventHandler)Delegate.Combine(expected, value);
+					current = Interlocked.CompareExchange<Module.PortClosedEventHandler>(ref this._portClosed, combined, expected);
 				}
-				while (portClosedEventHandler != portClosedEventHandler2);
+				while (current != expected);
 			}
 			remove
 			{
-				Module.PortClosedEventHandler portClosedEventHandler = this._portClosed;
-				Module.PortClosedEventHandler portClosedEventHandler2;
+				Module.PortClosedEventHandler current = this._portClosed;
+				Module.PortClosedEventHandler expected;
 				do
 				{
-					portClosedEventHandler2 = portClosedEventHandler;
-					Module.PortClosedEventHandler value2 = (Module.PortClosedEventHandler)Delegate.Remove(portClosedEventHandler2, value);
-					portClosedEventHandler = Interlocked.CompareExchange<Module.PortClosedEventHandler>(ref this._portClosed, value2, portClosedEventHandler2);
+					expected = current;
+					Module.PortClosedEventHandler remaining = (Module.PortClosedEventHandler)Delegate.Remove(expected, value);
+					current = Interlocked.CompareExchange<Module.PortClosedEventHandler>(ref this._portClosed, remaining, expected);
 				}
-				while (portClosedEventHandler != portClosedEventHandler2);
+				while (current != expected);
 			}
 		}
 		/// <summary>
