@@ -676,7 +676,7 @@ namespace EleCasRegCom
 		public DateTime GetDateTimeFromSpan(int seconds)
 		{
 			DateTime dateTime = new DateTime(2000, 1, 1, 0, 0, 0);
-			return dateTime.AddSeconds((double)seconds);
+			return dateTime.AddSeconds(seconds);
 		}
 		/// <summary>
 		/// Extracts the payload from a device reply. When byte 0 is 2 the length is the single byte
@@ -692,7 +692,7 @@ namespace EleCasRegCom
 			int num;
 			if (readedbytes[0] == 2)
 			{
-				num = (int)readedbytes[1];
+				num = readedbytes[1];
 				array = new byte[num - 1];
 				Array.Copy(readedbytes, 3, array, 0, num - 1);
 			}
@@ -700,7 +700,7 @@ namespace EleCasRegCom
 			{
 				// BitConverter follows machine byte order, which is little-endian on the Windows
 				// platforms this runs on.
-				num = (int)BitConverter.ToInt16(readedbytes, 1);
+				num = BitConverter.ToInt16(readedbytes, 1);
 				array = new byte[num - 2];
 				Array.Copy(readedbytes, 4, array, 0, num - 2);
 			}
@@ -754,7 +754,7 @@ namespace EleCasRegCom
 			byte[] array = bytes;
 			for (int i = 0; i < array.Length; i++)
 			{
-				int value = (int)array[i];
+				int value = array[i];
 				text = text + value.ToString() + " ";
 			}
 			return text += "]";
