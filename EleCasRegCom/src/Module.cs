@@ -552,7 +552,7 @@ namespace EleCasRegCom
 			string result;
 			try
 			{
-				decimal d = new decimal(0);
+				decimal d;
 				if (avoidSubstract)
 				{
 					d = Convert.ToDecimal(price);
@@ -688,7 +688,7 @@ namespace EleCasRegCom
 		/// </summary>
 		public byte[] GetDataFromReceivedArray(byte[] readedbytes)
 		{
-			byte[] array = new byte[0];
+			byte[] array;
 			int num;
 			if (readedbytes[0] == 2)
 			{
@@ -751,10 +751,9 @@ namespace EleCasRegCom
 		public string ByteArrayToString(byte[] bytes)
 		{
 			string text = "[ ";
-			byte[] array = bytes;
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < bytes.Length; i++)
 			{
-				int value = array[i];
+				int value = bytes[i];
 				text = text + value.ToString() + " ";
 			}
 			return text += "]";
