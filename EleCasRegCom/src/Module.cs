@@ -688,23 +688,23 @@ namespace EleCasRegCom
 		/// </summary>
 		public byte[] GetDataFromReceivedArray(byte[] readedbytes)
 		{
-			byte[] array;
-			int num;
+			byte[] payload;
+			int length;
 			if (readedbytes[0] == 2)
 			{
-				num = readedbytes[1];
-				array = new byte[num - 1];
-				Array.Copy(readedbytes, 3, array, 0, num - 1);
+				length = readedbytes[1];
+				payload = new byte[length - 1];
+				Array.Copy(readedbytes, 3, payload, 0, length - 1);
 			}
 			else
 			{
 				// BitConverter follows machine byte order, which is little-endian on the Windows
 				// platforms this runs on.
-				num = BitConverter.ToInt16(readedbytes, 1);
-				array = new byte[num - 2];
-				Array.Copy(readedbytes, 4, array, 0, num - 2);
+				length = BitConverter.ToInt16(readedbytes, 1);
+				payload = new byte[length - 2];
+				Array.Copy(readedbytes, 4, payload, 0, length - 2);
 			}
-			return array;
+			return payload;
 		}
 		/// <summary>
 		/// Reference equality comes first, so two nulls are equal. A single null is never equal to
