@@ -98,7 +98,7 @@ namespace EleCasRegCom
       {
         byte[] sendingByte = new byte[1];
         // 0x06 is the ASCII ACK byte, which confirms that a reply was received.
-        sendingByte[0] = 0x06;
+        sendingByte[0] = (byte)Enums.ASCII_CHARACTERS.ACK;
 
         _sPort.Write(sendingByte, 0, sendingByte.Length);
 
