@@ -41,7 +41,6 @@ namespace EleCasRegCom
 		private static List<string> _customList;
 		private static CodeType _type;
 		private static int _pluSize;
-		private Module.PortClosedEventHandler _portClosed;
 		private static object _obj;
 		private static Module _this;
 		private static ApplicationRegime _appRegime;
@@ -490,44 +489,16 @@ namespace EleCasRegCom
 				Module._pluSize = value;
 			}
 		}
-		public event Module.PortClosedEventHandler PortClosed
-		{
-			// Lock-free add: it retries the compare-exchange until no other thread has changed the
-			// handler list in between.
-			add
-			{
-				Module.PortClosedEventHandler current = this._portClosed;
-				Module.PortClosedEventHandler expected;
-				do
-				{
-					expected = current;
-					Module.PortClosedEventHandler combined = (Module.PortClosedEventHandler)Delegate.Combine(expected, value);
-					current = Interlocked.CompareExchange<Module.PortClosedEventHandler>(ref this._portClosed, combined, expected);
-				}
-				while (current != expected);
-			}
-			remove
-			{
-				Module.PortClosedEventHandler current = this._portClosed;
-				Module.PortClosedEventHandler expected;
-				do
-				{
-					expected = current;
-					Module.PortClosedEventHandler remaining = (Module.PortClosedEventHandler)Delegate.Remove(expected, value);
-					current = Interlocked.CompareExchange<Module.PortClosedEventHandler>(ref this._portClosed, remaining, expected);
-				}
-				while (current != expected);
-			}
-		}
+		public event Module.PortClosedEventHandler PortClosed;
 		/// <summary>
 		/// The handler list can be set to null between the check and the call by a concurrent
 		/// remove.
 		/// </summary>
 		public void OnPortClosed(string Status)
 		{
-			if (this._portClosed != null)
+			if (this.PortClosed != null)
 			{
-				this._portClosed(Status);
+				this.PortClosed(Status);
 			}
 		}
 		/// <summary>
