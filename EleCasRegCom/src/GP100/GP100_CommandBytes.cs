@@ -10,100 +10,100 @@ namespace EleCasRegCom.GP100
         // NORMALNA STAMPAJUCA TRANSAKCIJA:
         // - ProgramPlu (COMMAND)
         // - SellPlu(DATA)
-        ProgramPluPrinter = (byte)12,
-        PluReadNextCodePrinter = (byte)19,
-        TimeSetOrRead = (byte) 1,
-        Fiscalisation = (byte) 2,
-        FiscalisationRead = (byte) 3,
-        ResetDevice = (byte) 5,
-        ResetGprs = (byte) 6,
-        ReadMemory = (byte) 8,
-        FiscalMemoryStatus = (byte)9,
+        ProgramPluPrinter = 12,
+        PluReadNextCodePrinter = 19,
+        TimeSetOrRead = 1,
+        Fiscalisation = 2,
+        FiscalisationRead = 3,
+        ResetDevice = 5,
+        ResetGprs = 6,
+        ReadMemory = 8,
+        FiscalMemoryStatus = 9,
         /// <summary>
         /// length(8++), barcode(8), quantity(x(4)), naziv(25 + \0 + \0)
         /// </summary>
-        ReadPluByBarCode = (byte) 10,        
+        ReadPluByBarCode = 10,        
         /// <summary>
         /// COMMAND
         /// length (1+32), barcode(13 + \0), division (2), vats (2), naziv(25++) + " " + "\0" 
         /// </summary>
-        ProgramPlu = (byte) 12,
-        DeleteAllPlu = (byte) 14,
+        ProgramPlu = 12,
+        DeleteAllPlu = 14,
         /// <summary>
         /// barcode[13]
         /// </summary>
-        DeletePluByBarCode = (byte) 18,
+        DeletePluByBarCode = 18,
         /// <summary>
         /// length(8++), barcode(13), quantity(x(4)), naziv(25 + 2)
         /// </summary>
-        PluReadNextCode = (byte) 19,
+        PluReadNextCode = 19,
         /// <summary>
         /// length, format_id, text
         /// </summary>
-        ProgramHeader = (byte) 20,
-        ResetPluSale = (byte) 21,
-        ProgramAdvertisementMessage = (byte) 22,
-        FormatBase = (byte) 23,
-        JournalDelete = (byte) 24,
-        JournalRead = (byte) 25,
-        PrintText = (byte) 26,
-        GprsSettings = (byte) 27,
-        ReadPluSale = (byte) 29,
-        TehnicalReview = (byte) 30,
-        GprsSettingsUser = (byte) 31,
-        Vats = (byte) 32,
-        JournalFindReceipt = (byte) 33,
-        JournalFindReceiptRead = (byte) 34,
-        Departments = (byte) 36,
-        Cashiers = (byte) 37,
+        ProgramHeader = 20,
+        ResetPluSale = 21,
+        ProgramAdvertisementMessage = 22,
+        FormatBase = 23,
+        JournalDelete = 24,
+        JournalRead = 25,
+        PrintText = 26,
+        GprsSettings = 27,
+        ReadPluSale = 29,
+        TehnicalReview = 30,
+        GprsSettingsUser = 31,
+        Vats = 32,
+        JournalFindReceipt = 33,
+        JournalFindReceiptRead = 34,
+        Departments = 36,
+        Cashiers = 37,
         /// <summary>
         /// length, type, data, "\0"
         /// </summary>
-        PrintData = (byte) 39,
+        PrintData = 39,
         /// <summary>
         /// length, nuber of beeps
         /// </summary>
-        Beep = (byte) 40,        
-        ReadDeviceSettings = (byte) 44,        
+        Beep = 40,        
+        ReadDeviceSettings = 44,        
         /// <summary>
         /// length, type, data
         /// </summary>
-        PrintSettings = (byte) 45,
-        TestPrinter = (byte) 46,
-        DeviceStatus = (byte) 47,
+        PrintSettings = 45,
+        TestPrinter = 46,
+        DeviceStatus = 47,
         /// <summary>
         /// length (5125+), flag[1] = receiptType[2], bucode[13](+1?), quantity[4], priceOverride[4], unitMax, unitType, naziv(25)"\0"
         /// </summary>
-        SellPlu = (byte) 49,
+        SellPlu = 49,
         /// <summary>
         /// length (19), flag[1] = receiptType[2], bucode[13](+1?)
         /// </summary>
-        Storno = (byte) 50,
-        Payment = (byte) 51,
+        Storno = 50,
+        Payment = 51,
         /// <summary>
         /// length(9), cashType(in - 0/out - 1)
         /// </summary>
-        CashInOut = (byte) 55,
-        ReceiptStatus = (byte) 56,
-        ReceiptItemStatus = (byte) 57,
-        SubSum = (byte ) 58,
-        ReadMesureUnits = (byte ) 61,
-        ReadModemStatus = (byte) 62,
+        CashInOut = 55,
+        ReceiptStatus = 56,
+        ReceiptItemStatus = 57,
+        SubSum = 58,
+        ReadMesureUnits = 61,
+        ReadModemStatus = 62,
         /// <summary>
         /// Name[25++]
         /// </summary>
-        ShowOnDisplay = (byte) 63,
-        PaperFeed = (byte) 64,
-        CutPaper = (byte) 66,
+        ShowOnDisplay = 63,
+        PaperFeed = 64,
+        CutPaper = 66,
         /// <summary>
         /// dataString
         /// </summary>
-        ExecuteFiscalReports = (byte) 88,
-        SendPrintLogo = (byte) 90,
-        ReadMemoryAscii = (byte) 92,
-        SimulateKeyPress = (byte) 99,
-        TestConnection = (byte) 101,
-        PrintPlu = (byte) 106
+        ExecuteFiscalReports = 88,
+        SendPrintLogo = 90,
+        ReadMemoryAscii = 92,
+        SimulateKeyPress = 99,
+        TestConnection = 101,
+        PrintPlu = 106
     }
 
     /// <summary>
