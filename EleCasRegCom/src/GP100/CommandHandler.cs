@@ -121,7 +121,7 @@ namespace EleCasRegCom.GP100
                         if (startedPosition == 2)
                         {
                             receivedLength =
-                                new byte[] { (byte)b };
+                                new byte[] { b };
                             bytesCheck = b;                            
                         }
                         else
@@ -140,15 +140,15 @@ namespace EleCasRegCom.GP100
                     {
                         // A first CRC byte of 0 leaves crc1 at 0, so foundFirst is what tells the
                         // first and second bytes apart.
-                        if ((int)crc1 == 0 && (int)crc2 == 0 && !foundFirst)
+                        if (crc1 == 0 && crc2 == 0 && !foundFirst)
                         {
-                            crc1 = (byte)b;
+                            crc1 = b;
                             foundFirst = true;
                             continue;
                         }
                         else
                         {
-                            crc2 = (byte)b;
+                            crc2 = b;
                             foundSecond = true;
                             break;
                         }

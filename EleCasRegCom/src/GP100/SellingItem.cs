@@ -43,7 +43,7 @@ namespace EleCasRegCom.GP100
             this.Barcode = Barcode;
             this.Price = Module.Instance.FormatPrice(Price.ToString(), null,false);
             // Example: 1500 thousandths gives "1.5".
-            this.Amount = ((decimal)Amount / (decimal)1000).ToString();
+            this.Amount = ((decimal)Amount / 1000).ToString();
             this.VAT = VAT;
             this.Department = Department;
             // The line total uses the raw integer Price, not the formatted string above.
