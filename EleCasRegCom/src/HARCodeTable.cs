@@ -410,10 +410,7 @@ namespace EleCasRegCom
         {
             if (type == CodeType.SerbianCyrillic)
             {
-                // The array sized here is replaced on the next line by the one GetBytes returns.
-                // Only that returned array's length matters.
-                byte[] array = new Byte[Encoding.ASCII.GetByteCount(str)];
-                array = Encoding.ASCII.GetBytes(str);
+                byte[] array = Encoding.ASCII.GetBytes(str);
 
                 byte[] cyrillic = new byte[array.Length];
                 for (int i = 0; i < array.Length; i++) {
@@ -611,8 +608,7 @@ namespace EleCasRegCom
             {
                 // The Latin branch maps the ASCII codes 91 to 95 to 1250 letters. The string
                 // "[\\]" becomes "ĆČĐ".
-                byte[] array = new Byte[Encoding.ASCII.GetByteCount(str)];
-                array = Encoding.ASCII.GetBytes(str);
+                byte[] array = Encoding.ASCII.GetBytes(str);
 
                 byte[] latin = new byte[array.Length];
                 for (int i = 0; i < array.Length; i++) {
@@ -652,8 +648,7 @@ namespace EleCasRegCom
             {
                 // Code page 1251 is single-byte, so the byte count equals the character count and
                 // indexes line up with the input.
-                byte[] temp = new Byte[Encoding.GetEncoding(1251).GetByteCount(str)];
-                temp = Encoding.GetEncoding(1251).GetBytes(str);
+                byte[] temp = Encoding.GetEncoding(1251).GetBytes(str);
 
                 byte[] latin = new byte[temp.Length];
                 for (int i = 0; i < temp.Length; i++) {
@@ -763,8 +758,7 @@ namespace EleCasRegCom
             {
                 // Code page 1250 is also single-byte, so the output keeps one character per input
                 // character.
-                byte[] temp = new Byte[Encoding.GetEncoding(1250).GetByteCount(str)];
-                temp = Encoding.GetEncoding(1250).GetBytes(str);
+                byte[] temp = Encoding.GetEncoding(1250).GetBytes(str);
 
                 byte[] latin = new byte[temp.Length];
                 for (int i = 0; i < temp.Length; i++) {

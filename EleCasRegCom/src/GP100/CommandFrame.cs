@@ -75,7 +75,6 @@ namespace EleCasRegCom.GP100
                 bool ackreceived = false;
 
                 Counter = _attempts;
-                byte[] receivedBytes = new byte[] { };
 
                 // Stopwatch.Start has no effect on a running stopwatch, so elapsed time keeps
                 // adding up across passes from the first start.
@@ -88,7 +87,7 @@ namespace EleCasRegCom.GP100
                 while (Counter > 0)
                 {
 
-                    receivedBytes = GetData();
+                    byte[] receivedBytes = GetData();
                     if (receivedBytes.Length > 0)
                     {
                         // Any data refills the counter, so 400 limits a stretch of silence, not
@@ -288,9 +287,7 @@ namespace EleCasRegCom.GP100
                 {
                     try
                     {
-                        int result = 0;
-
-                        result = Module.Instance.SerialPort.ReadByte();
+                        int result = Module.Instance.SerialPort.ReadByte();
                         response[counter] = (byte)result;
                         counter++;
 

@@ -21,7 +21,6 @@ namespace EleCasRegCom.GP100
 
             // bafer za citanje
             byte[] readBuffer = new byte[1024];
-            int readedByte;
 
             // Holds which start byte (1 or 2) opened the reply.
             int twoBytesReadedFromStart = 0;
@@ -29,10 +28,9 @@ namespace EleCasRegCom.GP100
             // citanje dok ih nije svih procitao.
             while (Module.Instance.SerialPort.BytesToRead > 0)
             {
-                readedByte = 0;
                 try
                 {
-                    readedByte = Module.Instance.SerialPort.ReadByte();
+                    int readedByte = Module.Instance.SerialPort.ReadByte();
 
                     if (shouldCountBytes)
                     {
@@ -179,11 +177,10 @@ namespace EleCasRegCom.GP100
             int tempInt = readLoopMaxIterations;
 
             byte[] fullData = new byte[0];
-            byte[] data = null;
             
             while (tempInt > 0)
             {
-                data = ReadData();
+                byte[] data = ReadData();
 
                 if (data.Length > 0)
                 {
@@ -232,13 +229,11 @@ namespace EleCasRegCom.GP100
             try
             {
                 EventLogger.WriteInfoToFile("**** EnteringWhile -> " + Module.Instance.SerialPort.BytesToRead.ToString(), true);
-                int readedByte;
                 while (Module.Instance.SerialPort.BytesToRead > 0)
                 {
-                    readedByte = 0;
                     try
                     {
-                        readedByte = Module.Instance.SerialPort.ReadByte();
+                        int readedByte = Module.Instance.SerialPort.ReadByte();
                         readBuffer[realCounterOfBytes++] = (byte)readedByte;
                         EventLogger.WriteInfoToFile("**** ByteReaded -> " + readedByte.ToString(), true);
 

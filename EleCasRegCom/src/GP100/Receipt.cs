@@ -99,9 +99,8 @@ namespace EleCasRegCom.GP100
       BillNumber = payment.BillNumber;
 
       // The payment amount arrives in hundredths, so "1250" adds 12.50 to the payment total.
-      decimal pom, decAmount = System.Convert.ToDecimal(payment.Amount) / 100;
-      pom = decAmount;
-      _recTotal += System.Convert.ToDouble(pom);
+      decimal decAmount = System.Convert.ToDecimal(payment.Amount) / 100;
+      _recTotal += System.Convert.ToDouble(decAmount);
 
       _payments.Add(payment);
     }
@@ -109,18 +108,17 @@ namespace EleCasRegCom.GP100
     public void AddSellingItem(SellingItem item)
     {
       // The item summary is also in hundredths: "300" gives 3.00.
-      decimal pom, decAmount = System.Convert.ToDecimal(item.Summary) / 100;
-      pom = decAmount;
+      decimal decAmount = System.Convert.ToDecimal(item.Summary) / 100;
 
       // Cancelled items reduce the item total, so selling 3.00 and then cancelling it brings the
       // total back to 0.
       if (item.IsStorno)
       {
-        _recTotalA -= System.Convert.ToDouble(pom);
+        _recTotalA -= System.Convert.ToDouble(decAmount);
       }
       else
       {
-        _recTotalA += System.Convert.ToDouble(pom);
+        _recTotalA += System.Convert.ToDouble(decAmount);
       }
 
       _items.Add(item);
