@@ -341,7 +341,7 @@ namespace EleCasRegCom.GP100
             {
                 if (Module.Instance.SerialPort.IsOpen)
                 {
-                    byte[] ackCommand = new byte[] { Convert.ToByte(0x06) };
+                    byte[] ackCommand = new byte[] { (byte)Enums.ASCII_CHARACTERS.ACK };
                     EventLogger.WriteInfoToFile("**** SENDING RESPONSE", true);
                     Module.Instance.SerialPort.Write(ackCommand);
                 }
