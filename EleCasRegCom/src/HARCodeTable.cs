@@ -1117,7 +1117,7 @@ namespace EleCasRegCom
         }
 
         //конвертовање латинице/ћирилице у кодове уређаја
-        public static byte[] DecodeGp100Bytes(string array)
+        public static byte[] DecodeGp100Bytes(string text)
         {
             List<byte> temp = new List<byte>();
             // These two arrays must list exactly the characters that have a case in the switch
@@ -1127,12 +1127,12 @@ namespace EleCasRegCom
             char[] charsLatin = { 'Š', 'Ž', 'Đ', 'Ć', 'Č', 'š', 'ž', 'đ', 'ć', 'č' };
 
             byte code = 0;
-            for (int i = 0; i < array.Length; i++) {
+            for (int i = 0; i < text.Length; i++) {
                 // The membership test guards the switch. Only characters with a case below reach
                 // it, so code is always freshly set before it is added.
-                if (charsCyrillic.Contains(array[i]) || charsLatin.Contains(array[i]))
+                if (charsCyrillic.Contains(text[i]) || charsLatin.Contains(text[i]))
                 {
-                    switch (array[i])
+                    switch (text[i])
                     {
                         case 'А':
                             code = 128;
@@ -1352,7 +1352,7 @@ namespace EleCasRegCom
                 {
                     // Any character not in either table is sent as its ASCII byte, and each
                     // character becomes exactly one byte.
-                    byte[] a = Encoding.ASCII.GetBytes(new char[] { array[i] });
+                    byte[] a = Encoding.ASCII.GetBytes(new char[] { text[i] });
                     temp.Add(a[0]);
                 }
             }

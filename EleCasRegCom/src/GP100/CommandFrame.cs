@@ -95,11 +95,11 @@ namespace EleCasRegCom.GP100
                         Counter = _attempts;
                         // Appends the new bytes after the buffered ones. For example, 3 buffered
                         // bytes plus 2 new ones leave a 5-byte ResponseBytes.
-                        byte[] _DUMMY = new byte[ResponseBytes.Length];
-                        Array.Copy(ResponseBytes, 0, _DUMMY, 0, ResponseBytes.Length);
-                        ResponseBytes = new byte[_DUMMY.Length + receivedBytes.Length];
-                        Array.Copy(_DUMMY, 0, ResponseBytes, 0, _DUMMY.Length);
-                        Array.Copy(receivedBytes, 0, ResponseBytes, _DUMMY.Length, receivedBytes.Length);
+                        byte[] bufferedBytes = new byte[ResponseBytes.Length];
+                        Array.Copy(ResponseBytes, 0, bufferedBytes, 0, ResponseBytes.Length);
+                        ResponseBytes = new byte[bufferedBytes.Length + receivedBytes.Length];
+                        Array.Copy(bufferedBytes, 0, ResponseBytes, 0, bufferedBytes.Length);
+                        Array.Copy(receivedBytes, 0, ResponseBytes, bufferedBytes.Length, receivedBytes.Length);
 
                         // Reparses the whole buffer and, when a frame is complete, stores it in
                         // _command.

@@ -23,7 +23,7 @@ namespace EleCasRegCom.GP100
             byte[] readBuffer = new byte[1024];
 
             // Holds which start byte (1 or 2) opened the reply.
-            int twoBytesReadedFromStart = 0;
+            int startByte = 0;
 
             // citanje dok ih nije svih procitao.
             while (Module.Instance.SerialPort.BytesToRead > 0)
@@ -38,7 +38,7 @@ namespace EleCasRegCom.GP100
                         // never reaches the comparison.
                         if (readedByte == 1 || readedByte == 2)
                         {
-                            twoBytesReadedFromStart = readedByte;
+                            startByte = readedByte;
                             readedByteCounter = 0;
                             readBuffer[readedByteCounter++] = (byte)readedByte;
                             shouldCountBytes = false;
@@ -85,10 +85,10 @@ namespace EleCasRegCom.GP100
         /// </summary>
         public static byte[] GetCommandFromArray(byte[] parsingArray)
         {
-            int startedPosition = 0;
+            int startByte = 0;
             byte[] receivedLength = null;
             int bytesCheck = 0;
-            bool bytesLength = false;
+            bool lengthRead = false;
             bool crcitcalc = false;
             byte crc1 = 0;
             byte crc2 = 0;
@@ -97,12 +97,12 @@ namespace EleCasRegCom.GP100
             
             foreach (byte b in parsingArray)
             {
-                if (startedPosition == 0)
+                if (startByte == 0)
                 {
                     // A frame starts at the first byte equal to 1 or 2; earlier bytes are skipped.
                     if (1 == b || 2 == b)
                     {
-                        startedPosition = b;
+                        startByte = b;
                     }
                     else
                     {
@@ -111,12 +111,12 @@ namespace EleCasRegCom.GP100
                 }
                 else
                 {
-                    if (!bytesLength)
+                    if (!lengthRead)
                     {
                         // With start byte 2 the next byte is the payload length that is counted
                         // down. With start byte 1 the count starts at 0, goes negative and never
                         // hits 0, so no CRC is looked for.
-                        if (startedPosition == 2)
+                        if (startByte == 2)
                         {
                             receivedLength =
                                 new byte[] { b };
@@ -127,7 +127,7 @@ namespace EleCasRegCom.GP100
                             receivedLength = new byte[2];
                         }
 
-                        bytesLength = true;
+                        lengthRead = true;
                         continue;
                     }
 
@@ -174,27 +174,27 @@ namespace EleCasRegCom.GP100
         public static byte[] ReadECRData()
         {
             int readLoopMaxIterations = 30;
-            int tempInt = readLoopMaxIterations;
+            int pollsLeft = readLoopMaxIterations;
 
             byte[] fullData = new byte[0];
             
-            while (tempInt > 0)
+            while (pollsLeft > 0)
             {
                 byte[] data = ReadData();
 
                 if (data.Length > 0)
                 {
-                    tempInt = readLoopMaxIterations;
+                    pollsLeft = readLoopMaxIterations;
                     // Grows fullData by copying it into a new array each time: old bytes first,
                     // then the new chunk.
-                    byte[] cc = new byte[fullData.Length];
-                    Array.Copy(fullData, 0, cc, 0, fullData.Length);
-                    fullData = new byte[cc.Length + data.Length];
-                    Array.Copy(cc, 0, fullData, 0, cc.Length);
-                    Array.Copy(data, 0, fullData, cc.Length, data.Length);
+                    byte[] previousData = new byte[fullData.Length];
+                    Array.Copy(fullData, 0, previousData, 0, fullData.Length);
+                    fullData = new byte[previousData.Length + data.Length];
+                    Array.Copy(previousData, 0, fullData, 0, previousData.Length);
+                    Array.Copy(data, 0, fullData, previousData.Length, data.Length);
                 }
 
-                tempInt--;
+                pollsLeft--;
             }
 
             EventLogger.WriteInfoToFile("**** READED DATA -> " + Encoding.ASCII.GetString(fullData), true);
