@@ -5,7 +5,7 @@ namespace EleCasRegCom
 {
     public  class RegistryEditor
     {
-        private RegistryKey localMachineSoftwareBrarilorGroupGPSservice;
+        private RegistryKey localMachineSoftwareBrarilorGroupECR;
         /// <summary>
         /// A 64-bit process writes under Wow6432Node directly, so 32-bit and 64-bit builds share
         /// the key a 32-bit process is redirected to. CreateSubKey opens or creates the key; under
@@ -15,20 +15,20 @@ namespace EleCasRegCom
         {
 
             if(IntPtr.Size == 8)
-                localMachineSoftwareBrarilorGroupGPSservice = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"Software\Wow6432Node\Brarilor Group\ECR");
-            else  localMachineSoftwareBrarilorGroupGPSservice = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"Software\Brarilor Group\ECR");
+                localMachineSoftwareBrarilorGroupECR = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"Software\Wow6432Node\Brarilor Group\ECR");
+            else  localMachineSoftwareBrarilorGroupECR = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"Software\Brarilor Group\ECR");
         }
 
         public  string ReadSettings(RegistryKeyName KeyName)
         {
             // A missing value returns an empty string. A value stored with a non-string type makes
             // the cast throw.
-            string readValue = (string)localMachineSoftwareBrarilorGroupGPSservice.GetValue(KeyName.ToString(), "");
+            string readValue = (string)localMachineSoftwareBrarilorGroupECR.GetValue(KeyName.ToString(), "");
             return readValue;
         }
         public  void WriteSettings(RegistryKeyName KeyName, string KeyValue)
         {
-            localMachineSoftwareBrarilorGroupGPSservice.SetValue(KeyName.ToString(), KeyValue);
+            localMachineSoftwareBrarilorGroupECR.SetValue(KeyName.ToString(), KeyValue);
         }
 
          /// <summary>
@@ -36,7 +36,7 @@ namespace EleCasRegCom
          /// </summary>
          public void CloseSettings()
         {
-            localMachineSoftwareBrarilorGroupGPSservice.Close();
+            localMachineSoftwareBrarilorGroupECR.Close();
         }
          
     }
