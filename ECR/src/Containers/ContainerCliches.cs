@@ -232,7 +232,7 @@ namespace ECR.Containers
 
         /// <summary>
         /// Only the listed models are supported. The grid is cleared only when the request does not
-        /// report Error_Communicate. The rows are then added in
+        /// report Status.ECRBusy. The rows are then added in
         /// CommunicationObject_ResponseListRecived, and button9 stays visible until that response
         /// hides it.
         /// </summary>
