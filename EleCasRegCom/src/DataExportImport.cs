@@ -159,29 +159,29 @@ namespace EleCasRegCom
                 lsLat.Add("Ј");
                 lsLat.Add("К");
 
-                // storno receives each receipt's ReceiptDateTime text, written below the totals.
-                // receipt holds the key, written after "BI:".
-                string storno = "";
-                string receipt = "";
+                // receiptDateTime receives each receipt's ReceiptDateTime text, written below the
+                // totals. billNumber holds the key, written after "BI:".
+                string receiptDateTime = "";
+                string billNumber = "";
                 decimal za_uplatu = 0;
                 decimal sum = 0;
                 decimal povratak = 0;
 
-                decimal by = 0;
-                decimal ct = 0;
-                decimal _do = 0;
-                decimal dt = 0;
+                decimal cash = 0;
+                decimal card = 0;
+                decimal cheque = 0;
+                decimal voucher = 0;
 
                 // The journal is written with the StreamWriter default of UTF-8 whatever
                 // EncodingType is, unlike the CSV exports.
                 sw = new StreamWriter(filePath);
 
                 // Receipts are ordered by ReceiptDT before writing.
-                Dictionary<int, Receipt> d = Module.Instance.JournalReceiptsList.OrderBy(r => r.Value.ReceiptDT).ToDictionary(r => r.Key, r => r.Value);
-                foreach (KeyValuePair<int, Receipt> rec in d)
+                Dictionary<int, Receipt> sortedReceipts = Module.Instance.JournalReceiptsList.OrderBy(r => r.Value.ReceiptDT).ToDictionary(r => r.Key, r => r.Value);
+                foreach (KeyValuePair<int, Receipt> rec in sortedReceipts)
                 {
-                    receipt = rec.Key.ToString();
-                    storno = rec.Value.ReceiptDateTime;
+                    billNumber = rec.Key.ToString();
+                    receiptDateTime = rec.Value.ReceiptDateTime;
 
                     // The totals are reset for each receipt, so every block sums only its own
                     // items and payments.
@@ -189,10 +189,10 @@ namespace EleCasRegCom
                     sum = 0;
                     povratak = 0;
 
-                    by = 0;
-                    ct = 0;
-                    _do = 0;
-                    dt = 0;
+                    cash = 0;
+                    card = 0;
+                    cheque = 0;
+                    voucher = 0;
 
                     // No newline follows the separator, because each item starts with its own
                     // newline and the newline after the item loop ends the last item line.
@@ -242,17 +242,17 @@ namespace EleCasRegCom
                         // counted. Ids 0, 1 and 2 get their own lines below; id 3 appears only in
                         // the paid total.
                         if (pay.PaymentTypeId == 0)
-                            by += System.Convert.ToDecimal(Module.Instance.FormatPrice(pay.Amount, numberFormat, false));
+                            cash += System.Convert.ToDecimal(Module.Instance.FormatPrice(pay.Amount, numberFormat, false));
                         else if (pay.PaymentTypeId == 1)
-                            ct += System.Convert.ToDecimal(Module.Instance.FormatPrice(pay.Amount, numberFormat, false));
+                            card += System.Convert.ToDecimal(Module.Instance.FormatPrice(pay.Amount, numberFormat, false));
                         else if (pay.PaymentTypeId == 2)
-                            _do += System.Convert.ToDecimal(Module.Instance.FormatPrice(pay.Amount, numberFormat, false));
+                            cheque += System.Convert.ToDecimal(Module.Instance.FormatPrice(pay.Amount, numberFormat, false));
                         else if (pay.PaymentTypeId == 3)
-                            dt += System.Convert.ToDecimal(Module.Instance.FormatPrice(pay.Amount, numberFormat, false));
+                            voucher += System.Convert.ToDecimal(Module.Instance.FormatPrice(pay.Amount, numberFormat, false));
                     }
                     // Worked example: due 150.00 with cash 200.00 gives paid 200.00 and change
                     // 50.00. If less is paid than is due, the change is negative.
-                    sum = by + ct + _do + dt;
+                    sum = cash + card + cheque + voucher;
                     povratak = sum - za_uplatu;
 
                     sw.Write("-----------------------------------------");
@@ -261,20 +261,20 @@ namespace EleCasRegCom
                     sw.Write(sw.NewLine);
 
                     // A payment type that sums to zero gets no line.
-                    if (by != 0)
+                    if (cash != 0)
                     {
-                        sw.Write("Gotovina: \t\t" + Module.Instance.FormatPrice(by.ToString(), numberFormat, true));
+                        sw.Write("Gotovina: \t\t" + Module.Instance.FormatPrice(cash.ToString(), numberFormat, true));
                         sw.Write(sw.NewLine);
 
                     }
-                    if (ct != 0)
+                    if (card != 0)
                     {
-                        sw.Write("Kartica: \t\t" + Module.Instance.FormatPrice(ct.ToString(), numberFormat, true));
+                        sw.Write("Kartica: \t\t" + Module.Instance.FormatPrice(card.ToString(), numberFormat, true));
                         sw.Write(sw.NewLine);
                     }
-                    if (_do != 0)
+                    if (cheque != 0)
                     {
-                        sw.Write("Ček: \t\t\t" + Module.Instance.FormatPrice(_do.ToString(), numberFormat, true));
+                        sw.Write("Ček: \t\t\t" + Module.Instance.FormatPrice(cheque.ToString(), numberFormat, true));
                         sw.Write(sw.NewLine);
                     }
                     // The paid total and the change are always written, even when zero.
@@ -284,9 +284,9 @@ namespace EleCasRegCom
                     sw.Write(sw.NewLine);
 
                     sw.Write(sw.NewLine);
-                    sw.Write(storno);
+                    sw.Write(receiptDateTime);
                     sw.Write(sw.NewLine);
-                    sw.Write("BI: " + receipt);
+                    sw.Write("BI: " + billNumber);
                     sw.Write(sw.NewLine);
                     sw.Write("=========================================");
                     sw.Write(sw.NewLine);
