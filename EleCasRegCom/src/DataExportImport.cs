@@ -320,7 +320,7 @@ namespace EleCasRegCom
             // before the fault stay in the grid.
             dgw.Rows.Clear();
             String line;
-            bool flag = false;
+            bool headerSkipped = false;
             int i = 0;
 
                 // A missing file is only logged and returns false, without a message box.
@@ -343,7 +343,7 @@ namespace EleCasRegCom
                     {
                         // The first line is taken as the header and skipped. An empty or
                         // header-only file returns true with an empty grid.
-                        if (flag)
+                        if (headerSkipped)
                         {
                             i++;
                             string result = "OK";
@@ -692,7 +692,7 @@ namespace EleCasRegCom
                             }
                         }
                         else
-                            flag = true;
+                            headerSkipped = true;
                     }
                     //close the file
                     sr.Close();
@@ -1080,7 +1080,7 @@ namespace EleCasRegCom
 
             dgw.Rows.Clear();
             String line;
-            bool flag = false;
+            bool headerSkipped = false;
             int i = 0;
             string result = "OK";
             if (File.Exists(filePath))
@@ -1094,7 +1094,7 @@ namespace EleCasRegCom
                     //Continue to read until you reach end of file
                     while ((line = sr.ReadLine()) != null)
                     {
-                        if (flag)
+                        if (headerSkipped)
                         {
                             i++;
                             result = "OK";
@@ -1277,7 +1277,7 @@ namespace EleCasRegCom
                             }
                         }
                         else
-                            flag = true;
+                            headerSkipped = true;
                     }
                   
                     //close the file
@@ -1800,7 +1800,7 @@ namespace EleCasRegCom
 
             dgw.Rows.Clear();
             String line;
-            bool flag = false;
+            bool headerSkipped = false;
             int i = 0;
             string result = "OK"; ;
             if (File.Exists(filePath))
@@ -1814,7 +1814,7 @@ namespace EleCasRegCom
                     //Continue to read until you reach end of file
                     while ((line = sr.ReadLine()) != null)
                     {
-                        if (flag)
+                        if (headerSkipped)
                         {
                             i++;
                             result = "OK";
@@ -1981,7 +1981,7 @@ namespace EleCasRegCom
                             }
                         }
                         else
-                            flag = true;
+                            headerSkipped = true;
                     }
 
                     //close the file
