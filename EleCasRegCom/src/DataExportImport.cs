@@ -547,12 +547,10 @@ namespace EleCasRegCom
                                     {
                                         if (Module.Instance.StatusErrorsVisible) 
                                             lab.Text = labVal + " -> " + Properties.Resources.sBrojProcitanih + i.ToString();
-                                        string nasao = arrItem[1];
-
                                         // The name is stored upper-cased and the price with two
                                         // decimals. For example, "12.5" under a culture with '.'
                                         // as the decimal separator becomes "12.50".
-                                        dgw.Rows.Add(arrItem[0], nasao.ToUpper(), arrItem[2], arrItem[3], string.Format("{0:0.00}",Convert.ToDouble(arrItem[4])), arrItem[5], arrItem[6], arrItem[7]);
+                                        dgw.Rows.Add(arrItem[0], arrItem[1].ToUpper(), arrItem[2], arrItem[3], string.Format("{0:0.00}",Convert.ToDouble(arrItem[4])), arrItem[5], arrItem[6], arrItem[7]);
                                     }
                                     else
                                     {
@@ -1169,8 +1167,7 @@ namespace EleCasRegCom
                                 }
                                 try
                                 {
-                                    double tempD = 0;
-                                    tempD = Convert.ToDouble(arrItem[3]);
+                                    double tempD = Convert.ToDouble(arrItem[3]);
                                     // A barcode that parses to a non-zero number is used as is.
                                     // Zero, empty or non-numeric text falls back to the PLU column
                                     // when tempInt is positive; otherwise the row is flagged.
@@ -1207,8 +1204,7 @@ namespace EleCasRegCom
                                 }
                                 try
                                 {
-                                    double tempD = 0;
-                                    tempD = Convert.ToDouble(arrItem[4]);
+                                    double tempD = Convert.ToDouble(arrItem[4]);
                                     // The price must lie strictly between 0 and 1,000,000.
                                     if (tempD >= 1000000 || tempD <= 0)
                                     {
@@ -1886,8 +1882,7 @@ namespace EleCasRegCom
                                 // column.
                                 try
                                 {
-                                    double tempD = 0;
-                                    tempD = Convert.ToDouble(arrItem[3]);
+                                    double tempD = Convert.ToDouble(arrItem[3]);
                                     sBarcode = arrItem[3];                                  
                                 }
                                 catch (Exception e)
@@ -1896,8 +1891,7 @@ namespace EleCasRegCom
                                 }
                                 try
                                 {
-                                    double tempD = 0;
-                                    tempD = Convert.ToDouble(arrItem[4]);
+                                    double tempD = Convert.ToDouble(arrItem[4]);
                                     // Only an upper bound is applied to the price here.
                                     if (tempD >= 1000000)
                                     {
