@@ -118,7 +118,6 @@ namespace EleCasRegCom
                     {
                         if (dgw.Rows[i].Cells[j].Value != null && !Convert.IsDBNull(dgw.Rows[i].Cells[j].Value))
                         {
-                            string s = dgw.Rows[i].Cells[j].Value.ToString().Replace(";", string.Empty);
                             sw.Write(dgw.Rows[i].Cells[j].Value.ToString().Replace(";", string.Empty));
                         }
                         if (j < iColCount - 1)
@@ -795,8 +794,6 @@ namespace EleCasRegCom
         public static bool ImportFromXMLGP100(ref DataGridView dgw, ref Label lab, string labVal, FileType type, string filePath, System.Globalization.NumberFormatInfo numberFormat)
         {
             dgw.Rows.Clear();
-            String line;
-            bool flag = false;
             if (File.Exists(filePath))
             {
                 try
@@ -1320,8 +1317,6 @@ namespace EleCasRegCom
         public static bool ImportFromXMLGP100HCPLC(ref DataGridView dgw, ref Label lab, string labVal, FileType type, string filePath, System.Globalization.NumberFormatInfo numberFormat)
         {
             dgw.Rows.Clear();
-            String line;
-            bool flag = false;
             if (File.Exists(filePath))
             {
                 try
@@ -1524,8 +1519,6 @@ namespace EleCasRegCom
         public static bool ImportFromXMLGP100GenSC(ref DataGridView dgw, ref Label lab, string labVal, FileType type, string filePath, System.Globalization.NumberFormatInfo numberFormat)
         {
             dgw.Rows.Clear();
-            String line;
-            bool flag = false;
             if (File.Exists(filePath))
             {
                 try
