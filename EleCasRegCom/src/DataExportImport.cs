@@ -850,8 +850,8 @@ namespace EleCasRegCom
                                         // number from 0 to 500 inclusive.
                                         if (sInternNO != "")
                                         {
-                                            int temNN = Convert.ToInt32(sInternNO);
-                                            if (temNN < 0 || temNN > 500)
+                                            int internalCode = Convert.ToInt32(sInternNO);
+                                            if (internalCode < 0 || internalCode > 500)
                                                 result = Properties.Resources.sGreskaInterniKod + " " + node.OuterXml;
                                         }
                                     }
@@ -1540,7 +1540,7 @@ namespace EleCasRegCom
                     string sInternKod = "";
                     bool barcodeExists = true;
                     bool nameItemExists = true;
-                    bool choicesExists = true;
+                    bool vatExists = true;
                     bool itemPriceExists = true;
                     bool indexExists = true;
                     bool departmentExists = true;
@@ -1557,7 +1557,7 @@ namespace EleCasRegCom
                                 // are not, but a required field is only used when its flag was set
                                 // inside this record. Unknown child elements are ignored, and a
                                 // repeated element keeps its last value.
-                                barcodeExists = nameItemExists = choicesExists = itemPriceExists = indexExists = departmentExists = false;
+                                barcodeExists = nameItemExists = vatExists = itemPriceExists = indexExists = departmentExists = false;
                                 foreach (System.Xml.XmlNode child in node.ChildNodes)
                                 {
                                     switch (child.Name)
@@ -1580,7 +1580,7 @@ namespace EleCasRegCom
                                             break;
                                         case "PoreskaGrupa":
                                             sVAT = child.InnerText;
-                                            choicesExists = true;
+                                            vatExists = true;
                                             break;
                                         case "Odeljenje":
                                             sDepartment = child.InnerText;
@@ -1591,7 +1591,7 @@ namespace EleCasRegCom
 
                                 // RedBr is the only optional element. A record missing any other
                                 // field gets the " 2" result.
-                                if (barcodeExists && departmentExists && choicesExists && itemPriceExists && nameItemExists)
+                                if (barcodeExists && departmentExists && vatExists && itemPriceExists && nameItemExists)
                                 {
                                     
                                     // An empty or "0" BarKod is replaced by RedBr when RedBr is
