@@ -401,7 +401,7 @@ namespace ECR
             if (ibfmdata.Length < 3 || ibfmnum.Length < 3 || pibdata.Length < 3)
                 return;
 
-            bool isFiscal = false;
+            bool notFiscalised = false;
             // Field 2 of the reply holds the letter code. It is recoded into the chosen Serbian
             // script before it is compared with the switch labels below, so the recoding step must
             // stay ahead of the switch.
@@ -423,7 +423,7 @@ namespace ECR
 
                 if (ibfmnum[2] == "000000")
                 {
-                    isFiscal = true;
+                    notFiscalised = true;
                     ibfmpibval = "IBFM: " + codePage + ibfmnum[2] + " PIB: " + ECR.Properties.Resources.sNijeFisk;
                 }
                 else
@@ -448,10 +448,10 @@ namespace ECR
                 case "АЗ":
                     Module.Instance.ECRModel = ECRModel.MP55LD;
                     break;
-                // An unknown code falls back on the fiscal flag. The flag is set only when the PIB
-                // is not 9 characters long and the number field reads "000000".
+                // An unknown code falls back on the not-fiscalised flag. The flag is set only when
+                // the PIB is not 9 characters long and the number field reads "000000".
                 default:
-                    if (isFiscal)
+                    if (notFiscalised)
                         Module.Instance.ECRModel = ECRModel.MP55;
                     else
                         Module.Instance.ECRModel = ECRModel.DP50;
