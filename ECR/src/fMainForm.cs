@@ -534,16 +534,16 @@ namespace ECR
                 // The configured port must be among the ports that exist right now, with an exact,
                 // case-sensitive name match. Otherwise the settings are reported as not valid.
                 string[] portNames = SerialPort.GetPortNames();
-                bool portOpen = false;
+                bool portFound = false;
                 foreach (string port in portNames)
                 {
                     if (port == Module.Instance.PortName)
                     {
-                        portOpen = true;
+                        portFound = true;
                         break;
                     }
                 }
-                if (!portOpen)
+                if (!portFound)
                 {
                     portOK = false;
                     return portOK;
