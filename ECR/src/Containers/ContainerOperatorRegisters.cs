@@ -125,8 +125,6 @@ namespace ECR.Containers
 
         protected override void CommunicationObject_ResponseCommandExecuted(object sender, CommExeEventArgs e)
         {
-            MethodInvoker mi;
-
             // This handler runs off the UI thread, so the label is updated through Invoke;
             // InvalidOperationException is swallowed because Invoke throws it when the control has
             // no handle, such as after the screen has been closed.
@@ -134,10 +132,10 @@ namespace ECR.Containers
             {
                 try
                 {
-                    label1.Invoke(mi = delegate()
+                    label1.Invoke(new MethodInvoker(delegate()
                     {
                         label1.Text = (ECR.Properties.Resources.sOperatorRegistri + " -> " + ECR.Properties.Resources.sBrojProcitanih + " " + e.Number.ToString());
-                    });
+                    }));
                 }
                 catch (InvalidOperationException)
                 {
@@ -151,15 +149,13 @@ namespace ECR.Containers
         /// </summary>
         protected override void CommunicationObject_ResponseListRecived(object sender, RRListEventArgs e)
         {
-            MethodInvoker mi;
-                       
             if (e.CommandType == CommandType.OperatorRegister)
             {
                 try
                 {
                     // All grid and button changes are marshalled onto the UI thread; if the
                     // control is already gone the InvalidOperationException is ignored.
-                    this.Invoke(mi = delegate()
+                    this.Invoke(new MethodInvoker(delegate()
                     {
                         button9.Visible = false;
                         
@@ -229,7 +225,7 @@ namespace ECR.Containers
                             // "<title> -> <read> 12. <success>".
                             label1.Text += ". " + ECR.Properties.Resources.sCitanjeUspesno;
                         }
-                    });
+                    }));
                 }
                 catch (InvalidOperationException)
                 {
