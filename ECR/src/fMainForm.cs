@@ -357,17 +357,17 @@ namespace ECR
             byte[] ibfmpib = new byte[Module.Instance.InitECR.Length + Commands.ibfmChar.Length];
             Array.Copy(Module.Instance.InitECR, 0, ibfmpib, 0, Module.Instance.InitECR.Length);
             Array.Copy(Commands.ibfmChar, 0, ibfmpib, Module.Instance.InitECR.Length, Commands.ibfmChar.Length);
-            string isRead = Module.Instance.CommunicationObject.SendBasicSP(ibfmpib);
+            string ibfmCharReply = Module.Instance.CommunicationObject.SendBasicSP(ibfmpib);
 
             byte[] ibfmpib1 = new byte[Module.Instance.InitECR.Length + Commands.ibfmNum.Length];
             Array.Copy(Module.Instance.InitECR, 0, ibfmpib1, 0, Module.Instance.InitECR.Length);
             Array.Copy(Commands.ibfmNum, 0, ibfmpib1, Module.Instance.InitECR.Length, Commands.ibfmNum.Length);
-            string isRead1 = Module.Instance.CommunicationObject.SendBasicSP(ibfmpib1);
+            string ibfmNumReply = Module.Instance.CommunicationObject.SendBasicSP(ibfmpib1);
 
             byte[] pib = new byte[Module.Instance.InitECR.Length + Commands.pib.Length];
             Array.Copy(Module.Instance.InitECR, 0, pib, 0, Module.Instance.InitECR.Length);
             Array.Copy(Commands.pib, 0, pib, Module.Instance.InitECR.Length, Commands.pib.Length);
-            string isRead2 = Module.Instance.CommunicationObject.SendBasicSP(pib);
+            string pibReply = Module.Instance.CommunicationObject.SendBasicSP(pib);
 
 
             byte[] ReadRFcommand = new byte[Module.Instance.InitECR.Length + Commands.ReadRF.Length];
@@ -376,9 +376,9 @@ namespace ECR
             string ReadRFs = Module.Instance.CommunicationObject.SendBasicSP(ReadRFcommand);
 
             // The replies are ';'-separated, and the value used from each reply sits at index 2.
-            string[] ibfmdata = isRead.Split(';');
-            string[] ibfmnum = isRead1.Split(';');
-            string[] pibdata = isRead2.Split(';');
+            string[] ibfmdata = ibfmCharReply.Split(';');
+            string[] ibfmnum = ibfmNumReply.Split(';');
+            string[] pibdata = pibReply.Split(';');
             string[] ReadRF = ReadRFs.Split(';');
 
             try
