@@ -1139,7 +1139,7 @@ namespace EleCasRegCom
                                 // JournalPageNum, so the next request continues from it.
                                 if (data.Length > 3)
                                 {
-                                    Module.Instance.JournalPageNum = (Int16)BitConverter.ToInt16(data, 0);
+                                    Module.Instance.JournalPageNum = BitConverter.ToInt16(data, 0);
                                 }
                                 // A reply with 4 bytes or fewer has no records and ends paging.
                                 if (data.Length > 4)
@@ -1202,10 +1202,10 @@ namespace EleCasRegCom
 
                                         // Items, payments and cashier logs for the same bill
                                         // number all go into one Receipt, created on first sight.
-                                        if (Module.Instance.JournalReceiptsList.ContainsKey((int)billNumber))
+                                        if (Module.Instance.JournalReceiptsList.ContainsKey(billNumber))
                                         {
                                             Receipt tmpReceipt = null;
-                                            Module.Instance.JournalReceiptsList.TryGetValue((int)billNumber, out tmpReceipt);
+                                            Module.Instance.JournalReceiptsList.TryGetValue(billNumber, out tmpReceipt);
                                             if (tmpReceipt != null)
                                                 tmpReceipt.AddSellingItem(currentSelling);
                                         }
@@ -1235,10 +1235,10 @@ namespace EleCasRegCom
                                         long tmpAmount = BitConverter.ToInt64(suma, 0);
                                         tmpPayment.Amount = tmpAmount.ToString();
 
-                                        if (Module.Instance.JournalReceiptsList.ContainsKey((int)billNumber))
+                                        if (Module.Instance.JournalReceiptsList.ContainsKey(billNumber))
                                         {
                                             Receipt tmpReceipt = null;
-                                            Module.Instance.JournalReceiptsList.TryGetValue((int)billNumber, out tmpReceipt);
+                                            Module.Instance.JournalReceiptsList.TryGetValue(billNumber, out tmpReceipt);
                                             if (tmpReceipt != null)
                                                 tmpReceipt.AddPayment(tmpPayment);
                                         }
@@ -1285,10 +1285,10 @@ namespace EleCasRegCom
 										tmpCashierLog.DateTime = Module.Instance.FormatDateTime(when_);
 										tmpCashierLog.Description = HARCodeTable.EncodeGp100Bytes(reserved);
 
-										if (Module.Instance.JournalReceiptsList.ContainsKey((int)billNumber))
+										if (Module.Instance.JournalReceiptsList.ContainsKey(billNumber))
 										{
 											Receipt tmpReceipt = null;
-											Module.Instance.JournalReceiptsList.TryGetValue((int)billNumber, out tmpReceipt);
+											Module.Instance.JournalReceiptsList.TryGetValue(billNumber, out tmpReceipt);
 											if (tmpReceipt != null)
 												tmpReceipt.AddCashierLog(tmpCashierLog);
 										}
