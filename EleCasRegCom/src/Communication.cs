@@ -329,8 +329,7 @@ namespace EleCasRegCom
                                             // listeners must collect the results across several
                                             // calls.
                                             OnResponseCustomListRecieved(new RRListEventArgs(tmpResponse, Status.Success, CommandType.Items_Read));
-                                            byte[] tmpPosition = new byte[4];
-                                            tmpPosition = BitConverter.GetBytes(position + 1);
+                                            byte[] tmpPosition = BitConverter.GetBytes(position + 1);
                                             // Next-page request is 9 bytes: STX, length, command,
                                             // 4-byte position, 2 CRC bytes. Byte 1 holds the total
                                             // length minus 4 (9 − 4 = 5).
@@ -434,8 +433,7 @@ namespace EleCasRegCom
                                                     iterateThroughData = false;
                                             }
                                             OnResponseCustomListRecieved(new RRListEventArgs(tmpResponse, Status.Success, CommandType.Items_Read));
-                                            byte[] tmpPosition = new byte[4];
-                                            tmpPosition = BitConverter.GetBytes(position + 1);
+                                            byte[] tmpPosition = BitConverter.GetBytes(position + 1);
                                             toSend = new byte[9];
                                             toSend[1] = 5;
                                             toSend[2] = 19;
@@ -502,7 +500,7 @@ namespace EleCasRegCom
                                         try
                                         {
 
-                                            byte[] bulletKeyBytes = new byte[8];
+                                            byte[] bulletKeyBytes;
                                             if (bulletKey == "")
                                                 bulletKeyBytes = BitConverter.GetBytes(maxKeyValue);
                                             else
@@ -527,7 +525,6 @@ namespace EleCasRegCom
                                             if (targetDepartment == 0)
                                                 targetDepartment = 1;
 
-                                            bulletKeyBytes = new byte[4];
                                             bulletKeyBytes = BitConverter.GetBytes(targetDepartment);
                                             Array.Copy(bulletKeyBytes, 0, toSend, 43, 4);
 
@@ -549,7 +546,6 @@ namespace EleCasRegCom
                                             else
                                             {
                                                 Int16 turnOverTax = Convert.ToInt16(properties[6]);
-                                                bulletKeyBytes = new byte[2];
                                                 bulletKeyBytes = BitConverter.GetBytes(turnOverTax);
                                                 Array.Copy(bulletKeyBytes, 0, toSend, 49, 2);
                                             }
@@ -575,8 +571,7 @@ namespace EleCasRegCom
 
                                         try
                                         {
-                                            byte[] bulletKeyBytes = new byte[8];
-                                            bulletKeyBytes = BitConverter.GetBytes(Convert.ToInt64(bulletKey));
+                                            byte[] bulletKeyBytes = BitConverter.GetBytes(Convert.ToInt64(bulletKey));
                                             Array.Copy(bulletKeyBytes, 0, toSend, 3, 8);
                                             bulletKeyBytes = new byte[28];
 
@@ -592,7 +587,6 @@ namespace EleCasRegCom
                                             if (targetDepartment == 0)
                                                 targetDepartment = 1;
 
-                                            bulletKeyBytes = new byte[4];
                                             bulletKeyBytes = BitConverter.GetBytes(targetDepartment);
                                             Array.Copy(bulletKeyBytes, 0, toSend, 39, 4);
 
@@ -637,8 +631,7 @@ namespace EleCasRegCom
 
                                         try
                                         {
-                                            byte[] bulletKeyBytes = new byte[8];
-                                            bulletKeyBytes = BitConverter.GetBytes(Convert.ToInt64(bulletKey));
+                                            byte[] bulletKeyBytes = BitConverter.GetBytes(Convert.ToInt64(bulletKey));
                                             Array.Copy(bulletKeyBytes, 0, toSend, 3, 8);
                                             bulletKeyBytes = new byte[28];
 
@@ -654,7 +647,6 @@ namespace EleCasRegCom
                                             if (targetDepartment == 0)
                                                 targetDepartment = 1;
 
-                                            bulletKeyBytes = new byte[4];
                                             bulletKeyBytes = BitConverter.GetBytes(targetDepartment);
                                             Array.Copy(bulletKeyBytes, 0, toSend, 39, 4);
 
@@ -742,7 +734,7 @@ namespace EleCasRegCom
 
                             try
                             {
-                                byte[] bulletKeyBytes = new byte[8];
+                                byte[] bulletKeyBytes;
                                 if (bulletKey == "")
                                     bulletKeyBytes = BitConverter.GetBytes(maxValue1 + 1);
                                 else
@@ -910,8 +902,7 @@ namespace EleCasRegCom
 
                             try
                             {
-                                byte[] bulletKeyBytes = new byte[8];
-                                bulletKeyBytes = BitConverter.GetBytes(Convert.ToInt64(bulletKey));
+                                byte[] bulletKeyBytes = BitConverter.GetBytes(Convert.ToInt64(bulletKey));
                                 Array.Copy(bulletKeyBytes, 0, toSend, 3, 8);
                             }
                             catch (Exception)
@@ -1108,8 +1099,7 @@ namespace EleCasRegCom
                         toSend[1] = 13;
                         toSend[2] = 25;
 
-                        byte[] tmpJournalData = new byte[4];
-                        tmpJournalData = BitConverter.GetBytes(Module.Instance.JournalPageNum);
+                        byte[] tmpJournalData = BitConverter.GetBytes(Module.Instance.JournalPageNum);
                         tmpJournalData[2] = 0;
                         tmpJournalData[3] = 0;
 
@@ -1189,8 +1179,7 @@ namespace EleCasRegCom
                                         int _tar = 0;
                                         int _3valTar = 0;
 
-                                        string mask = "";
-                                        mask = Module.Instance.GetBitString(taxByte);
+                                        string mask = Module.Instance.GetBitString(taxByte);
                                         _tar = Convert.ToInt32(mask.Substring(0, 4), 2);
                                         _3valTar = Convert.ToInt32(mask.Substring(4, 4), 2);
 
@@ -1389,14 +1378,13 @@ namespace EleCasRegCom
                             operatorName = operatorName.Substring(0, 12);
                         byte[] operatorDetails = HARCodeTable.DecodeGp100Bytes(operatorName);
 
-                        byte[] numberBytes = new byte[0];
                         int idNum = 0;
                         // "NN" is written as 16777215, the value the reader turns back into "NN".
                         if (operParam[1] == "NN")
                             idNum = 16777215;
                         else
                             idNum = Convert.ToInt32(operParam[1]);
-                        numberBytes = BitConverter.GetBytes(idNum);
+                        byte[] numberBytes = BitConverter.GetBytes(idNum);
                         // The level is a decimal number, as Operators_Read gives it.
                         toSend[index] = Convert.ToByte(operParam[2]);
                         index++;
@@ -1612,10 +1600,9 @@ namespace EleCasRegCom
                                 byte[] deviceSettingsBytes = new byte[8];
                                 int taxA = 0;
                                 Array.Copy(data, 0, deviceSettingsBytes, 0, 8);
-                                string mask = "";
                                 // Eight bytes, each split into two 4-bit values, give 16 numbers
                                 // separated by ';'.
-                                mask = Module.Instance.GetBitString(deviceSettingsBytes[0]);
+                                string mask = Module.Instance.GetBitString(deviceSettingsBytes[0]);
                                 taxA = Convert.ToInt32(mask.Substring(0, 4), 2);
                                 string deviceSettings = taxA.ToString();
                                 taxA = Convert.ToInt32(mask.Substring(4, 4), 2);
