@@ -2056,56 +2056,55 @@ namespace EleCasRegCom
                 case CommandType.Items_Read_Selected:
                     foreach (string item in customList)
                     {
-                        string counter = item;
                         // The number is sent one digit per byte. Only lengths 1–4 are handled
                         // exactly; anything longer sends its first five digits.
-                        if (counter.Length == 1)
+                        if (item.Length == 1)
                         {
                             toSend = new byte[7];
                             toSend[0] = 10;
                             toSend[1] = 73;
                             toSend[2] = 48;
                             toSend[3] = 59;
-                            toSend[4] = Commands.ZENNOVIKNumBytes(counter);
+                            toSend[4] = Commands.ZENNOVIKNumBytes(item);
                             toSend[5] = 59;
                             toSend[6] = 13;
                         }
-                        else if (counter.Length == 2)
+                        else if (item.Length == 2)
                         {
                             toSend = new byte[8];
                             toSend[0] = 10;
                             toSend[1] = 73;
                             toSend[2] = 48;
                             toSend[3] = 59;
-                            toSend[4] = Commands.ZENNOVIKNumBytes(counter.Substring(0, 1));
-                            toSend[5] = Commands.ZENNOVIKNumBytes(counter.Substring(1, 1));
+                            toSend[4] = Commands.ZENNOVIKNumBytes(item.Substring(0, 1));
+                            toSend[5] = Commands.ZENNOVIKNumBytes(item.Substring(1, 1));
                             toSend[6] = 59;
                             toSend[7] = 13;
                         }
-                        else if (counter.Length == 3)
+                        else if (item.Length == 3)
                         {
                             toSend = new byte[9];
                             toSend[0] = 10;
                             toSend[1] = 73;
                             toSend[2] = 48;
                             toSend[3] = 59;
-                            toSend[4] = Commands.ZENNOVIKNumBytes(counter.Substring(0, 1));
-                            toSend[5] = Commands.ZENNOVIKNumBytes(counter.Substring(1, 1));
-                            toSend[6] = Commands.ZENNOVIKNumBytes(counter.Substring(2, 1));
+                            toSend[4] = Commands.ZENNOVIKNumBytes(item.Substring(0, 1));
+                            toSend[5] = Commands.ZENNOVIKNumBytes(item.Substring(1, 1));
+                            toSend[6] = Commands.ZENNOVIKNumBytes(item.Substring(2, 1));
                             toSend[7] = 59;
                             toSend[8] = 13;
                         }
-                        else if (counter.Length == 4)
+                        else if (item.Length == 4)
                         {
                             toSend = new byte[10];
                             toSend[0] = 10;
                             toSend[1] = 73;
                             toSend[2] = 48;
                             toSend[3] = 59;
-                            toSend[4] = Commands.ZENNOVIKNumBytes(counter.Substring(0, 1));
-                            toSend[5] = Commands.ZENNOVIKNumBytes(counter.Substring(1, 1));
-                            toSend[6] = Commands.ZENNOVIKNumBytes(counter.Substring(2, 1));
-                            toSend[7] = Commands.ZENNOVIKNumBytes(counter.Substring(3, 1));
+                            toSend[4] = Commands.ZENNOVIKNumBytes(item.Substring(0, 1));
+                            toSend[5] = Commands.ZENNOVIKNumBytes(item.Substring(1, 1));
+                            toSend[6] = Commands.ZENNOVIKNumBytes(item.Substring(2, 1));
+                            toSend[7] = Commands.ZENNOVIKNumBytes(item.Substring(3, 1));
                             toSend[8] = 59;
                             toSend[9] = 13;
                         }
@@ -2116,11 +2115,11 @@ namespace EleCasRegCom
                             toSend[1] = 73;
                             toSend[2] = 48;
                             toSend[3] = 59;
-                            toSend[4] = Commands.ZENNOVIKNumBytes(counter.Substring(0, 1));
-                            toSend[5] = Commands.ZENNOVIKNumBytes(counter.Substring(1, 1));
-                            toSend[6] = Commands.ZENNOVIKNumBytes(counter.Substring(2, 1));
-                            toSend[7] = Commands.ZENNOVIKNumBytes(counter.Substring(3, 1));
-                            toSend[8] = Commands.ZENNOVIKNumBytes(counter.Substring(4, 1));
+                            toSend[4] = Commands.ZENNOVIKNumBytes(item.Substring(0, 1));
+                            toSend[5] = Commands.ZENNOVIKNumBytes(item.Substring(1, 1));
+                            toSend[6] = Commands.ZENNOVIKNumBytes(item.Substring(2, 1));
+                            toSend[7] = Commands.ZENNOVIKNumBytes(item.Substring(3, 1));
+                            toSend[8] = Commands.ZENNOVIKNumBytes(item.Substring(4, 1));
                             toSend[9] = 59;
                             toSend[10] = 13;
                         }
@@ -2206,15 +2205,14 @@ namespace EleCasRegCom
                 case CommandType.Items_Write_Selected:
                     foreach (string item in customList)
                     {
-                        string tmpItem = item;
                         // Length is the item text plus 6 framing bytes: LF, 2 command bytes, ';'
                         // before and after, CR.
-                        toSend = new byte[(Encoding.ASCII.GetByteCount(tmpItem) + 6)];
+                        toSend = new byte[(Encoding.ASCII.GetByteCount(item) + 6)];
                         toSend[0] = 10;
                         toSend[1] = 87;
                         toSend[2] = 48;
                         toSend[3] = 59;
-                        int arrPos = Encoding.ASCII.GetBytes(tmpItem, 0, tmpItem.Length, toSend, 4);
+                        int arrPos = Encoding.ASCII.GetBytes(item, 0, item.Length, toSend, 4);
                         toSend[toSend.Length - 2] = 59;
                         toSend[toSend.Length - 1] = 13;
 
@@ -2242,7 +2240,7 @@ namespace EleCasRegCom
                                     }
                                     else if (recieved[1] == 69)
                                     {
-                                        MessageBox.Show(string.Format(Resources.sGreskaUpisArtik,tmpItem), Resources.sGreska, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                                        MessageBox.Show(string.Format(Resources.sGreskaUpisArtik,item), Resources.sGreska, MessageBoxButtons.OK, MessageBoxIcon.Error);
                                         break;
                                     }
                                     else
@@ -2290,54 +2288,53 @@ namespace EleCasRegCom
                 case CommandType.Items_Delete_Selected:
                     foreach (string item in customList)
                     {
-                        string counter = item;
-                        if (counter.Length == 1)
+                        if (item.Length == 1)
                         {
                             toSend = new byte[7];
                             toSend[0] = 10;
                             toSend[1] = 67;
                             toSend[2] = 48;
                             toSend[3] = 59;
-                            toSend[4] = Commands.ZENNOVIKNumBytes(counter);
+                            toSend[4] = Commands.ZENNOVIKNumBytes(item);
                             toSend[5] = 59;
                             toSend[6] = 13;
                         }
-                        else if (counter.Length == 2)
+                        else if (item.Length == 2)
                         {
                             toSend = new byte[8];
                             toSend[0] = 10;
                             toSend[1] = 67;
                             toSend[2] = 48;
                             toSend[3] = 59;
-                            toSend[4] = Commands.ZENNOVIKNumBytes(counter.Substring(0, 1));
-                            toSend[5] = Commands.ZENNOVIKNumBytes(counter.Substring(1, 1));
+                            toSend[4] = Commands.ZENNOVIKNumBytes(item.Substring(0, 1));
+                            toSend[5] = Commands.ZENNOVIKNumBytes(item.Substring(1, 1));
                             toSend[6] = 59;
                             toSend[7] = 13;
                         }
-                        else if (counter.Length == 3)
+                        else if (item.Length == 3)
                         {
                             toSend = new byte[9];
                             toSend[0] = 10;
                             toSend[1] = 67;
                             toSend[2] = 48;
                             toSend[3] = 59;
-                            toSend[4] = Commands.ZENNOVIKNumBytes(counter.Substring(0, 1));
-                            toSend[5] = Commands.ZENNOVIKNumBytes(counter.Substring(1, 1));
-                            toSend[6] = Commands.ZENNOVIKNumBytes(counter.Substring(2, 1));
+                            toSend[4] = Commands.ZENNOVIKNumBytes(item.Substring(0, 1));
+                            toSend[5] = Commands.ZENNOVIKNumBytes(item.Substring(1, 1));
+                            toSend[6] = Commands.ZENNOVIKNumBytes(item.Substring(2, 1));
                             toSend[7] = 59;
                             toSend[8] = 13;
                         }
-                        else if (counter.Length == 4)
+                        else if (item.Length == 4)
                         {
                             toSend = new byte[10];
                             toSend[0] = 10;
                             toSend[1] = 67;
                             toSend[2] = 48;
                             toSend[3] = 59;
-                            toSend[4] = Commands.ZENNOVIKNumBytes(counter.Substring(0, 1));
-                            toSend[5] = Commands.ZENNOVIKNumBytes(counter.Substring(1, 1));
-                            toSend[6] = Commands.ZENNOVIKNumBytes(counter.Substring(2, 1));
-                            toSend[7] = Commands.ZENNOVIKNumBytes(counter.Substring(3, 1));
+                            toSend[4] = Commands.ZENNOVIKNumBytes(item.Substring(0, 1));
+                            toSend[5] = Commands.ZENNOVIKNumBytes(item.Substring(1, 1));
+                            toSend[6] = Commands.ZENNOVIKNumBytes(item.Substring(2, 1));
+                            toSend[7] = Commands.ZENNOVIKNumBytes(item.Substring(3, 1));
                             toSend[8] = 59;
                             toSend[9] = 13;
                         }
@@ -2348,11 +2345,11 @@ namespace EleCasRegCom
                             toSend[1] = 67;
                             toSend[2] = 48;
                             toSend[3] = 59;
-                            toSend[4] = Commands.ZENNOVIKNumBytes(counter.Substring(0, 1));
-                            toSend[5] = Commands.ZENNOVIKNumBytes(counter.Substring(1, 1));
-                            toSend[6] = Commands.ZENNOVIKNumBytes(counter.Substring(2, 1));
-                            toSend[7] = Commands.ZENNOVIKNumBytes(counter.Substring(3, 1));
-                            toSend[8] = Commands.ZENNOVIKNumBytes(counter.Substring(4, 1));
+                            toSend[4] = Commands.ZENNOVIKNumBytes(item.Substring(0, 1));
+                            toSend[5] = Commands.ZENNOVIKNumBytes(item.Substring(1, 1));
+                            toSend[6] = Commands.ZENNOVIKNumBytes(item.Substring(2, 1));
+                            toSend[7] = Commands.ZENNOVIKNumBytes(item.Substring(3, 1));
+                            toSend[8] = Commands.ZENNOVIKNumBytes(item.Substring(4, 1));
                             toSend[9] = 59;
                             toSend[10] = 13;
                         }
@@ -2379,7 +2376,7 @@ namespace EleCasRegCom
                                     }
                                     else if (recieved[1] == 69)
                                     {
-                                        MessageBox.Show(string.Format(Resources.sGreskaBrisanjeArtikla, counter), Resources.sGreska, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                                        MessageBox.Show(string.Format(Resources.sGreskaBrisanjeArtikla, item), Resources.sGreska, MessageBoxButtons.OK, MessageBoxIcon.Error);
                                         break;
                                     }
                                     else
@@ -2427,13 +2424,12 @@ namespace EleCasRegCom
                 case CommandType.Operators_Write:
                     foreach (string item in customList)
                     {
-                        string tmpItem = item;
-                        toSend = new byte[(Encoding.ASCII.GetByteCount(tmpItem) + 6)];
+                        toSend = new byte[(Encoding.ASCII.GetByteCount(item) + 6)];
                         toSend[0] = 10;
                         toSend[1] = 87;
                         toSend[2] = 50;
                         toSend[3] = 59;
-                        int arrPos = Encoding.ASCII.GetBytes(tmpItem, 0, tmpItem.Length, toSend, 4);
+                        int arrPos = Encoding.ASCII.GetBytes(item, 0, item.Length, toSend, 4);
                         toSend[toSend.Length - 2] = 59;
                         toSend[toSend.Length - 1] = 13;
 
@@ -2459,7 +2455,7 @@ namespace EleCasRegCom
                                     }
                                     else if (recieved[1] == 69)
                                     {
-                                        MessageBox.Show(string.Format(Resources.sGreskaBrisanjeOperatora, tmpItem), Resources.sGreska, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                                        MessageBox.Show(string.Format(Resources.sGreskaBrisanjeOperatora, item), Resources.sGreska, MessageBoxButtons.OK, MessageBoxIcon.Error);
                                         break;
                                     }
                                     else
