@@ -500,33 +500,33 @@ namespace EleCasRegCom
                                         try
                                         {
 
-                                            byte[] bulletKeyBytes;
+                                            byte[] fieldBytes;
                                             if (bulletKey == "")
-                                                bulletKeyBytes = BitConverter.GetBytes(maxKeyValue);
+                                                fieldBytes = BitConverter.GetBytes(maxKeyValue);
                                             else
-                                                bulletKeyBytes = BitConverter.GetBytes(Convert.ToInt64(bulletKey));
-                                            Array.Copy(bulletKeyBytes, 0, toSend, 3, 8);
-                                            bulletKeyBytes = new byte[32];
+                                                fieldBytes = BitConverter.GetBytes(Convert.ToInt64(bulletKey));
+                                            Array.Copy(fieldBytes, 0, toSend, 3, 8);
+                                            fieldBytes = new byte[32];
 
                                             // The description is padded with spaces (32) to its
                                             // fixed width. Input longer than 32 encoded bytes
                                             // makes Array.Copy throw, and the entry is then
                                             // recorded as an error.
                                             byte[] characterDescriptionBytes = HARCodeTable.DecodeGp100Bytes(properties[1]);
-                                            Array.Copy(characterDescriptionBytes, 0, bulletKeyBytes, 0, characterDescriptionBytes.Length);
-                                            for (int c = characterDescriptionBytes.Length; c < bulletKeyBytes.Length; c++)
+                                            Array.Copy(characterDescriptionBytes, 0, fieldBytes, 0, characterDescriptionBytes.Length);
+                                            for (int c = characterDescriptionBytes.Length; c < fieldBytes.Length; c++)
                                             {
-                                                bulletKeyBytes[c] = 32;
+                                                fieldBytes[c] = 32;
                                             }
-                                            Array.Copy(bulletKeyBytes, 0, toSend, 11, 32);
+                                            Array.Copy(fieldBytes, 0, toSend, 11, 32);
                                             int targetDepartment = Convert.ToInt32(properties[2]);
 
                                             // Department 0 is sent as 1.
                                             if (targetDepartment == 0)
                                                 targetDepartment = 1;
 
-                                            bulletKeyBytes = BitConverter.GetBytes(targetDepartment);
-                                            Array.Copy(bulletKeyBytes, 0, toSend, 43, 4);
+                                            fieldBytes = BitConverter.GetBytes(targetDepartment);
+                                            Array.Copy(fieldBytes, 0, toSend, 43, 4);
 
                                             // The two tax values are joined as two bit strings and
                                             // parsed as one base-2 byte. This only fits in 8 bits
@@ -546,8 +546,8 @@ namespace EleCasRegCom
                                             else
                                             {
                                                 Int16 turnOverTax = Convert.ToInt16(properties[6]);
-                                                bulletKeyBytes = BitConverter.GetBytes(turnOverTax);
-                                                Array.Copy(bulletKeyBytes, 0, toSend, 49, 2);
+                                                fieldBytes = BitConverter.GetBytes(turnOverTax);
+                                                Array.Copy(fieldBytes, 0, toSend, 49, 2);
                                             }
                                         }
                                         catch (Exception)
@@ -571,24 +571,24 @@ namespace EleCasRegCom
 
                                         try
                                         {
-                                            byte[] bulletKeyBytes = BitConverter.GetBytes(Convert.ToInt64(bulletKey));
-                                            Array.Copy(bulletKeyBytes, 0, toSend, 3, 8);
-                                            bulletKeyBytes = new byte[28];
+                                            byte[] fieldBytes = BitConverter.GetBytes(Convert.ToInt64(bulletKey));
+                                            Array.Copy(fieldBytes, 0, toSend, 3, 8);
+                                            fieldBytes = new byte[28];
 
                                             byte[] characterDescriptionBytes = HARCodeTable.DecodeGp100Bytes(properties[1]);
-                                            Array.Copy(characterDescriptionBytes, 0, bulletKeyBytes, 0, characterDescriptionBytes.Length);
-                                            for (int c = characterDescriptionBytes.Length; c < bulletKeyBytes.Length; c++)
+                                            Array.Copy(characterDescriptionBytes, 0, fieldBytes, 0, characterDescriptionBytes.Length);
+                                            for (int c = characterDescriptionBytes.Length; c < fieldBytes.Length; c++)
                                             {
-                                                bulletKeyBytes[c] = 32;
+                                                fieldBytes[c] = 32;
                                             }
-                                            Array.Copy(bulletKeyBytes, 0, toSend, 11, 28);
+                                            Array.Copy(fieldBytes, 0, toSend, 11, 28);
                                             int targetDepartment = Convert.ToInt32(properties[2]);
 
                                             if (targetDepartment == 0)
                                                 targetDepartment = 1;
 
-                                            bulletKeyBytes = BitConverter.GetBytes(targetDepartment);
-                                            Array.Copy(bulletKeyBytes, 0, toSend, 39, 4);
+                                            fieldBytes = BitConverter.GetBytes(targetDepartment);
+                                            Array.Copy(fieldBytes, 0, toSend, 39, 4);
 
                                             string mask = Module.Instance.GetBitString(Convert.ToInt32(properties[3])) +
                                                 Module.Instance.GetBitString(Convert.ToInt32(properties[4]));
@@ -631,24 +631,24 @@ namespace EleCasRegCom
 
                                         try
                                         {
-                                            byte[] bulletKeyBytes = BitConverter.GetBytes(Convert.ToInt64(bulletKey));
-                                            Array.Copy(bulletKeyBytes, 0, toSend, 3, 8);
-                                            bulletKeyBytes = new byte[28];
+                                            byte[] fieldBytes = BitConverter.GetBytes(Convert.ToInt64(bulletKey));
+                                            Array.Copy(fieldBytes, 0, toSend, 3, 8);
+                                            fieldBytes = new byte[28];
 
                                             byte[] characterDescriptionBytes = HARCodeTable.DecodeGp100Bytes(properties[1]);
-                                            Array.Copy(characterDescriptionBytes, 0, bulletKeyBytes, 0, characterDescriptionBytes.Length);
-                                            for (int c = characterDescriptionBytes.Length; c < bulletKeyBytes.Length; c++)
+                                            Array.Copy(characterDescriptionBytes, 0, fieldBytes, 0, characterDescriptionBytes.Length);
+                                            for (int c = characterDescriptionBytes.Length; c < fieldBytes.Length; c++)
                                             {
-                                                bulletKeyBytes[c] = 32;
+                                                fieldBytes[c] = 32;
                                             }
-                                            Array.Copy(bulletKeyBytes, 0, toSend, 11, 28);
+                                            Array.Copy(fieldBytes, 0, toSend, 11, 28);
                                             int targetDepartment = Convert.ToInt32(properties[2]);
 
                                             if (targetDepartment == 0)
                                                 targetDepartment = 1;
 
-                                            bulletKeyBytes = BitConverter.GetBytes(targetDepartment);
-                                            Array.Copy(bulletKeyBytes, 0, toSend, 39, 4);
+                                            fieldBytes = BitConverter.GetBytes(targetDepartment);
+                                            Array.Copy(fieldBytes, 0, toSend, 39, 4);
 
                                             string mask = Module.Instance.GetBitString(Convert.ToInt32(properties[3])) +
                                                 Module.Instance.GetBitString(Convert.ToInt32(properties[4]));
@@ -764,7 +764,7 @@ namespace EleCasRegCom
                                     byte[] data = Module.Instance.GetDataFromReceivedArray(responseArray);
                                     if (Module.Instance.GPMode == GPMode.PrinterMode)
                                     {
-                                        string tmpPosition = "";
+                                        string replyKey = "";
 
                                         //Display Name Variables
                                         string prikazNaz = "";
@@ -789,9 +789,9 @@ namespace EleCasRegCom
                                             Array.Copy(data, 0, keyBytes, 0, 8);
                                             long tmpLongKey = BitConverter.ToInt64(data, 0);
                                             if (tmpLongKey < maxValue1)
-                                                tmpPosition = tmpLongKey.ToString();
+                                                replyKey = tmpLongKey.ToString();
                                             else
-                                                tmpPosition = "-1";
+                                                replyKey = "-1";
                                             byte[] descriptionBytes = new byte[32];
                                             Array.Copy(data, 8, descriptionBytes, 0, 32);
                                             int emptyCharsCount = 0;
@@ -819,7 +819,7 @@ namespace EleCasRegCom
                                             // and 41.
                                             byte[] keyBytes = new byte[8];
                                             Array.Copy(data, 0, keyBytes, 0, 8);
-                                            tmpPosition = BitConverter.ToInt64(data, 0).ToString();
+                                            replyKey = BitConverter.ToInt64(data, 0).ToString();
                                             byte[] descriptionBytes = new byte[28];
                                             Array.Copy(data, 8, descriptionBytes, 0, 28);
                                             int emptyCharsCount = 0;
@@ -842,12 +842,12 @@ namespace EleCasRegCom
 
                                         // Entries are collected and raised in one event after the
                                         // loop, unlike Items_Read, which raises per page.
-                                        custom.Add(tmpPosition + ";" + prikazNaz + ";" + SpeAkcCena + ";" + _tar + ";" + _3valTar + ";" + _tur + ";" + SifVrstePromoCena);
+                                        custom.Add(replyKey + ";" + prikazNaz + ";" + SpeAkcCena + ";" + _tar + ";" + _3valTar + ";" + _tur + ";" + SifVrstePromoCena);
                                         OnResponseRecived(new RREventArgs("", Status.Success, type));
                                     }
                                     else
                                     {
-                                        string tmpPosition = "";
+                                        string replyKey = "";
 
 								        //Display Name Variables
 								        string prikazNaz = "";
@@ -860,7 +860,7 @@ namespace EleCasRegCom
 
                                         byte[] keyBytes = new byte[8];
                                         Array.Copy(data, 0, keyBytes, 0, 8);
-                                        tmpPosition = BitConverter.ToInt64(data, 0).ToString();
+                                        replyKey = BitConverter.ToInt64(data, 0).ToString();
                                         byte[] descriptionBytes = new byte[28];
                                         Array.Copy(data, 8, descriptionBytes, 0, 28);
                                         int emptyCharsCount = 0;
@@ -880,7 +880,7 @@ namespace EleCasRegCom
                                         _tar = Convert.ToInt32(mask.Substring(0, 4), 2);
                                         _3valTar = Convert.ToInt32(mask.Substring(4, 4), 2);
 
-                                        custom.Add(tmpPosition + ";" + prikazNaz + ";" + SpeAkcCena + ";" + _tar + ";" + _3valTar + ";" + _tur);
+                                        custom.Add(replyKey + ";" + prikazNaz + ";" + SpeAkcCena + ";" + _tar + ";" + _3valTar + ";" + _tur);
                                         OnResponseRecived(new RREventArgs("", Status.Success, type));
                                     }
                                 }
@@ -957,14 +957,14 @@ namespace EleCasRegCom
                                 {
                                     string oper = "";
                                     byte[] operatorBytes = new byte[24];
-                                    byte[] bulletKeyBytes = new byte[4];
+                                    byte[] numberBytes = new byte[4];
                                     Array.Copy(data, position * 24 - 24, operatorBytes, 0, 24);
                                     // The number is three bytes, padded with a zero high byte to
                                     // form an Int32. A value of 16777215 (all three bytes 255) is
                                     // shown as "NN".
-                                    Array.Copy(operatorBytes, 1, bulletKeyBytes, 0, 3);
-                                    bulletKeyBytes[3] = 0;
-                                    int operPos = BitConverter.ToInt32(bulletKeyBytes, 0);
+                                    Array.Copy(operatorBytes, 1, numberBytes, 0, 3);
+                                    numberBytes[3] = 0;
+                                    int operPos = BitConverter.ToInt32(numberBytes, 0);
                                     string operNum = operPos.ToString();
                                     if (operNum == "16777215")
                                         operNum = "NN";
@@ -1163,14 +1163,14 @@ namespace EleCasRegCom
                                     {
                                         byte[] quantityBytes = new byte[4];
                                         byte[] priceBytes = new byte[4];
-                                        byte[] departmentBytes = new byte[6];
+                                        byte[] pluBytes = new byte[6];
                                         byte[] _tPLUBytes = new byte[8];
 
                                         Array.Copy(singleOperation, 0, billNumberBytes, 0, 4);
                                         Array.Copy(singleOperation, 4, quantityBytes, 0, 4);
                                         Array.Copy(singleOperation, 8, priceBytes, 0, 4);
-                                        Array.Copy(singleOperation, 12, departmentBytes, 0, 6);
-                                        Array.Copy(departmentBytes, 0, _tPLUBytes, 0, 6);
+                                        Array.Copy(singleOperation, 12, pluBytes, 0, 6);
+                                        Array.Copy(pluBytes, 0, _tPLUBytes, 0, 6);
                                         _tPLUBytes[6] = 0;
                                         _tPLUBytes[7] = 0;
                                         byte taxByte = singleOperation[18];
@@ -1598,50 +1598,50 @@ namespace EleCasRegCom
                             {
                                 byte[] data = Module.Instance.GetDataFromReceivedArray(responseArray);
                                 byte[] deviceSettingsBytes = new byte[8];
-                                int taxA = 0;
+                                int settingValue = 0;
                                 Array.Copy(data, 0, deviceSettingsBytes, 0, 8);
                                 // Eight bytes, each split into two 4-bit values, give 16 numbers
                                 // separated by ';'.
                                 string mask = Module.Instance.GetBitString(deviceSettingsBytes[0]);
-                                taxA = Convert.ToInt32(mask.Substring(0, 4), 2);
-                                string deviceSettings = taxA.ToString();
-                                taxA = Convert.ToInt32(mask.Substring(4, 4), 2);
-                                deviceSettings += ";" + taxA.ToString();
+                                settingValue = Convert.ToInt32(mask.Substring(0, 4), 2);
+                                string deviceSettings = settingValue.ToString();
+                                settingValue = Convert.ToInt32(mask.Substring(4, 4), 2);
+                                deviceSettings += ";" + settingValue.ToString();
                                 mask = Module.Instance.GetBitString(deviceSettingsBytes[1]);
-                                taxA = Convert.ToInt32(mask.Substring(0, 4), 2);
-                                deviceSettings += ";" + taxA.ToString();
-                                taxA = Convert.ToInt32(mask.Substring(4, 4), 2);
-                                deviceSettings += ";" + taxA.ToString();
+                                settingValue = Convert.ToInt32(mask.Substring(0, 4), 2);
+                                deviceSettings += ";" + settingValue.ToString();
+                                settingValue = Convert.ToInt32(mask.Substring(4, 4), 2);
+                                deviceSettings += ";" + settingValue.ToString();
                                 mask = Module.Instance.GetBitString(deviceSettingsBytes[2]);
-                                taxA = Convert.ToInt32(mask.Substring(0, 4), 2);
-                                deviceSettings += ";" + taxA.ToString();
-                                taxA = Convert.ToInt32(mask.Substring(4, 4), 2);
-                                deviceSettings += ";" + taxA.ToString();
+                                settingValue = Convert.ToInt32(mask.Substring(0, 4), 2);
+                                deviceSettings += ";" + settingValue.ToString();
+                                settingValue = Convert.ToInt32(mask.Substring(4, 4), 2);
+                                deviceSettings += ";" + settingValue.ToString();
                                 mask = Module.Instance.GetBitString(deviceSettingsBytes[3]);
-                                taxA = Convert.ToInt32(mask.Substring(0, 4), 2);
-                                deviceSettings += ";" + taxA.ToString();
-                                taxA = Convert.ToInt32(mask.Substring(4, 4), 2);
-                                deviceSettings += ";" + taxA.ToString();
+                                settingValue = Convert.ToInt32(mask.Substring(0, 4), 2);
+                                deviceSettings += ";" + settingValue.ToString();
+                                settingValue = Convert.ToInt32(mask.Substring(4, 4), 2);
+                                deviceSettings += ";" + settingValue.ToString();
                                 mask = Module.Instance.GetBitString(deviceSettingsBytes[4]);
-                                taxA = Convert.ToInt32(mask.Substring(0, 4), 2);
-                                deviceSettings += ";" + taxA.ToString();
-                                taxA = Convert.ToInt32(mask.Substring(4, 4), 2);
-                                deviceSettings += ";" + taxA.ToString();
+                                settingValue = Convert.ToInt32(mask.Substring(0, 4), 2);
+                                deviceSettings += ";" + settingValue.ToString();
+                                settingValue = Convert.ToInt32(mask.Substring(4, 4), 2);
+                                deviceSettings += ";" + settingValue.ToString();
                                 mask = Module.Instance.GetBitString(deviceSettingsBytes[5]);
-                                taxA = Convert.ToInt32(mask.Substring(0, 4), 2);
-                                deviceSettings += ";" + taxA.ToString();
-                                taxA = Convert.ToInt32(mask.Substring(4, 4), 2);
-                                deviceSettings += ";" + taxA.ToString();
+                                settingValue = Convert.ToInt32(mask.Substring(0, 4), 2);
+                                deviceSettings += ";" + settingValue.ToString();
+                                settingValue = Convert.ToInt32(mask.Substring(4, 4), 2);
+                                deviceSettings += ";" + settingValue.ToString();
                                 mask = Module.Instance.GetBitString(deviceSettingsBytes[6]);
-                                taxA = Convert.ToInt32(mask.Substring(0, 4), 2);
-                                deviceSettings += ";" + taxA.ToString();
-                                taxA = Convert.ToInt32(mask.Substring(4, 4), 2);
-                                deviceSettings += ";" + taxA.ToString();
+                                settingValue = Convert.ToInt32(mask.Substring(0, 4), 2);
+                                deviceSettings += ";" + settingValue.ToString();
+                                settingValue = Convert.ToInt32(mask.Substring(4, 4), 2);
+                                deviceSettings += ";" + settingValue.ToString();
                                 mask = Module.Instance.GetBitString(deviceSettingsBytes[7]);
-                                taxA = Convert.ToInt32(mask.Substring(0, 4), 2);
-                                deviceSettings += ";" + taxA.ToString();
-                                taxA = Convert.ToInt32(mask.Substring(4, 4), 2);
-                                deviceSettings += ";" + taxA.ToString();
+                                settingValue = Convert.ToInt32(mask.Substring(0, 4), 2);
+                                deviceSettings += ";" + settingValue.ToString();
+                                settingValue = Convert.ToInt32(mask.Substring(4, 4), 2);
+                                deviceSettings += ";" + settingValue.ToString();
                                 OnResponseRecived(new RREventArgs(deviceSettings, lastStatus, type));
                                 DestroyWorker();
                             }
@@ -3175,9 +3175,9 @@ namespace EleCasRegCom
                                             {
                                                 bool madeDetailPosition = true;
                                                 //detail preglad
-                                                string bulletKey = allData2.Remove(0, tmpArray[0].Length + 1);
-                                                bulletKey = bulletKey.Remove(bulletKey.Length -tmpArray[tmpArray.Length-1].Length, tmpArray[tmpArray.Length-1].Length);
-                                                byte[] firstPartCommandBytes = Encoding.ASCII.GetBytes(bulletKey);
+                                                string reportFields = allData2.Remove(0, tmpArray[0].Length + 1);
+                                                reportFields = reportFields.Remove(reportFields.Length -tmpArray[tmpArray.Length-1].Length, tmpArray[tmpArray.Length-1].Length);
+                                                byte[] firstPartCommandBytes = Encoding.ASCII.GetBytes(reportFields);
                                                 if (tmpArray[1].Length == 1)
                                                 {
                                                     toSend = new byte[7];
@@ -3274,9 +3274,9 @@ namespace EleCasRegCom
                                                                     {
                                                                         // The result is report fields followed by article
                                                                         // fields as one byte array, without frame bytes.
-                                                                        string fakePosition = allData3.Remove(0, tmpArray1[0].Length + 1);
-                                                                        fakePosition = fakePosition.Remove(fakePosition.Length - tmpArray1[tmpArray1.Length - 1].Length, tmpArray1[tmpArray1.Length - 1].Length);
-                                                                        byte[] secondPartCommandBytes = Encoding.ASCII.GetBytes(fakePosition);
+                                                                        string itemFields = allData3.Remove(0, tmpArray1[0].Length + 1);
+                                                                        itemFields = itemFields.Remove(itemFields.Length - tmpArray1[tmpArray1.Length - 1].Length, tmpArray1[tmpArray1.Length - 1].Length);
+                                                                        byte[] secondPartCommandBytes = Encoding.ASCII.GetBytes(itemFields);
                                                                         byte[] finalCommand = new byte[firstPartCommandBytes.Length + secondPartCommandBytes.Length];
                                                                         Array.Copy(firstPartCommandBytes, 0, finalCommand, 0, firstPartCommandBytes.Length);
                                                                         Array.Copy(secondPartCommandBytes, 0, finalCommand, firstPartCommandBytes.Length, secondPartCommandBytes.Length);
