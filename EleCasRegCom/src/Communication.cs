@@ -1358,7 +1358,7 @@ namespace EleCasRegCom
                 {
                     // These 8 bytes fill the tail of each 24-byte cashier record: 6 spaces and two
                     // 255 bytes.
-                    byte[] nn = { 32,32,32,32,32,32,255,255 };
+                    byte[] recordTail = { 32,32,32,32,32,32,255,255 };
 
                     // 10 cashiers × 24 bytes (1 level + 3 number + 12 name + 8 tail) = 240, plus
                     // framing = 245.
@@ -1392,7 +1392,7 @@ namespace EleCasRegCom
                         index+=3;
                         Array.Copy(operatorDetails, 0, toSend, index, 12);
                         index += 12;
-                        Array.Copy(nn, 0, toSend, index, 8);
+                        Array.Copy(recordTail, 0, toSend, index, 8);
                         index += 8;
                     }
 
@@ -2608,10 +2608,10 @@ namespace EleCasRegCom
             switch (type)
             {
                 case CommandType.Items_Read:
-                    bool _while = true;
+                    bool readNextItem = true;
                     string counter = "1";
                     int control = 0;
-                    while (_while)
+                    while (readNextItem)
                     {
                         if (counter.Length == 1)
                         {
@@ -2695,7 +2695,7 @@ namespace EleCasRegCom
                                 {
                                     if (recieved[1] == 68 || recieved[1] == 69)
                                     {
-                                        _while = false;
+                                        readNextItem = false;
                                         break;
                                     }
                                     else
@@ -2921,10 +2921,10 @@ namespace EleCasRegCom
 
                     break;
                 case CommandType.ItemsReport:
-                    bool _while1 = true;
+                    bool readNextReportRow = true;
                     string counterr1 = "1";
                     int control1 = 0;
-                    while (_while1)
+                    while (readNextReportRow)
                     {
                         control1++;
                         if (counterr1.Length == 1)
@@ -3009,7 +3009,7 @@ namespace EleCasRegCom
                                 {
                                     if (recieved[1] == 68 || recieved[1] == 69)
                                     {
-                                        _while1 = false;
+                                        readNextReportRow = false;
                                         break;
                                     }
                                     else
@@ -3071,10 +3071,10 @@ namespace EleCasRegCom
 
                     break;
                 case CommandType.DetailItemsReport:
-                    bool _while2 = true;
+                    bool readNextDetailRow = true;
                     string counterr2 = "1";
                     int control2 = 0;
-                    while (_while2)
+                    while (readNextDetailRow)
                     {
                         control2++;
 
@@ -3162,7 +3162,7 @@ namespace EleCasRegCom
                                 {
                                     if (recieved[1] == 68 || recieved[1] == 69)
                                     {
-                                        _while2 = false;
+                                        readNextDetailRow = false;
                                         break;
                                     }
                                     else
