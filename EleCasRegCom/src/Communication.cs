@@ -1004,7 +1004,6 @@ namespace EleCasRegCom
                             {
                                 byte[] data = Module.Instance.GetDataFromReceivedArray(responseArray);
                                 int position = 1;
-                                byte[] priceBytes = new byte[26];
                                 bool whichByte = true;
                                 for (int i = 1; i < 9; i++)
                                 {
