@@ -335,7 +335,7 @@ namespace EleCasRegCom
                                             // length minus 4 (9 − 4 = 5).
                                             toSend = new byte[9];
                                             toSend[1] = 5;
-                                            toSend[2] = 19;
+                                            toSend[2] = (byte)CommandList.PluReadNextCode;
 
                                             Array.Copy(tmpPosition, 0, toSend, 3, 4);
                                             // The CRC is computed while byte 0 is still zero and
@@ -436,7 +436,7 @@ namespace EleCasRegCom
                                             byte[] tmpPosition = BitConverter.GetBytes(position + 1);
                                             toSend = new byte[9];
                                             toSend[1] = 5;
-                                            toSend[2] = 19;
+                                            toSend[2] = (byte)CommandList.PluReadNextCode;
 
                                             Array.Copy(tmpPosition, 0, toSend, 3, 4);
                                             byte[] crc = CRCalculator.GetGP100CRC(toSend);
@@ -495,7 +495,7 @@ namespace EleCasRegCom
 
                                         toSend = new byte[53];
                                         toSend[1] = 49;
-                                        toSend[2] = 12;
+                                        toSend[2] = (byte)CommandList.ProgramPluPrinter;
 
                                         try
                                         {
@@ -567,7 +567,7 @@ namespace EleCasRegCom
 
                                         toSend = new byte[49];
                                         toSend[1] = 45; //45 ret 41 fisk
-                                        toSend[2] = 12;
+                                        toSend[2] = (byte)CommandList.ProgramPluPrinter;
 
                                         try
                                         {
@@ -627,7 +627,7 @@ namespace EleCasRegCom
 
                                         toSend = new byte[49];
                                         toSend[1] = 45; //45 ret 41 fisk
-                                        toSend[2] = 12;
+                                        toSend[2] = (byte)CommandList.ProgramPlu;
 
                                         try
                                         {
@@ -730,7 +730,7 @@ namespace EleCasRegCom
 
                             toSend = new byte[13];
                             toSend[1] = 9;
-                            toSend[2] = 10;
+                            toSend[2] = (byte)CommandList.ReadPluByBarCode;
 
                             try
                             {
@@ -898,7 +898,7 @@ namespace EleCasRegCom
                             string bulletKey = currentItem;
                             toSend = new byte[13];
                             toSend[1] = 9;
-                            toSend[2] = 18;
+                            toSend[2] = (byte)CommandList.DeletePluByBarCode;
 
                             try
                             {
@@ -1096,7 +1096,7 @@ namespace EleCasRegCom
                         // from, 4-byte to, plus framing. Byte 1 is 17 − 4 = 13.
                         toSend = new byte[17];
                         toSend[1] = 13;
-                        toSend[2] = 25;
+                        toSend[2] = (byte)CommandList.JournalRead;
 
                         byte[] tmpJournalData = BitConverter.GetBytes(Module.Instance.JournalPageNum);
                         tmpJournalData[2] = 0;
@@ -1315,7 +1315,7 @@ namespace EleCasRegCom
                     // frame has room for exactly eight names.
                     toSend = new byte[149];
                     toSend[1] = 145;
-                    toSend[2] = 36;
+                    toSend[2] = (byte)CommandList.Departments;
                     int index = 3;
                     foreach (string departmentName in Module.Instance.CustomList)
                     {
@@ -1363,7 +1363,7 @@ namespace EleCasRegCom
                     // framing = 245.
                     toSend = new byte[245];
                     toSend[1] = 241;
-                    toSend[2] = 37;
+                    toSend[2] = (byte)CommandList.Cashiers;
                     int index = 3;
                     foreach (string oper in Module.Instance.CustomList)
                     {
