@@ -2781,7 +2781,7 @@ namespace EleCasRegCom
                             toSend[4] = Commands.ZENNOVIKNumBytes(counterr.Substring(0, 1));
                             toSend[5] = Commands.ZENNOVIKNumBytes(counterr.Substring(1, 1));
                             toSend[6] = 59;
-                            toSend[7] = 13; ;
+                            toSend[7] = 13;
                         }
 
                         byte[] crcc = crc.BuildCRC(toSend);
@@ -2863,7 +2863,7 @@ namespace EleCasRegCom
                             toSend[4] = Commands.ZENNOVIKNumBytes(counterr.Substring(0, 1));
                             toSend[5] = Commands.ZENNOVIKNumBytes(counterr.Substring(1, 1));
                             toSend[6] = 59;
-                            toSend[7] = 13; ;
+                            toSend[7] = 13;
                         }
 
                         byte[] crcc = crc.BuildCRC(toSend);
@@ -3380,7 +3380,7 @@ namespace EleCasRegCom
                             toSend[4] = 59;
                             toSend[5] = Commands.ZENNOVIKNumBytes(counterr);
                             toSend[6] = 59;
-                            toSend[7] = 13; ;
+                            toSend[7] = 13;
                         }
                         else
                         {
@@ -3393,7 +3393,7 @@ namespace EleCasRegCom
                             toSend[5] = Commands.ZENNOVIKNumBytes(counterr.Substring(0, 1));
                             toSend[6] = Commands.ZENNOVIKNumBytes(counterr.Substring(1, 1));
                             toSend[7] = 59;
-                            toSend[8] = 13; ;
+                            toSend[8] = 13;
                         }
 
                         byte[] crcc = crc.BuildCRC(toSend);
@@ -3476,7 +3476,7 @@ namespace EleCasRegCom
                             toSend[3] = 59;
                             toSend[4] = Commands.ZENNOVIKNumBytes(counterr);
                             toSend[5] = 59;
-                            toSend[6] = 13; ;
+                            toSend[6] = 13;
                         }
                         else
                         {
@@ -3488,7 +3488,7 @@ namespace EleCasRegCom
                             toSend[4] = Commands.ZENNOVIKNumBytes(counterr.Substring(0, 1));
                             toSend[5] = Commands.ZENNOVIKNumBytes(counterr.Substring(1, 1));
                             toSend[6] = 59;
-                            toSend[7] = 13; ;
+                            toSend[7] = 13;
                         }
 
                         byte[] crcc = crc.BuildCRC(toSend);
@@ -3555,7 +3555,7 @@ namespace EleCasRegCom
                         toSend[4] = 59;
                         toSend[5] = Commands.ZENNOVIKNumBytes(counterr);
                         toSend[6] = 59;
-                        toSend[7] = 13; ;
+                        toSend[7] = 13;
 
                         byte[] crcc = crc.BuildCRC(toSend);
                         byte[] objedini = new byte[Module.Instance.InitECR.Length + crcc.Length];

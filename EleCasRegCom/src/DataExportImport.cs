@@ -1791,7 +1791,7 @@ namespace EleCasRegCom
             String line;
             bool headerSkipped = false;
             int i = 0;
-            string result = "OK"; ;
+            string result = "OK";
             if (File.Exists(filePath))
             {
                 try

@@ -965,7 +965,7 @@ namespace ECR.Containers
                         }
                         else
                         {
-                            MessageBox.Show(ECR.Properties.Resources.sNisteOdabraliNijedan, ECR.Properties.Resources.sGreska, MessageBoxButtons.OK, MessageBoxIcon.Error); ;
+                            MessageBox.Show(ECR.Properties.Resources.sNisteOdabraliNijedan, ECR.Properties.Resources.sGreska, MessageBoxButtons.OK, MessageBoxIcon.Error);
                         }
                     }
                     catch (Exception ex)
@@ -1119,7 +1119,7 @@ namespace ECR.Containers
                         }
                         else
                         {
-                            MessageBox.Show(ECR.Properties.Resources.sNisteOdabraliNijedan, ECR.Properties.Resources.sGreska, MessageBoxButtons.OK, MessageBoxIcon.Error); ;
+                            MessageBox.Show(ECR.Properties.Resources.sNisteOdabraliNijedan, ECR.Properties.Resources.sGreska, MessageBoxButtons.OK, MessageBoxIcon.Error);
                         }
                     }
                     catch (Exception ex)
@@ -1289,7 +1289,7 @@ namespace ECR.Containers
                         }
                         else
                         {
-                            MessageBox.Show(ECR.Properties.Resources.sNisteOdabraliNijedan, ECR.Properties.Resources.sGreska, MessageBoxButtons.OK, MessageBoxIcon.Error); ;
+                            MessageBox.Show(ECR.Properties.Resources.sNisteOdabraliNijedan, ECR.Properties.Resources.sGreska, MessageBoxButtons.OK, MessageBoxIcon.Error);
                         }
                     }
                     catch (Exception ex)
