@@ -197,7 +197,6 @@ namespace ECR
                         // The frame is the four fixed bytes, then the two digit bytes of the
                         // register number, then SenderCommand. That makes it 6 bytes longer than
                         // SenderCommand.
-                        int cmdlen = Commands.SenderCommand.Length + 4;
                         Module.Instance.InitECR = new byte[Commands.SenderCommand.Length + 6];
                         Module.Instance.InitECR[0] = 19;
                         Module.Instance.InitECR[1] = 19;
@@ -253,7 +252,6 @@ namespace ECR
                         c1 = ZENNOVIKNumBytes(c1s);
                         c2 = ZENNOVIKNumBytes(c2s);
 
-                        int cmdlen = Commands.SenderCommand.Length + 4;
                         Module.Instance.InitECR = new byte[Commands.SenderCommand.Length + 6];
                         Module.Instance.InitECR[0] = 19;
                         Module.Instance.InitECR[1] = 19;

@@ -24,7 +24,6 @@ namespace ECR.Containers
 
         NumberFormatInfo numberFormat;
         CultureInfo ci;
-        int n = -1;
 
         /// <summary> 
         /// Clean up any resources being used.

@@ -19,7 +19,6 @@ namespace ECR.Containers
 
         private NumberFormatInfo numberFormat;
         private CultureInfo ci;
-        private int n = -1;
 
         private int articleCounter = 0;
 
