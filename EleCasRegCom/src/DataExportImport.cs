@@ -147,17 +147,6 @@ namespace EleCasRegCom
             StreamWriter sw = null;
             try
             {
-                List<string> lsLat = new List<string>();
-                lsLat.Add("А");
-                lsLat.Add("Г");
-                lsLat.Add("Ђ");
-                lsLat.Add("Е");
-                lsLat.Add("Ж");
-                lsLat.Add("З");
-                lsLat.Add("И");
-                lsLat.Add("Ј");
-                lsLat.Add("К");
-
                 // receiptDateTime receives each receipt's ReceiptDateTime text, written below the
                 // totals. billNumber holds the key, written after "BI:".
                 string receiptDateTime = "";
