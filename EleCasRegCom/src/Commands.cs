@@ -67,27 +67,27 @@ namespace EleCasRegCom
             switch (str)
             {
                 case "0":
-                    return (byte)48;
+                    return 48;
                 case "1":
-                    return (byte)49;
+                    return 49;
                 case "2":
-                    return (byte)50;
+                    return 50;
                 case "3":
-                    return (byte)51;
+                    return 51;
                 case "4":
-                    return (byte)52;
+                    return 52;
                 case "5":
-                    return (byte)53;
+                    return 53;
                 case "6":
-                    return (byte)54;
+                    return 54;
                 case "7":
-                    return (byte)55;
+                    return 55;
                 case "8":
-                    return (byte)56;
+                    return 56;
                 case "9":
-                    return (byte)57;
+                    return 57;
                 default:
-                    return (byte)48;
+                    return 48;
             }
         }
 
